@@ -1,0 +1,14 @@
+using RENNOTIA.DebugConsole;
+using System.Diagnostics;
+using IndexedConsoleCommandHandler = RENNOTIA.DebugConsole.IndexedStringCommandHandler;
+using KeyedConsoleCommandHandler = RENNOTIA.DebugConsole.KeyedStringCommandHandler;
+using SystemDiagnosticsDebug = System.Diagnostics.Debug;
+using UnityEngineDebug = UnityEngine.Debug;
+
+namespace RENNOTIA.GameDebug
+{
+    /// <summary>
+    /// Handler for application log events; it receives a single LogEventArgs argument.
+    /// </summary>
+    public delegate void ApplicationLogEventHandler(LogEventArgs args);
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace RENNOTIA.Nullpoint.Drawer {
+    public class SceneRootEntityAttribute : PropertyAttribute {
+    }
+}

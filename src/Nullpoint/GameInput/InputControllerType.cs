@@ -1,0 +1,15 @@
+#region INCLUDES
+using UnityEngine;
+using RENNOTIA.Utils;
+using UnityEngine.Analytics;
+#endregion
+
+#region NAMESPACE
+namespace RENNOTIA.Nullpoint.GameInput
+{
+    /// <summary>
+    /// Crew is 0, the default for an unset InputControllerType.
+    /// </summary>
+    public enum InputControllerType { Crew, Ship }
+}
+#endregion

@@ -1,0 +1,11 @@
+using RENNOTIA.Nullpoint.Behavior;
+using UnityEngine;
+using MecanimBehaviors.Engraved;
+
+namespace RENNOTIA.Nullpoint.MecanimBehaviours
+{
+    /// <summary>
+    /// OnEnter is 0, the default for an unset TriggerType.
+    /// </summary>
+    public enum TriggerType { OnEnter, OnExit }
+}

@@ -1,0 +1,18 @@
+using RENNOTIA.Core;
+using RENNOTIA.Nullpoint;
+using RENNOTIA.Nullpoint.Attributes;
+using RENNOTIA.Nullpoint.Serialization;
+using RENNOTIA.Nullpoint.Unity;
+using RENNOTIA.Nullpoint.UI.Data;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace RENNOTIA.Nullpoint.UI
+{
+	/// <summary>
+	/// Relies on MenuGUIController for all behaviour.
+	/// </summary>
+	public class ControlMapGUIController : MenuGUIController
+	{
+	}
+}
