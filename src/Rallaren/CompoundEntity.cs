@@ -1,21 +1,21 @@
 using DunGen;
 using DunGen.Adapters;
-using RENNOTIA.Rallaren.Actions;
-using RENNOTIA.Rallaren.Behavior;
-using RENNOTIA.Rallaren.Combat;
-using RENNOTIA.Rallaren.Core;
-using RENNOTIA.Rallaren.Environment;
-using RENNOTIA.Rallaren.Inventory;
-using RENNOTIA.Rallaren.Items;
-using RENNOTIA.Rallaren.Modules;
-using RENNOTIA.Rallaren.Serialization;
-using RENNOTIA.Rallaren.SimpleSelect;
+using RENNOTIA.Nullpoint.Actions;
+using RENNOTIA.Nullpoint.Behavior;
+using RENNOTIA.Nullpoint.Combat;
+using RENNOTIA.Nullpoint.Core;
+using RENNOTIA.Nullpoint.Environment;
+using RENNOTIA.Nullpoint.Inventory;
+using RENNOTIA.Nullpoint.Items;
+using RENNOTIA.Nullpoint.Modules;
+using RENNOTIA.Nullpoint.Serialization;
+using RENNOTIA.Nullpoint.SimpleSelect;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-namespace RENNOTIA.Rallaren
+namespace RENNOTIA.Nullpoint
 {
 	/*
 	 * Defines a combination of behaviors and corresponding actions for a compound entity such as a crew agent or monster.

@@ -1,18 +1,18 @@
 using DunGen;
-using RENNOTIA.Rallaren;
-using RENNOTIA.Rallaren.Actions;
-using RENNOTIA.Rallaren.Core;
-using RENNOTIA.Rallaren.Environment;
-using RENNOTIA.Rallaren.Inventory;
-using RENNOTIA.Rallaren.Items;
-using RENNOTIA.Rallaren.Managers;
-using RENNOTIA.Rallaren.Modules;
-using RENNOTIA.Rallaren.Serialization;
+using RENNOTIA.Nullpoint;
+using RENNOTIA.Nullpoint.Actions;
+using RENNOTIA.Nullpoint.Core;
+using RENNOTIA.Nullpoint.Environment;
+using RENNOTIA.Nullpoint.Inventory;
+using RENNOTIA.Nullpoint.Items;
+using RENNOTIA.Nullpoint.Managers;
+using RENNOTIA.Nullpoint.Modules;
+using RENNOTIA.Nullpoint.Serialization;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace RENNOTIA.Rallaren.Behavior
+namespace RENNOTIA.Nullpoint.Behavior
 {
 	[RequireComponent(typeof(DungenCharacter))]
 	[RequireComponent(typeof(CompoundEntity))]

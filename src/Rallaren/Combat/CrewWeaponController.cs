@@ -1,8 +1,8 @@
-using RENNOTIA.Rallaren.Environment;
-using RENNOTIA.Rallaren.Modules;
+using RENNOTIA.Nullpoint.Environment;
+using RENNOTIA.Nullpoint.Modules;
 using UnityEngine;
 
-namespace RENNOTIA.Rallaren.Combat
+namespace RENNOTIA.Nullpoint.Combat
 {
     public class CrewWeaponController : WeaponController
     {

@@ -1,11 +1,11 @@
-using RENNOTIA.Rallaren.Actions;
-using RENNOTIA.Rallaren.Core;
-using RENNOTIA.Rallaren.Environment;
-using RENNOTIA.Rallaren.Managers;
+using RENNOTIA.Nullpoint.Actions;
+using RENNOTIA.Nullpoint.Core;
+using RENNOTIA.Nullpoint.Environment;
+using RENNOTIA.Nullpoint.Managers;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace RENNOTIA.Rallaren.Modules
+namespace RENNOTIA.Nullpoint.Modules
 {
 	public class CrewAcquisitionModule : AcquisitionModule
 	{

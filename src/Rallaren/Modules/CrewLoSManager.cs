@@ -1,10 +1,10 @@
-using RENNOTIA.Rallaren.Actions;
-using RENNOTIA.Rallaren.Core;
-using RENNOTIA.Rallaren.Environment;
+using RENNOTIA.Nullpoint.Actions;
+using RENNOTIA.Nullpoint.Core;
+using RENNOTIA.Nullpoint.Environment;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace RENNOTIA.Rallaren.Modules
+namespace RENNOTIA.Nullpoint.Modules
 {
 	[RequireComponent(typeof(SphereCollider))]
 	public class CrewLoSManager : LoSManager

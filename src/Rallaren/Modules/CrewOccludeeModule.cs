@@ -1,7 +1,7 @@
 using UnityEngine;  
-using RENNOTIA.Rallaren;
+using RENNOTIA.Nullpoint;
 
-namespace RENNOTIA.Rallaren.Modules
+namespace RENNOTIA.Nullpoint.Modules
 {
     public class CrewOccludeeModule : BaseModule<CompoundEntity>
     {

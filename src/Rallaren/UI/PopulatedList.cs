@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace RENNOTIA.Rallaren.UI {
+namespace RENNOTIA.Nullpoint.UI {
 	
 	/// <summary>
 	/// Keeps UI elements in the same order as their keys, so index i in the keys list always

@@ -1,10 +1,10 @@
-using RENNOTIA.Rallaren.Behavior;
-using RENNOTIA.Rallaren.Combat;
-using RENNOTIA.Rallaren.Core;
-using RENNOTIA.Rallaren.Data;
-using RENNOTIA.Rallaren.Items;
-using RENNOTIA.Rallaren.Managers;
-using RENNOTIA.Rallaren.SimpleSelect;
+using RENNOTIA.Nullpoint.Behavior;
+using RENNOTIA.Nullpoint.Combat;
+using RENNOTIA.Nullpoint.Core;
+using RENNOTIA.Nullpoint.Data;
+using RENNOTIA.Nullpoint.Items;
+using RENNOTIA.Nullpoint.Managers;
+using RENNOTIA.Nullpoint.SimpleSelect;
 using System;
 using System.Collections;
 using UnityEngine;
@@ -12,7 +12,7 @@ using UnityEngine.UI;
 using Color = UnityEngine.Color;
 
 
-namespace RENNOTIA.Rallaren.UI {
+namespace RENNOTIA.Nullpoint.UI {
 	/// <summary>
 	/// Binds one crew member's portrait to that member's events. Everything registered in
 	/// Initialize is removed again in OnDisable.

@@ -1,9 +1,9 @@
-using RENNOTIA.Rallaren.Combat;
-using RENNOTIA.Rallaren.Items;
+using RENNOTIA.Nullpoint.Combat;
+using RENNOTIA.Nullpoint.Items;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-namespace RENNOTIA.Rallaren.UI {
+namespace RENNOTIA.Nullpoint.UI {
 	[RequireComponent(typeof(PortraitController))]
 	public class PortraitDropHandler : MonoBehaviour, IDropHandler {
 
