@@ -19,17 +19,5 @@ namespace RENNOTIA.Core
     {
         void Log(UnityObject source, string msg);
     }
-
-    /// <summary>
-    /// Declared from least to most severe, so Trace is 0 and Error is 3. Keep this order if
-    /// severities are compared numerically.
-    /// </summary>
-    public enum NotifySeverity
-    {
-        Trace,
-        Debug,
-        Warning,
-        Error
-    }
 }
 #endregion

@@ -1,7 +1,5 @@
 using RENNOTIA.DebugConsole;
 using System.Diagnostics;
-using IndexedConsoleCommandHandler = RENNOTIA.DebugConsole.IndexedStringCommandHandler;
-using KeyedConsoleCommandHandler = RENNOTIA.DebugConsole.KeyedStringCommandHandler;
 using SystemDiagnosticsDebug = System.Diagnostics.Debug;
 using UnityEngineDebug = UnityEngine.Debug;
 

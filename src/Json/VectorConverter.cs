@@ -11,7 +11,7 @@ namespace RENNOTIA.Json
 		/// Writes a flat array of components, e.g. Vector3(1, 2, 3) becomes [1,2,3]. Any other type
 		/// writes an empty array.
 		/// </summary>
-		public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+		public override void WriteJson(JsonWriter writer, object value, Newtonsoft.Json.JsonSerializer serializer)
 		{
 			var type = value.GetType();
 
@@ -53,7 +53,7 @@ namespace RENNOTIA.Json
 		/// The reader starts on the array start. Each Read moves one token. The count read depends
 		/// on objectType, and the last Read lands on the array end.
 		/// </summary>
-		public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+		public override object ReadJson(JsonReader reader, Type objectType, object existingValue, Newtonsoft.Json.JsonSerializer serializer)
 		{
 			// jump ahead a level (next element in array)
 			reader.Read();

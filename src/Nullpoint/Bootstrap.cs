@@ -1,7 +1,5 @@
-using RENNOTIA.Nullpoint.Modules.UserInterface;
 using RENNOTIA.Nullpoint.Core;
 using UnityEngine;
-using RENNOTIA.Nullpoint.UserInterface.Elements;
 using RENNOTIA.Nullpoint.Audio;
 using RENNOTIA.Core;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using RENNOTIA.Nullpoint.Items;
-using RENNOTIA.Nullpoint.Weapons;
 using RENNOTIA.Nullpoint.Modules;
 using RENNOTIA.Nullpoint.Behavior;
 using RENNOTIA.Nullpoint.Serialization;

@@ -1,5 +1,4 @@
 using RENNOTIA.Core;
-using RENNOTIA.Nullpoint.Attributes;
 using RENNOTIA.Nullpoint.Hearing;
 using UnityEngine;
 

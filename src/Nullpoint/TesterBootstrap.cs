@@ -22,7 +22,7 @@ namespace RENNOTIA.Nullpoint
 		{
 			GameStateMachine machine = base.InitStateMachine();
 
-			if(_startingStateOverride == GameState.NONE)
+			if(_startingStateOverride == GameState.None)
 			{
 				Log.Error(this, "Scene Tester will not initialize the game without an \"Starting State Override\" specified!");
 				return null;

@@ -7,7 +7,6 @@ namespace RENNOTIA.Nullpoint.Actions
     using Modules;
     using Behavior;
     using Data;
-    using Effects;
     
     
     /// <summary>

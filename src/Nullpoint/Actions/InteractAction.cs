@@ -2,11 +2,10 @@ using System;
 using RENNOTIA.Nullpoint;
 using RENNOTIA.Nullpoint.Behavior;
 using RENNOTIA.Nullpoint.Data;
-using RENNOTIA.Nullpoint.Encounter;
 using RENNOTIA.Nullpoint.Environment;
-using RENNOTIA.Nullpoint.Map;
 using RENNOTIA.Nullpoint.Modules;
 using RENNOTIA.Nullpoint.Modules.IEO;
+using UnityEngine;
 
 namespace RENNOTIA.Nullpoint.Actions {
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using RENNOTIA.Nullpoint.Behavior;
-using RENNOTIA.Nullpoint.Input;
 using RENNOTIA.Nullpoint.Modules;
 
 using RENNOTIA.Behavior;

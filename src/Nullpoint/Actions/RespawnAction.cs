@@ -2,7 +2,6 @@ using UnityEngine;
 
 
 using RENNOTIA.Nullpoint.Behavior;
-using RENNOTIA.Nullpoint.Input;
 using RENNOTIA.Nullpoint.Modules;
 
 using RENNOTIA.Behavior;

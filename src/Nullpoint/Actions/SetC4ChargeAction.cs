@@ -1,4 +1,5 @@
 using RENNOTIA.Nullpoint.Modules.IEO;
+using RENNOTIA.Nullpoint.Modules;
 using RENNOTIA.Nullpoint.Core;
 
 using RENNOTIA.Nullpoint.Data;

@@ -150,7 +150,7 @@ namespace RENNOTIA.Nullpoint.Behavior {
             // Leaving the graph first keeps the death action from being followed by another graph
             // transition.
             EscapeGraph();
-            this.CurrentAction.Override(new DeathAction(this, null));
+            this.CurrentAction.Override(new Behavior.Actions.DeathAction(this, null));
 
             if (Entity.monsterId) {
                 Entity.monsterId.OnDeath();

@@ -17,9 +17,9 @@ namespace RENNOTIA.Nullpoint.Behavior
             CurrentCommandAction.Start();
         }
 
-        public override Actions.CommandAction GetDefaultCommandAction()
+        public override Nullpoint.Actions.CommandAction GetDefaultCommandAction()
         {
-            return new Actions.IdleAction(this);
+            return new Nullpoint.Actions.IdleAction(this);
         }
     }
 }

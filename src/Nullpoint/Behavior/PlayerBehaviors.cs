@@ -3,7 +3,6 @@ using UnityEngine.AI;
 
 using RENNOTIA.Nullpoint.Modules;
 using RENNOTIA.Nullpoint.Environment;
-using RENNOTIA.Nullpoint.AI.StateMachine;
 using RENNOTIA.Nullpoint.Inventory;
 using RENNOTIA.Nullpoint.Core;
 using RENNOTIA.Nullpoint.Data;

@@ -2,7 +2,6 @@ using UnityEngine;
 using RENNOTIA.Core;
 using RENNOTIA.Nullpoint.Items;
 using RENNOTIA.Nullpoint.Modules;
-using RENNOTIA.Nullpoint.BehaviorLibrary;
 using RENNOTIA.Nullpoint.Behavior;
 using RENNOTIA.Nullpoint.Actions;
 using RENNOTIA.Nullpoint.Data;

@@ -12,7 +12,7 @@ namespace RENNOTIA.Nullpoint.Core
         #region Public Fields
 
         public DunGen.RuntimeDungeon Generator;
-        [NullpointPicker(typeof(DunGen.Graph.DungeonFlow), ResourceTypes.DungeonFlow, "Select Dungeon Flow")]
+        [NullpointPicker(typeof(DunGen.Graph.DungeonFlow), ResourceTypes.DungeonFlow, "Select Dungeon Flow", false)]
         [SerializeField]
         private DunGen.Graph.DungeonFlow[] _flows;
         [HideInInspector]

@@ -1,9 +1,6 @@
 #region INCLUDES
-using RENNOTIA.Nullpoint.Core.UnityExtensions;
 using RENNOTIA.Nullpoint.MecanimBehaviours;
 using RENNOTIA.Nullpoint.Modules;
-using RENNOTIA.UI;
-using RENNOTIA.Utils;
 using UnityEngine;
 #endregion
 

@@ -1,5 +1,4 @@
 #region INCLUDES
-using MenuManager = RENNOTIA.UI.MenuManager;
 
 #endregion
 
@@ -9,6 +8,6 @@ namespace RENNOTIA.Nullpoint.Core
     /// <summary>
     /// Triggers that move the state machine between GameState values.
     /// </summary>
-    public enum GameTrigger { LoadingCompleted, ExitState, GotoMainScreen, GotoSubstrate, GotoSuperStructure, GotoErrorState, SuperStructureToggle }
+    public enum GameTrigger { LoadingCompleted, ExitState, GotoMainScreen, GotoSubstrate, GotoSuperStructure, GotoErrorState, SuperStructureToggle, SubstrateSpawned, ShipSpawned }
 }
 #endregion

@@ -2,7 +2,6 @@
 
 using RENNOTIA.Nullpoint.Modules;
 using RENNOTIA.Nullpoint.Serialization;
-using RENNOTIA.Utils.TileMap;
 #endregion
 
 #region NAMESPACE

@@ -1,6 +1,5 @@
 using RENNOTIA.Core;
 using RENNOTIA.Nullpoint.Actions;
-using RENNOTIA.Nullpoint.Civics;
 using RENNOTIA.Nullpoint.Core;
 using System;
 using UnityEngine;

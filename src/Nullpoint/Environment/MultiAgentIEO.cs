@@ -122,5 +122,15 @@ namespace RENNOTIA.Nullpoint.Environment
                 {
                         users.Remove(entity);
                 }
+
+                /// <summary>
+                /// Called when the interaction with the provided entity is revoked: it stops
+                /// being a user.
+                /// </summary>
+                /// <param name="entity">The entity.</param>
+                public override void BreakInteraction(CompoundEntity entity)
+                {
+                        users.Remove(entity);
+                }
         }
 }

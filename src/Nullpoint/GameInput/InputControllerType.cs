@@ -1,6 +1,5 @@
 #region INCLUDES
 using UnityEngine;
-using RENNOTIA.Utils;
 using UnityEngine.Analytics;
 #endregion
 

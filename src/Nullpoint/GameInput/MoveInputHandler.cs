@@ -23,7 +23,7 @@ namespace RENNOTIA.Nullpoint.GameInput
                 // Left Click
                 case PointerEventData.InputButton.Left:
                         // First check any-click commands.
-                        if (cursorType != CursorType.None)
+                        if (cursorType != CursorType.Default)
                             GameManager.current.InputController.OnClickInteract(cursorType);
                         else if (Selections.EmptyClickClears())
                             Selections.ClearSelection();
@@ -31,7 +31,7 @@ namespace RENNOTIA.Nullpoint.GameInput
 
                 // Right Click
                 case PointerEventData.InputButton.Right:
-                    if (cursorType != CursorType.None)
+                    if (cursorType != CursorType.Default)
                         GameManager.current.InputController.OnClickInteract(cursorType);
 
                     break;

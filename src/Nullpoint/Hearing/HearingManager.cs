@@ -1,7 +1,6 @@
 using UnityEngine;
 using RENNOTIA.Core;
 using RENNOTIA.Nullpoint.Behavior;
-using RENNOTIA.Nullpoint.BehaviorLibrary;
 using System;
 using RENNOTIA.Nullpoint.Modules;
 

@@ -6,7 +6,6 @@ using RENNOTIA.Nullpoint.Environment;
 using RENNOTIA.Nullpoint.Modules;
 using RENNOTIA.Nullpoint.Data;
 using RENNOTIA.Nullpoint.Items;
-using RENNOTIA.Nullpoint.RTS;
 using RENNOTIA.Nullpoint.UI;
 using UnityEngine;
 

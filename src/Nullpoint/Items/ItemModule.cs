@@ -1,5 +1,4 @@
 #region INCLUDES
-using RENNOTIA.Utils.SaveGame.Serialization;
 using UnityEngine;
 
 using ItemActions = RENNOTIA.Nullpoint.Actions;

@@ -3,8 +3,6 @@ using RENNOTIA.Core;
 using RENNOTIA.Nullpoint;
 using RENNOTIA.Nullpoint.Actions;
 using RENNOTIA.Nullpoint.Behavior;
-using RENNOTIA.Nullpoint.Effects.ObjectEffects;
-using RENNOTIA.Nullpoint.Effects.SoundEffects;
 using RENNOTIA.Nullpoint.Inventory;
 using RENNOTIA.Nullpoint.Modules;
 using UnityEngine;

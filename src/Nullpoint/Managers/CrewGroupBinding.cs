@@ -1,4 +1,3 @@
-using LanleVan.custom;
 using RENNOTIA.Core;
 using RENNOTIA.Nullpoint.SimpleSelect;
 using System;

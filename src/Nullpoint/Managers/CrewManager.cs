@@ -416,7 +416,7 @@ namespace RENNOTIA.Nullpoint.Managers
             do
             {
                 // Every gender other than male draws from the female list.
-                if (gender == GenderType.male)
+                if (gender == GenderType.Male)
                 {
                     index = UnityEngine.Random.Range(0, Portrait_Lib.PortraitList_Male.Count);
                     selectPortrait = Portrait_Lib.PortraitList_Male[index];

@@ -2,7 +2,6 @@ using RENNOTIA.Core;
 using RENNOTIA.GFX;
 using RENNOTIA.GFX.Shaders;
 using RENNOTIA.GFX.Utils;
-using RENNOTIA.Nullpoint.Cameras;
 using RENNOTIA.Nullpoint.Environment;
 using System.Collections.Generic;
 using UnityEngine;

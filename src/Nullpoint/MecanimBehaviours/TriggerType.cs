@@ -1,6 +1,5 @@
 using RENNOTIA.Nullpoint.Behavior;
 using UnityEngine;
-using MecanimBehaviors.Engraved;
 
 namespace RENNOTIA.Nullpoint.MecanimBehaviours
 {

@@ -1,6 +1,5 @@
 #region INCLUDES
 using UnityEngine;
-using RENNOTIA.Utils.SaveGame.Serialization;
 #endregion
 
 #region NAMESPACE

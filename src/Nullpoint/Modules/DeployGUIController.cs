@@ -8,7 +8,6 @@
 
 using RENNOTIA.Nullpoint.Behavior;
 using RENNOTIA.Nullpoint.Core;
-using RENNOTIA.Nullpoint.Ability;
 
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using RENNOTIA.Nullpoint;
-using RENNOTIA.Nullpoint.Attributes;
 using RENNOTIA.Nullpoint.Environment;
 using RENNOTIA.Nullpoint.Managers;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using RENNOTIA.Nullpoint.Environment;
 using RENNOTIA.Nullpoint.UI;
-using RENNOTIA.UI;
-using RENNOTIA.UI.Controls;
 using UnityEngine;
 
 namespace RENNOTIA.Nullpoint.Modules

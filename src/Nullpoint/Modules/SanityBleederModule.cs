@@ -61,7 +61,7 @@ namespace RENNOTIA.Nullpoint.Modules
         /// <param name="penalty">The current penalty we are inflicting this update</param>
         public void DispatchSanityEvent(float penalty)
         {
-            SanityData data = new SanityData(penalty, Entity);
+            SanityData data = new SanityData(penalty, Entity, true);
 
             if (SanityEvent != null)
             {

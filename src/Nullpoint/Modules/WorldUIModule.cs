@@ -51,7 +51,7 @@ namespace RENNOTIA.Nullpoint.Modules
         {
             // Hover is ignored unless the game cursor is active, so a later exit does nothing
             // either.
-            if (CursorManager.current.state != CursorManager.State.GameCursor)
+            if (CursorManager.current.state != CursorManager.State.Primary)
             {
                 return;
             }

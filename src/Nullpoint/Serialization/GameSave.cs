@@ -148,7 +148,7 @@ namespace RENNOTIA.Nullpoint.Serialization
                     CrewSaves[i].EulerRotation = existingCrewTransforms[i].eulerAngles;
                 }
                 CrewSaves[i].Deserialize(manager);
-                CrewManager.current.AddToCrew(CrewSaves[i].DeserializedEntity, isSerializationLoad: true);
+                CrewManager.current.AddToCrew(CrewSaves[i].DeserializedEntity, fromDeserialization: true);
             }
             // Cleared so a later reload on the same level uses the saved positions.
             _crewPositionReset = false;

@@ -1,5 +1,3 @@
-using SE.Core;
-using RENNOTIA.Mad2D;
 using RENNOTIA.Nullpoint.Audio;
 using RENNOTIA.Nullpoint.Environment;
 using RENNOTIA.Nullpoint.Core;

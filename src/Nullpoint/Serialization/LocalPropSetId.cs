@@ -1,4 +1,3 @@
-using RENNOTIA.Mad2D;
 using RENNOTIA.Nullpoint.Data;
 using DunGen;
 using UnityEngine;

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using RENNOTIA.Mad2D;
 using RENNOTIA.Nullpoint.Audio;
 using RENNOTIA.Nullpoint.Core;
 using RENNOTIA.Nullpoint.Entities;
 using RENNOTIA.Nullpoint.Data;
-using RENNOTIA.Nullpoint.ScriptableObjects;
 using UnityEngine;
 namespace RENNOTIA.Nullpoint.Serialization {
 	public class MonsterSave : CompoundEntitySave {

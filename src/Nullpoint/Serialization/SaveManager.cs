@@ -13,7 +13,6 @@ using RENNOTIA.Nullpoint.Entities;
 using RENNOTIA.Nullpoint.Environment;
 using RENNOTIA.Nullpoint.Items;
 using RENNOTIA.Nullpoint.Managers;
-using RENNOTIA.Resources;
 using UnityEngine;
 using UnityEngine.Serialization;
 using Debug = UnityEngine.Debug;
@@ -747,10 +746,11 @@ namespace RENNOTIA.Nullpoint.Serialization
         {
             float threadStartTime = Time.realtimeSinceStartup;
             AsyncSaveToFile caller = SaveToFile;
-            // Runs SaveToFile on a thread-pool thread through delegate BeginInvoke; EndInvoke is
-            // never called, so an exception there is not passed on here.
-            IAsyncResult result = caller.BeginInvoke(_activeGameSaveRef.GameSave, _activeGameSaveRef.SavePath, null,
-                                                     null);
+            // Runs SaveToFile on a thread-pool thread; the task's result is never read, so an
+            // exception there is not passed on here.
+            GameSave save = _activeGameSaveRef.GameSave;
+            string savePath = _activeGameSaveRef.SavePath;
+            IAsyncResult result = System.Threading.Tasks.Task.Run(() => caller(save, savePath));
             if (!result.CompletedSynchronously)
             {
                 bool sentWarning = false;
@@ -814,7 +814,9 @@ namespace RENNOTIA.Nullpoint.Serialization
         {
             float threadStartTime = Time.realtimeSinceStartup;
             AsyncLoadFromFile caller = LoadFromFile;
-            var result = caller.BeginInvoke(_activeGameSaveRef.SavePath, null, null);
+            string savePath = _activeGameSaveRef.SavePath;
+            var task = System.Threading.Tasks.Task.Run(() => caller(savePath));
+            IAsyncResult result = task;
             if (!result.CompletedSynchronously)
             {
                 bool sentWarning = false;
@@ -831,11 +833,11 @@ namespace RENNOTIA.Nullpoint.Serialization
             }
 
             _jobThreadTime = Time.realtimeSinceStartup - threadStartTime;
-            // Cleared before EndInvoke so that a new save or load may start even if reading the
-            // result fails.
+            // Cleared before reading the result so that a new save or load may start even if
+            // reading it fails.
             _threadTrackingCoroutine = null;
 
-            string invokeResult = caller.EndInvoke(result);
+            string invokeResult = task.Result;
             // LoadFromFile returns null on any exception, so null or empty text means the load
             // failed.
             if (string.IsNullOrEmpty(invokeResult))

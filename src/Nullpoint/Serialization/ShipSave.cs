@@ -5,7 +5,6 @@ using System.ComponentModel;
 using RENNOTIA.Nullpoint.Environment;
 using RENNOTIA.Nullpoint.Managers;
 using RENNOTIA.Nullpoint.Modules;
-using RENNOTIA.Utilities;
 using UnityEngine;
 
 namespace RENNOTIA.Nullpoint.Serialization

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
 using RENNOTIA.Core;
 using RENNOTIA.Nullpoint.Entities;
 using UnityEngine;

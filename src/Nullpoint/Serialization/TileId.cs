@@ -1,5 +1,4 @@
 using DunGen;
-using RENNOTIA.Nullpoint.Levels;
 using RENNOTIA.Nullpoint.Managers;
 using RENNOTIA.Nullpoint.Modules;
 using UnityEngine;

@@ -2,7 +2,6 @@ using DunGen;
 using DunGen.Graph;
 using RENNOTIA.Core;
 using RENNOTIA.Nullpoint.Data;
-using RENNOTIA.Nullpoint.Levels;
 using RENNOTIA.Nullpoint.Managers;
 using RENNOTIA.Nullpoint.Scenes;
 using System;
@@ -122,7 +121,7 @@ namespace RENNOTIA.Nullpoint.Serialization
 		public TileId Deserialize(SerializationManager manager, GameObject parent)
 		{
 			GameObject prefab = (GameObject) manager.ObjectByToken(ResourceTypes.TileToken, Token);
-			GameObject gameObject = Instantiate(prefab, Position, Quaternion.Euler(EulerRotation)) as GameObject;
+			GameObject gameObject = UnityEngine.Object.Instantiate(prefab, Position, Quaternion.Euler(EulerRotation)) as GameObject;
 			if(!gameObject)
 			{
 				throw new NullpointSerializationException(manager, "Failed to generate instance for {0} : {1}", ResourceTypes.TileToken, Token);
@@ -244,7 +243,7 @@ namespace RENNOTIA.Nullpoint.Serialization
 						{
 							// DestroyImmediate removes the objects now so trigger volumes and
 							// later lookups do not see them.
-							DestroyImmediate(objectsToRemove[l]);
+							UnityEngine.Object.DestroyImmediate(objectsToRemove[l]);
 						}
 					}
 				}
@@ -267,7 +266,7 @@ namespace RENNOTIA.Nullpoint.Serialization
 				{
 					if(objectsToRemove[l])
 					{
-						DestroyImmediate(objectsToRemove[l]);
+						UnityEngine.Object.DestroyImmediate(objectsToRemove[l]);
 					}
 				}
 			}

@@ -1,9 +1,6 @@
 using RENNOTIA.Core;
 using RENNOTIA.Nullpoint;
-using RENNOTIA.Nullpoint.Attributes;
 using RENNOTIA.Nullpoint.Serialization;
-using RENNOTIA.Nullpoint.Unity;
-using RENNOTIA.Nullpoint.UI.Data;
 using UnityEngine;
 using UnityEngine.UI;
 

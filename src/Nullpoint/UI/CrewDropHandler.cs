@@ -20,7 +20,7 @@ namespace RENNOTIA.Nullpoint.UI
 		{
 			// Drops on a crew member go to that crew member's inventory through the shared slot
 			// logic.
-			InventorySlotGUI.SharedOnDrop(this, eventData, _compoundEntity.inventory);
+			InventorySlotGUI.SharedOnDrop(this, eventData, _compoundEntity.inventory, null, null);
 		}
 
 		#region PRIVATE_MEMBERS

@@ -8,10 +8,8 @@ using RENNOTIA.Nullpoint.Core;
 using RENNOTIA.Nullpoint.Modules;
 using UnityEngine.UI;
 using RENNOTIA.Nullpoint.Combat;
-using RENNOTIA.Nullpoint.NanoKinetic;
 using RENNOTIA.Nullpoint.Managers;
 using RENNOTIA.Nullpoint.Behavior;
-using RENNOTIA.Nullpoint.Ability;
 using RENNOTIA.Nullpoint.SimpleSelect;
 using RENNOTIA.Nullpoint.GameInput;
 

@@ -5,7 +5,6 @@ using RENNOTIA.Nullpoint.Entities;
 using UnityEngine;
 using UnityEngine.UI;
 
-using GUIObjectMap = RENNOTIA.Nullpoint.UI.Utilities.GUIObjectMap;
 #endregion
 
 #region NAMESPACE

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using RENNOTIA.Core;
-using SG.SmoothDowel;
 using UnityEngine;
 
 namespace RENNOTIA.Nullpoint.UI {

@@ -147,9 +147,9 @@ namespace RENNOTIA.Nullpoint.UI
             var seedValue = 0;
             if (!string.IsNullOrEmpty(_newCycleSeed.text))
             {
-                // A text seed is turned into a number through string.GetHashCode. Mono and .NET
-                // may give different values for the same text.
-                seedValue = _newCycleSeed.text.GetHashCode();
+                // A text seed is turned into a number by a fixed hash (string.GetHashCode varies
+                // per process on .NET), so the same text gives the same level in every run.
+                seedValue = System.Linq.Enumerable.Aggregate(_newCycleSeed.text, 0, (hash, c) => unchecked(hash * 31 + c));
             }
 
             // Zero means no seed was given, so a random one is picked. Random.Range with ints

@@ -1,5 +1,4 @@
 using RENNOTIA.Messenger;
-using RENNOTIA.Messenger.Attributes;
 using RENNOTIA.Nullpoint.Core;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -65,7 +65,7 @@ namespace RENNOTIA.Nullpoint.UI
             if ( bundle == null )
             {
                 icons?.Clear();
-                populatedList?.SyncWith( icons );
+                populatedList?.SyncWith( icons, false );
                 return;
             }
 
@@ -91,7 +91,7 @@ namespace RENNOTIA.Nullpoint.UI
             if ( populatedList == null )
                 populatedList = new PopulatedList<IconCountTuple>( iconPrototype, 4, icons, ConfigureIcon );
             else
-                populatedList.SyncWith( icons );
+                populatedList.SyncWith( icons, false );
         }
 
         static void ConfigureIcon( IconCountTuple iconTuple, GameObject element, int index )

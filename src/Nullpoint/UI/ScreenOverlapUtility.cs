@@ -35,6 +35,7 @@ namespace RENNOTIA.Nullpoint.UI
             TopLeft     = 1 << 1,
             TopRight    = 1 << 2,
             BottomRight = 1 << 3,
+            East        = TopRight | BottomRight,
         }
     }
 }

@@ -5,6 +5,7 @@ using RENNOTIA.Nullpoint.Data;
 using RENNOTIA.Nullpoint.Items;
 using RENNOTIA.Nullpoint.Managers;
 using RENNOTIA.Nullpoint.SimpleSelect;
+using Selectable = RENNOTIA.Nullpoint.SimpleSelect.Selectable;
 using System;
 using System.Collections;
 using UnityEngine;

@@ -17,7 +17,7 @@ namespace RENNOTIA.Nullpoint.UI {
 		public void OnDrop(PointerEventData eventData) {
 			// Dropped items go into the portrait's crew member's inventory. This assumes
 			// myCrewEntity is assigned.
-			InventorySlotGUI.SharedOnDrop(this, eventData, _portraitController.myCrewEntity.inventory);
+			InventorySlotGUI.SharedOnDrop(this, eventData, _portraitController.myCrewEntity.inventory, null, null);
 		}
 	}
 

@@ -1,4 +1,3 @@
-using RENNOTIA.Utils;
 using UnityEngine;
 using RENNOTIA.Nullpoint.Entities;
 

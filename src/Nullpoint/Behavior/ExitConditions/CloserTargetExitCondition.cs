@@ -3,6 +3,7 @@ using RENNOTIA.Nullpoint.Data;
 using RENNOTIA.Behavior;
 using RENNOTIA.Behavior.Nodes;
 using RENNOTIA.Nullpoint.Behavior.ContextData;
+using RENNOTIA.Nullpoint.Modules;
 
 namespace RENNOTIA.Nullpoint.Behavior.ExitConditions
 {

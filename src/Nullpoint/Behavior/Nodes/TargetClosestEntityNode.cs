@@ -39,7 +39,7 @@ namespace RENNOTIA.Nullpoint.Behavior.Nodes
             
             // The search starts from the agent's feet position and only considers entities that
             // match aggroMask.
-            DestructableEntity entity = ai.Entity.los_Manager.GetClosest<DestructableEntity>(aggroMask, ai.Entity.agent.GetFeetPosition());
+            DestructableEntity entity = ai.Entity.los_Manager.GetClosest<DestructableEntity>(aggroMask, ai.Entity.agent.GetFeetPosition(), float.MaxValue);
             // This is assigned even when the result is null, so a failed search clears the
             // previous target entity.
             ai.TargetEntity = entity;

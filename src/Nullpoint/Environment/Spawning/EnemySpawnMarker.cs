@@ -1,4 +1,3 @@
-using RENNOTIA.Core.Unity;
 using RENNOTIA.Nullpoint.Combat;
 using RENNOTIA.Nullpoint.Core;
 using UnityEngine;

@@ -8,7 +8,7 @@ namespace RENNOTIA.Nullpoint.Modules.IEO
     /// Splash damage emitter for items that explode into smithereens.
     /// </summary>
     [RequireComponent(typeof(HearableModule))]
-    public class SplashDamageModule : BaseModule<Nullpoint.Behavior.DestructableEntity>
+    public class SplashDamageModule : BaseModule<Nullpoint.DestructableEntity>
     {
         public LayerMask layerMask;
 

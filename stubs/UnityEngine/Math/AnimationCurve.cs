@@ -1,0 +1,38 @@
+// Stand-in for Unity's AnimationCurve and Keyframe: a curve of keys, evaluated linearly between them.
+namespace UnityEngine
+{
+	public struct Keyframe
+	{
+		public float time;
+		public float value;
+
+		public Keyframe(float time, float value) { this.time = time; this.value = value; }
+	}
+
+	public class AnimationCurve
+	{
+		/// <summary>The keys in time order.</summary>
+		public Keyframe[] keys = new Keyframe[0];
+
+		public AnimationCurve() { }
+
+		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+
+		/// <summary>Value at time: the first or last key's value outside the keys, linear between them, 0 with no keys.</summary>
+		public float Evaluate(float time)
+		{
+			if (keys == null || keys.Length == 0) return 0f;
+			if (time <= keys[0].time) return keys[0].value;
+			for (int i = 1; i < keys.Length; i++)
+			{
+				if (time <= keys[i].time)
+				{
+					Keyframe a = keys[i - 1], b = keys[i];
+					float span = b.time - a.time;
+					return span <= 0f ? b.value : a.value + (b.value - a.value) * ((time - a.time) / span);
+				}
+			}
+			return keys[keys.Length - 1].value;
+		}
+	}
+}

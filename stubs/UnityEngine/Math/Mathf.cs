@@ -1,0 +1,41 @@
+// Stand-in for Unity's Mathf: float math helpers.
+using System;
+
+namespace UnityEngine
+{
+	public struct Mathf
+	{
+		public const float PI = MathF.PI;
+		public const float Epsilon = float.Epsilon;
+		public const float Infinity = float.PositiveInfinity;
+		public const float Deg2Rad = PI / 180f;
+		public const float Rad2Deg = 180f / PI;
+
+		public static float Abs(float f) => Math.Abs(f);
+		public static int Abs(int value) => Math.Abs(value);
+		public static float Sin(float f) => MathF.Sin(f);
+		public static float Cos(float f) => MathF.Cos(f);
+		public static float Sqrt(float f) => MathF.Sqrt(f);
+		public static float Pow(float f, float p) => MathF.Pow(f, p);
+		public static float Min(float a, float b) => a < b ? a : b;
+		public static int Min(int a, int b) => a < b ? a : b;
+		public static float Max(float a, float b) => a > b ? a : b;
+		public static int Max(int a, int b) => a > b ? a : b;
+		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
+		public static int FloorToInt(float f) => (int)Math.Floor(f);
+		public static int RoundToInt(float f) => (int)Math.Round(f);
+
+		public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
+		public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
+		public static float Clamp01(float value) => value < 0f ? 0f : value > 1f ? 1f : value;
+
+		/// <summary>Interpolates between a and b by t clamped to [0, 1].</summary>
+		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+
+		/// <summary>True when the two values differ by less than a tiny relative tolerance.</summary>
+		public static bool Approximately(float a, float b)
+		{
+			return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
+		}
+	}
+}

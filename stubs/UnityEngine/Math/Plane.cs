@@ -1,0 +1,37 @@
+// Stand-in for Unity's Plane: a normal and a distance from the origin.
+using System;
+
+namespace UnityEngine
+{
+	public struct Plane
+	{
+		private Vector3 m_Normal;
+		private float m_Distance;
+
+		/// <summary>Plane with the given normal through inPoint.</summary>
+		public Plane(Vector3 inNormal, Vector3 inPoint)
+		{
+			m_Normal = inNormal.normalized;
+			m_Distance = -Vector3.Dot(m_Normal, inPoint);
+		}
+
+		public Vector3 normal { get => m_Normal; set => m_Normal = value; }
+		public float distance { get => m_Distance; set => m_Distance = value; }
+
+		public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(m_Normal, point) + m_Distance;
+
+		/// <summary>Distance along the ray to the plane; false when parallel or behind (enter is then negative or 0).</summary>
+		public bool Raycast(Ray ray, out float enter)
+		{
+			float vdot = Vector3.Dot(ray.direction, m_Normal);
+			float ndot = -Vector3.Dot(ray.origin, m_Normal) - m_Distance;
+			if (MathF.Abs(vdot) < 1E-06f)
+			{
+				enter = 0f;
+				return false;
+			}
+			enter = ndot / vdot;
+			return enter > 0f;
+		}
+	}
+}
