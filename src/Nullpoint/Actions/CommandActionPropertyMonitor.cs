@@ -1,9 +1,10 @@
 using System;
+using System.Collections.Generic;
 
 namespace RENNOTIA.Nullpoint.Actions
 {
     /// <summary>
-    /// A value that command actions read and others watch: Updated is raised on every set.
+    /// A value that command actions read and others watch: Updated is raised when a set changes it.
     /// </summary>
     public class CommandActionPropertyMonitor<T>
     {
@@ -16,6 +17,7 @@ namespace RENNOTIA.Nullpoint.Actions
             get { return value; }
             set
             {
+                if (EqualityComparer<T>.Default.Equals(this.value, value)) return;
                 this.value = value;
                 if (Updated != null)
                 {

@@ -21,6 +21,15 @@ namespace RENNOTIA.Nullpoint.Inventory
 			complexItem = item;
 		}
 
+		/// <summary>
+		/// Constructor used for json deserialization.
+		/// </summary>
+		[Newtonsoft.Json.JsonConstructor]
+		public ComplexItemState(string token) : base(token)
+		{
+			complexItem = Item as ComplexItem;
+		}
+
 		public int InternalState					{ get { return internalState; } }
 		public ComplexItemHandleModule Handle		{ get; private set; }
 

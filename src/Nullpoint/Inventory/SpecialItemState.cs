@@ -18,6 +18,15 @@ namespace RENNOTIA.Nullpoint.Inventory
 			specialItem = item;
 		}
 
+		/// <summary>
+		/// Constructor used for json deserialization.
+		/// </summary>
+		[Newtonsoft.Json.JsonConstructor]
+		public SpecialItemState(string token) : base(token)
+		{
+			specialItem = Item as SpecialItem;
+		}
+
 		public SpecialItem SpecialItem { get { return specialItem; } }
 
 		public virtual void IncrementInternalState() { }

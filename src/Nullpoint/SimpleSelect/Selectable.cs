@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace RENNOTIA.Nullpoint.SimpleSelect
 {
@@ -7,7 +8,7 @@ namespace RENNOTIA.Nullpoint.SimpleSelect
     /// Makes an entity pickable by the player: by click, portrait or drag rectangle. The selection
     /// itself is kept by <see cref="Selections"/>; this component only reports its part of it.
     /// </summary>
-    public class Selectable : MonoBehaviour
+    public class Selectable : MonoBehaviour, IPointerClickHandler
     {
         [SerializeField] bool _selectable = true;
 
@@ -59,6 +60,27 @@ namespace RENNOTIA.Nullpoint.SimpleSelect
             if (!selectable)
             {
                 Selections.Drop(this);
+            }
+        }
+
+        /// <summary>
+        /// A left click picks this one alone; with a multi-select key held it joins the selection,
+        /// or leaves it if it was already in.
+        /// </summary>
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left)
+            {
+                return;
+            }
+
+            if (Selections.IsMultiPressed() && IsSelected())
+            {
+                Selections.RemoveSelection(this);
+            }
+            else
+            {
+                Selections.AddSelection(this, !Selections.IsMultiPressed());
             }
         }
 

@@ -30,7 +30,7 @@ namespace UnityEngine
 	/// <summary>Nothing is played; a clip is only an asset with a name.</summary>
 	public class AnimationClip : Object { }
 
-	/// <summary>The argument of an animation event method (events are never fired, as nothing is played).</summary>
+	/// <summary>The argument of an animation event method, sent by the Animator as a state's time passes the event.</summary>
 	public class AnimationEvent
 	{
 		public float floatParameter { get; set; }

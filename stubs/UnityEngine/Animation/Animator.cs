@@ -88,6 +88,7 @@ namespace UnityEngine
 			public Node parent;
 			public RuntimeAnimatorController.State state;
 			public RuntimeAnimatorController.StateMachine machine;
+			public AnimationClip clip;
 			public readonly List<Node> children = new List<Node>();
 			public StateMachineBehaviour[] behaviours;
 		}
@@ -135,8 +136,13 @@ namespace UnityEngine
 			return layerIndex >= 0 && layerIndex < layers.Length ? StateInfo(layers[layerIndex]) : default(AnimatorStateInfo);
 		}
 
-		/// <summary>States play no clips here, so the list is empty.</summary>
-		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) { return new AnimatorClipInfo[0]; }
+		/// <summary>The current state's clip at full weight; empty when the state names no clip.</summary>
+		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
+		{
+			LayerRuntime[] layers = Layers;
+			if (layerIndex < 0 || layerIndex >= layers.Length || layers[layerIndex].current == null || layers[layerIndex].current.clip == null) return new AnimatorClipInfo[0];
+			return new[] { new AnimatorClipInfo { clip = layers[layerIndex].current.clip, weight = 1f } };
+		}
 
 		/// <summary>
 		/// Goes to the state at the layer's next step. The name is a state name, a path in the layer ("Sub.State") or a
@@ -231,6 +237,7 @@ namespace UnityEngine
 			{
 				string statePath = Join(path, state.name);
 				var child = new Node { name = state.name, path = statePath, parent = node, state = state, behaviours = CreateBehaviours(state.behaviours) };
+				if (!string.IsNullOrEmpty(state.clip)) child.clip = new AnimationClip { name = state.clip };
 				child.fullPathHash = StringToHash(layer.name + "." + statePath);
 				node.children.Add(child);
 				layer.byPath[statePath] = child;
@@ -300,8 +307,10 @@ namespace UnityEngine
 					return;
 				}
 			}
+			float before = StateInfo(layer).normalizedTime;
 			layer.time += Time.deltaTime;
 			AnimatorStateInfo info = StateInfo(layer);
+			FireEvents(layer.current, before, info);
 			foreach (StateMachineBehaviour behaviour in BehavioursOf(layer.current)) behaviour.OnStateUpdate(this, info, index);
 		}
 
@@ -372,6 +381,22 @@ namespace UnityEngine
 			}
 			AnimatorStateInfo info = StateInfo(layer);
 			foreach (StateMachineBehaviour behaviour in BehavioursOf(target)) behaviour.OnStateEnter(this, info, index);
+		}
+
+		/// <summary>Calls the state's animation events whose time (on any loop) lies in (from, info.normalizedTime].</summary>
+		private void FireEvents(Node node, float from, AnimatorStateInfo info)
+		{
+			foreach (RuntimeAnimatorController.AnimationEventData e in node.state.events ?? new RuntimeAnimatorController.AnimationEventData[0])
+			{
+				if ((float)System.Math.Floor(info.normalizedTime - e.time) <= (float)System.Math.Floor(from - e.time)) continue;
+				gameObject.SendMessage(e.functionName, new AnimationEvent
+				{
+					floatParameter = e.floatParameter,
+					stringParameter = e.stringParameter,
+					animatorStateInfo = info,
+					animatorClipInfo = new AnimatorClipInfo { clip = node.clip, weight = 1f },
+				});
+			}
 		}
 
 		/// <summary>Whether the node is the machine or lies inside it.</summary>

@@ -42,6 +42,20 @@ namespace UnityEngine
 			public float length = 1f;
 			public StateMachineBehaviour[] behaviours = new StateMachineBehaviour[0];
 			public Transition[] transitions = new Transition[0];
+			/// <summary>Name of the clip the state plays (nothing is played; null: no clip).</summary>
+			public string clip;
+			/// <summary>The clip's animation events, called on every loop of the state.</summary>
+			public AnimationEventData[] events = new AnimationEventData[0];
+		}
+
+		/// <summary>An animation event: the method called by name on the Animator's object at a normalized time of the clip.</summary>
+		[Serializable]
+		public class AnimationEventData
+		{
+			public float time;
+			public string functionName;
+			public float floatParameter;
+			public string stringParameter;
 		}
 
 		[Serializable]

@@ -89,7 +89,8 @@ namespace UnityEngine
 			c.m_Stack.Push(routine);
 			s_All.Add(c);
 			Resume(c);
-			return c;
+			// Like Unity, a coroutine that ends before its first yield gives null.
+			return c.m_Done ? null : c;
 		}
 
 		/// <summary>Advances until the next yield; a nested enumerator runs at once and its parent goes on when it ends.</summary>

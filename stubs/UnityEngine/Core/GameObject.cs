@@ -120,6 +120,8 @@ namespace UnityEngine
 				}
 			}
 			Component c = Component.Create(this, componentType);
+			// A script's null serialized fields (events, lists, [Serializable] classes) read back as new ones, as in Unity.
+			if (c is MonoBehaviour) Serialized.FillNulls(c, 0);
 			m_Components.Add(c);
 			if (!m_IsAsset) PlayerLoop.RefreshComponent(c);
 			return c;

@@ -106,11 +106,12 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>The asset itself if it is of the type, else the component of the type on a prefab's root.</summary>
+		/// <summary>The asset itself if it is of the type, else the component of the type on a prefab's root, else on its children.</summary>
 		private static Object Pick(Object asset, Type type)
 		{
 			if (type.IsInstanceOfType(asset)) return asset;
-			if (asset is GameObject go && (typeof(Component).IsAssignableFrom(type) || type.IsInterface)) return go.GetComponent(type);
+			if (asset is GameObject go && (typeof(Component).IsAssignableFrom(type) || type.IsInterface))
+				return go.GetComponent(type) ?? Array.Find(go.GetComponentsInChildren<Component>(true), type.IsInstanceOfType);
 			return null;
 		}
 

@@ -1,19 +1,64 @@
-// Stand-in for Unity's UnityEngine.Events: UnityAction delegates and UnityEvent with runtime listeners (no persistent calls).
+// Stand-in for Unity's UnityEngine.Events: UnityAction delegates and UnityEvent with runtime listeners and the persistent calls an asset sets.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 
+	/// <summary>A call set in the inspector: a public method of the target, with no argument or the event's one.</summary>
+	[Serializable]
+	public class PersistentCall
+	{
+		[SerializeField] private Object m_Target;
+		[SerializeField] private string m_MethodName;
+		/// <summary>Bool: the method takes m_Arguments' bool set in the inspector instead of the event's argument.</summary>
+		[SerializeField] private PersistentListenerMode m_Mode;
+		[SerializeField] private ArgumentCache m_Arguments = new ArgumentCache();
+
+		internal void Invoke(object[] args)
+		{
+			if (!m_Target) return;
+			if (m_Mode == PersistentListenerMode.Bool) args = new object[] { m_Arguments.m_BoolArgument };
+			foreach (MethodInfo method in m_Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
+			{
+				if (method.Name != m_MethodName) continue;
+				int count = method.GetParameters().Length;
+				if (count == 0 || count == args.Length)
+				{
+					method.Invoke(m_Target, count == 0 ? null : args);
+					return;
+				}
+			}
+			throw new MissingMethodException(m_Target.GetType().Name, m_MethodName);
+		}
+	}
+
+	public enum PersistentListenerMode { EventDefined, Void, Object, Int, Float, String, Bool }
+
+	/// <summary>A persistent call's argument set in the inspector.</summary>
+	[Serializable]
+	public class ArgumentCache
+	{
+		[SerializeField] internal bool m_BoolArgument;
+	}
+
 	/// <summary>
-	/// Holds the listeners added at run time. They are not serialized, so a copied event starts empty.
+	/// Holds the persistent calls (serialized, so a copy calls its own copies of the targets) and the listeners added at
+	/// run time (not serialized, so a copied event starts without them). Invoke runs the persistent calls first.
 	/// </summary>
 	[Serializable]
 	public abstract class UnityEventBase
 	{
+		[SerializeField] private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 		[NonSerialized] private List<Delegate> _calls;
+
+		protected void InvokePersistent(params object[] args)
+		{
+			foreach (PersistentCall call in m_PersistentCalls.ToArray()) call.Invoke(args);
+		}
 
 		private List<Delegate> Calls { get { return _calls ?? (_calls = new List<Delegate>()); } }
 
@@ -37,6 +82,7 @@ namespace UnityEngine.Events
 
 		public void Invoke()
 		{
+			InvokePersistent();
 			foreach (Delegate call in GetCalls()) ((UnityAction)call)();
 		}
 	}
@@ -49,6 +95,7 @@ namespace UnityEngine.Events
 
 		public void Invoke(T0 arg0)
 		{
+			InvokePersistent(arg0);
 			foreach (Delegate call in GetCalls()) ((UnityAction<T0>)call)(arg0);
 		}
 	}

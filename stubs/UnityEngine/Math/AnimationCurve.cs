@@ -9,6 +9,7 @@ namespace UnityEngine
 		public Keyframe(float time, float value) { this.time = time; this.value = value; }
 	}
 
+	[System.Serializable]
 	public class AnimationCurve
 	{
 		/// <summary>The keys in time order.</summary>

@@ -45,6 +45,8 @@ namespace UnityEngine
 
 		private static readonly HashSet<(Collider, Collider)> Ignored = new HashSet<(Collider, Collider)>();
 		private static HashSet<(Collider, Collider)> _touching = new HashSet<(Collider, Collider)>();
+		/// <summary>The layer collision matrix: pairs of layers that pass through each other.</summary>
+		private static readonly HashSet<(int, int)> IgnoredLayers = new HashSet<(int, int)>();
 
 		[ModuleInitializer]
 		internal static void Init()
@@ -55,6 +57,7 @@ namespace UnityEngine
 				Colliders.Clear();
 				Bodies.Clear();
 				Ignored.Clear();
+				IgnoredLayers.Clear();
 				_touching.Clear();
 				queriesHitTriggers = true;
 			};
@@ -111,6 +114,19 @@ namespace UnityEngine
 		{
 			if (ignore) Ignored.Add(Key(collider1, collider2));
 			else Ignored.Remove(Key(collider1, collider2));
+		}
+
+		/// <summary>Makes every collider on one layer pass through every collider on the other (the project's collision matrix).</summary>
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+		{
+			var key = layer1 <= layer2 ? (layer1, layer2) : (layer2, layer1);
+			if (ignore) IgnoredLayers.Add(key);
+			else IgnoredLayers.Remove(key);
+		}
+
+		public static bool GetIgnoreLayerCollision(int layer1, int layer2)
+		{
+			return IgnoredLayers.Contains(layer1 <= layer2 ? (layer1, layer2) : (layer2, layer1));
 		}
 
 		/// <summary>Hits sorted by distance. A ray starting inside a box does not hit that box, as in Unity.</summary>
@@ -189,6 +205,7 @@ namespace UnityEngine
 					Collider a = live[i], b = live[j];
 					if (!a.isTrigger && !b.isTrigger) continue;
 					if (a.gameObject == b.gameObject || !bounds[i].Intersects(bounds[j])) continue;
+					if (GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) continue;
 					Rigidbody body = a.attachedRigidbody;
 					if (body != null && body == b.attachedRigidbody) continue;
 					var key = Key(a, b);

@@ -129,9 +129,40 @@ namespace UnityEngine.UI
 	/// </summary>
 	public class InputField : Selectable, IUpdateSelectedHandler
 	{
-		[SerializeField] private string m_Text = string.Empty;
+		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
 
-		public string text { get { return m_Text; } set { m_Text = value ?? string.Empty; } }
+		[SerializeField] private string m_Text = string.Empty;
+		[SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+		[NonSerialized] private bool m_AllSelected;
+
+		public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+
+		/// <summary>A different text invokes onValueChanged.</summary>
+		public string text
+		{
+			get { return m_Text; }
+			set
+			{
+				value = value ?? string.Empty;
+				if (m_Text == value) return;
+				m_Text = value;
+				m_OnValueChanged.Invoke(value);
+			}
+		}
+
+		/// <summary>Selecting the field selects all its text, so typing then replaces it.</summary>
+		public override void OnSelect(BaseEventData eventData)
+		{
+			base.OnSelect(eventData);
+			m_AllSelected = true;
+		}
+
+		/// <summary>Host API: text typed into the field.</summary>
+		public void Type(string typed)
+		{
+			text = m_AllSelected ? typed : m_Text + typed;
+			m_AllSelected = false;
+		}
 
 		public virtual void OnUpdateSelected(BaseEventData eventData) { }
 	}

@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Nullpoint.Start;
+using Nullpoint.Start.Scenes;
+using RENNOTIA.Nullpoint;
+using RENNOTIA.Nullpoint.Core;
+using RENNOTIA.Nullpoint.Environment.Spawning;
+using RENNOTIA.Nullpoint.Managers;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Nullpoint.Tests
+{
+    [Collection("Global state")]
+    public class LevelTests : IDisposable
+    {
+        readonly string _dataPath = Path.Combine(Path.GetTempPath(), "nullpoint-level-" + Guid.NewGuid().ToString("N"));
+        readonly List<string> _errors = new List<string>();
+
+        public LevelTests()
+        {
+            PlayerLoop.Reset();
+            Directory.CreateDirectory(_dataPath);
+            Application.persistentDataPath = _dataPath;
+            Application.logMessageReceived += OnLog;
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= OnLog;
+            PlayerLoop.Reset();
+            Application.persistentDataPath = null;
+            Directory.Delete(_dataPath, true);
+        }
+
+        void OnLog(string condition, string stackTrace, LogType type)
+        {
+            if (type == LogType.Exception || type == LogType.Error) _errors.Add(condition);
+        }
+
+        [Fact]
+        public void ANewGameGeneratesTheLevelFromItsSeedAndTheStartingCrewJoins()
+        {
+            Program.RegisterScenes();
+            SceneManager.LoadScene(BootScene.Name);
+            Program.Frames(10);
+            NullpointApp.App.Save.StartNewGame("Ada", 42);
+            Program.Frames(60);
+
+            // The level scene was built and DunGen laid the flow's tiles, start tile first at the dungeon root.
+            Assert.True(NullpointApp.App.GameStateMachine.IsInState(GameState.Substrate));
+            Assert.True(GameManager.current.IsDungen && GameManager.current.Generator.IsLoaded);
+            DunGen.Tile[] tiles = UnityEngine.Object.FindObjectsOfType<DunGen.Tile>();
+            Assert.True(tiles.Length >= 4);
+            Assert.Equal("Shell01_Start(Clone)", tiles[0].name);
+            Assert.True(GameManager.current.IsInputReady);
+
+            // A* covers the floors: the crew's spawn marker stands on a walkable node.
+            Vector3 marker = UnityEngine.Object.FindObjectOfType<InitialCrewSpawnMarker>().transform.position;
+            Assert.True(AstarPath.active.GetNearest(marker).node.Walkable);
+
+            // The starting crew member spawned on the marker cowering; the level's completion ends its cower, and once
+            // its animator has it stand up it joins the crew.
+            CompoundEntity member = CrewManager.current.initialCrewMember;
+            Assert.Equal(marker, member.transform.position);
+            Assert.Equal(0, CrewManager.current.CrewSize);
+            Program.Frames(150);
+            Assert.True(member.acquisition.IsAcquired);
+            Assert.Equal(1, CrewManager.current.CrewSize);
+            Assert.Equal("Crew Member " + member.stats.Name, member.name);
+            Assert.Empty(_errors);
+        }
+    }
+}
