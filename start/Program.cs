@@ -1,5 +1,6 @@
-// The start: does Unity's part as the host. It registers the scene builders, loads the first scene (Bootstrap) and runs
-// frames by a script, one event a line ('#' starts a comment); every event but "run" is followed by one frame:
+// The start: does Unity's part as the host. It registers the scene builders, loads the first scene (Bootstrap; or the one
+// "--scene <name>" names, e.g. the tester scene "Tester") and runs frames by a script, one event a line ('#' starts a
+// comment); every event but "run" is followed by one frame:
 //   run <N>                            run N frames (1/60 s each)
 //   key down|up <KeyCode>              press or release a key (Unity's KeyCode names: Escape, Space, A, Alpha1, ...)
 //   mouse down|up <button> <x> <y>     press or release a mouse button at a screen point (pixels from the bottom left)
@@ -78,6 +79,7 @@ namespace Nullpoint.Start
 			SceneManager.RegisterSceneBuilder(TesterScene.WithoutStateName, TesterScene.BuildWithoutState);
 			SceneManager.RegisterSceneBuilder(SaveGameLevelScene.Name, SaveGameLevelScene.Build);
 			SceneManager.RegisterSceneBuilder(ShipScene.Name, ShipScene.Build);
+			SceneManager.RegisterSceneBuilder(ShipScene.SaveGameName, ShipScene.BuildSaveGame);
 		}
 
 		public static void Frames(int count)

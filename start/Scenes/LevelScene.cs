@@ -142,10 +142,10 @@ namespace Nullpoint.Start.Scenes
 		/// <summary>The DunGen generator with the flows it knows.</summary>
 		internal static LevelGenerator AddDungenGenerator(GameObject generatorObject)
 		{
-			return Add<DungenLevelGenerator>(generatorObject,
-				"Generator", generatorObject.AddComponent<RuntimeDungeon>(),
-				"_flowTokens", FlowTokens,
-				"_flows", Array.ConvertAll(FlowTokens, token => Resources.Load<DungeonFlow>("Dungeon/Flows/" + token)));
+			DungeonFlow[] flows = Array.ConvertAll(FlowTokens, token => Resources.Load<DungeonFlow>("Dungeon/Flows/" + token));
+			RuntimeDungeon dungeon = generatorObject.AddComponent<RuntimeDungeon>();
+			dungeon.Generator.DungeonFlow = flows[0]; // the default flow, for a level without settings
+			return Add<DungenLevelGenerator>(generatorObject, "Generator", dungeon, "_flowTokens", FlowTokens, "_flows", flows);
 		}
 
 		private static MapMode MapModeAsset(string name)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's animation data types: AnimatorStateInfo, AnimatorClipInfo, AnimationClip, AnimationEvent, StateMachineBehaviour.
+// Stand-in for Unity's animation data types: AnimatorStateInfo, AnimatorUpdateMode, AnimatorClipInfo, AnimationClip, AnimationEvent, StateMachineBehaviour.
 namespace UnityEngine
 {
 	/// <summary>
@@ -20,6 +20,8 @@ namespace UnityEngine
 			return fullPathHash != 0 && (hash == fullPathHash || hash == shortNameHash || hash == m_PathHash);
 		}
 	}
+
+	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
 
 	public struct AnimatorClipInfo
 	{

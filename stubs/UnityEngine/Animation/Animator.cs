@@ -15,6 +15,7 @@ namespace UnityEngine
 	{
 		[SerializeField] private RuntimeAnimatorController m_Controller;
 		[SerializeField] private bool m_ApplyRootMotion;
+		[SerializeField] private AnimatorUpdateMode m_UpdateMode;
 
 		[NonSerialized] private Dictionary<int, double> m_Params;
 		[NonSerialized] private HashSet<int> m_Triggers;
@@ -66,6 +67,8 @@ namespace UnityEngine
 		#endregion
 
 		public bool applyRootMotion { get { return m_ApplyRootMotion; } set { m_ApplyRootMotion = value; } }
+		/// <summary>UnscaledTime: states advance while Time.timeScale is 0 (e.g. a pause menu's animations).</summary>
+		public AnimatorUpdateMode updateMode { get { return m_UpdateMode; } set { m_UpdateMode = value; } }
 
 		public RuntimeAnimatorController runtimeAnimatorController
 		{
@@ -308,7 +311,7 @@ namespace UnityEngine
 				}
 			}
 			float before = StateInfo(layer).normalizedTime;
-			layer.time += Time.deltaTime;
+			layer.time += m_UpdateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime;
 			AnimatorStateInfo info = StateInfo(layer);
 			FireEvents(layer.current, before, info);
 			foreach (StateMachineBehaviour behaviour in BehavioursOf(layer.current)) behaviour.OnStateUpdate(this, info, index);

@@ -1,0 +1,53 @@
+using RENNOTIA.Nullpoint.Inventory;
+using RENNOTIA.Nullpoint.Items;
+using RENNOTIA.Nullpoint.Managers;
+using RENNOTIA.Nullpoint.Serialization;
+using Nullpoint.Start;
+using UnityEngine;
+using Xunit;
+
+namespace Nullpoint.Tests
+{
+    [Collection("Global state")]
+    public class AttackJobTests
+    {
+        [Fact]
+        public void AClickOnTheShamblerShootsItDeadAndEReloadsFromCarriedAmmo()
+        {
+            using (var level = new JobLevel())
+            {
+                int monsters = LevelDirector.Instance.All<MonsterId>().Count;
+                // The Shambler under the cursor: an attack order; the member closes in and fires.
+                Program.Event("click world 2 0.9 12");
+                level.RunUntil(() => level.Monster.healthMod.IsDead(), 1800);
+
+                Assert.Empty(level.Errors);
+                // Three pistol bullets of 10 took its 30 health; the death action made it a dead entity, no longer tracked.
+                Assert.True(level.Monster.healthMod.IsDead());
+                Assert.Equal(Layer.DeadEntity, level.Monster.gameObject.layer);
+                Assert.Equal(monsters - 1, LevelDirector.Instance.All<MonsterId>().Count);
+                Assert.Equal(7, level.Crew.weaponMod.Weapon.Ammo);
+
+                // E with no ammo carried: the reload is refused, the clip unchanged.
+                Program.Event("key down E");
+                Program.Event("key up E");
+                Program.Frames(120);
+                Assert.Equal(7, level.Crew.weaponMod.Weapon.Ammo);
+
+                // With a box of rounds, E reloads the clip from it.
+                Item ammo = Resources.Load<Item>("Items/PistolAmmo");
+                bool full;
+                level.Crew.inventory.AddItem(ammo.GenerateDefaultItemState(), null, false, out full);
+                Program.Event("key down E");
+                Program.Event("key up E");
+                Program.Frames(120);
+                Assert.Equal(10, level.Crew.weaponMod.Weapon.Ammo);
+
+                // Its death clock (DespawnAfterDeath) then takes the body away.
+                Program.Frames(300);
+                Assert.True(level.Monster == null);
+                Assert.Empty(level.Errors);
+            }
+        }
+    }
+}

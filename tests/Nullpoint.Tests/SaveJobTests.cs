@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Nullpoint.Start;
+using RENNOTIA.Nullpoint;
+using RENNOTIA.Nullpoint.Core;
+using RENNOTIA.Nullpoint.Entities;
+using RENNOTIA.Nullpoint.Items;
+using RENNOTIA.Nullpoint.Managers;
+using RENNOTIA.Nullpoint.Modules;
+using RENNOTIA.Nullpoint.Serialization;
+using UnityEngine;
+using Xunit;
+
+namespace Nullpoint.Tests
+{
+    /// <summary>
+    /// Saving while playing (crew joining, the autosave timer, quitting) and continuing: the level is rebuilt from
+    /// the save by its SaveGame scene, with the crew, their stats and inventories.
+    /// </summary>
+    [Collection("Global state")]
+    public class SaveJobTests : IDisposable
+    {
+        readonly string _dataPath = Path.Combine(Path.GetTempPath(), "nullpoint-savejob-" + Guid.NewGuid().ToString("N"));
+        readonly List<string> _errors = new List<string>();
+
+        public SaveJobTests()
+        {
+            PlayerLoop.Reset();
+            Directory.CreateDirectory(_dataPath);
+            Application.persistentDataPath = _dataPath;
+            Application.logMessageReceived += OnLog;
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= OnLog;
+            PlayerLoop.Reset();
+            Application.persistentDataPath = null;
+            Directory.Delete(_dataPath, true);
+        }
+
+        void OnLog(string condition, string stackTrace, LogType type)
+        {
+            if (type == LogType.Exception || type == LogType.Error) _errors.Add(condition);
+        }
+
+        string SaveFile { get { return Path.Combine(_dataPath, "nullpt00.nps"); } }
+
+        /// <summary>The save file once it can be read whole (autosaves write it on a worker thread).</summary>
+        JObject ReadSave()
+        {
+            for (int i = 0; ; i++)
+            {
+                try
+                {
+                    return JObject.Parse(File.ReadAllText(SaveFile));
+                }
+                catch (Exception) when (i < 200)
+                {
+                    System.Threading.Thread.Sleep(5);
+                }
+            }
+        }
+
+        /// <summary>Each tile's token and position, in the level director's order.</summary>
+        static string[] Tiles()
+        {
+            return LevelDirector.Instance.All<TileId>().Select(t => t.Token + t.transform.position).ToArray();
+        }
+
+        [Fact]
+        public void CrewJoiningTheTimerAndQuittingSaveAndContinuingRestoresTheLevelAndTheCrew()
+        {
+            MainMenuJobTests.Boot();
+            NullpointApp.App.Save.StartNewGame("Ada", 7);
+
+            // The level is up but its crew member has not joined yet: autosave skips an empty crew.
+            Program.Frames(60);
+            Assert.True(GameManager.current.Generator.IsLoaded);
+            Assert.False(File.Exists(SaveFile));
+
+            // Joining the crew saves.
+            Program.Frames(180);
+            Assert.Equal(1, CrewManager.current.CrewSize);
+            JObject joined = ReadSave();
+            Assert.Single(joined["CrewSaves"]);
+            Assert.Equal("SaveGame", ((GeneratorType)(int)joined["LevelSaves"][0]["Settings"]["generatorType"]).ToString());
+
+            // Its naming dialog pauses the game; Return confirms the drawn name. Then the timer's save (every 10 s of
+            // game time) takes the wounded member's health and the item it was given.
+            Program.Event("key down Return");
+            Program.Event("key up Return");
+            CompoundEntity member = CrewManager.current.ActiveCrew.First(c => c);
+            member.GetModule<HealthModule>().RemoveHealth(3);
+            bool taken;
+            Assert.True(member.inventory.AddItem(Resources.Load<Item>("Items/MedKit").GenerateDefaultItemState(), null, false, out taken));
+            Program.Frames(600);
+            JObject timed = ReadSave();
+            Assert.True((DateTime)timed["LastSaved"] > (DateTime)joined["LastSaved"]);
+            Assert.Contains("\"MedKit\"", timed["CrewSaves"][0].ToString());
+            Program.Frames(2);
+
+            string name = member.stats.Name;
+            float health = member.GetModule<HealthModule>().CurrentHealth();
+            Vector3 position = member.transform.position;
+            string[] tiles = Tiles();
+            member.transform.position += Vector3.right;
+            Program.Event("quit");
+            Assert.Equal(position.x + 1, (float)ReadSave()["CrewSaves"][0]["Position"][0], 3);
+
+            // Continuing from a fresh start rebuilds the same tiles, and the crew member as it was at the quit.
+            PlayerLoop.Reset();
+            MainMenuJobTests.Boot();
+            Program.Event("click MainMenu/Canvas/Default/Continue");
+            Program.Frames(200);
+            Assert.True(NullpointApp.App.GameStateMachine.IsInState(GameState.Substrate));
+            Assert.True(GameManager.current.IsFromDisk && GameManager.current.Generator.IsLoaded);
+            Assert.Equal(tiles, Tiles());
+            CompoundEntity restored = CrewManager.current.ActiveCrew.Single(c => c);
+            Assert.Equal(name, restored.stats.Name);
+            Assert.Equal(health, restored.GetModule<HealthModule>().CurrentHealth());
+            Assert.Equal(position + Vector3.right, restored.transform.position);
+            Assert.True(restored.inventory.Contains(Resources.Load<Item>("Items/MedKit")));
+            Assert.Empty(_errors);
+        }
+    }
+}

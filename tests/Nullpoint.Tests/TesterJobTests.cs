@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Nullpoint.Start;
+using Nullpoint.Start.Scenes;
+using RENNOTIA.Core;
+using RENNOTIA.Nullpoint;
+using RENNOTIA.Nullpoint.Core;
+using RENNOTIA.Nullpoint.Managers;
+using RENNOTIA.Nullpoint.Serialization;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Nullpoint.Tests
+{
+    /// <summary>
+    /// The tester bootstrap in the start's tester scene: a starting-state override starts that state's tester entry with
+    /// the tester save; without one the bootstrap refuses and the flow starts as usual.
+    /// </summary>
+    [Collection("Global state")]
+    public class TesterJobTests : IDisposable
+    {
+        readonly string _dataPath = Path.Combine(Path.GetTempPath(), "nullpoint-tester-" + Guid.NewGuid().ToString("N"));
+        readonly List<string> _errors = new List<string>();
+
+        public TesterJobTests()
+        {
+            PlayerLoop.Reset();
+            // Set when an earlier test quit the game; a static the engine's reset does not clear.
+            LevelDirector.ShuttingDown = false;
+            Directory.CreateDirectory(_dataPath);
+            Application.persistentDataPath = _dataPath;
+            Application.logMessageReceived += OnLog;
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= OnLog;
+            // The refused tester's level is unloaded before it has generated: its spawn markers stay subscribed to the
+            // static LevelGenerator.Initialized (SpawnMarker.OnDestroy unsubscribes only while the scene is a DunGen one,
+            // and by then its SceneRoot is gone), so they are dropped here, not run by the next test's level.
+            LevelGenerator.Initialized = null;
+            PlayerLoop.Reset();
+            Application.persistentDataPath = null;
+            Directory.Delete(_dataPath, true);
+        }
+
+        void OnLog(string condition, string stackTrace, LogType type)
+        {
+            if (type == LogType.Exception || type == LogType.Error) _errors.Add(condition);
+        }
+
+        [Fact]
+        public void TheTesterSceneStartsSubstrateInPlaceWithItsBlankTesterSave()
+        {
+            Program.RegisterScenes();
+            SceneManager.LoadScene(TesterScene.Name);
+            Program.Frames(240);
+
+            // The flow went from Substrate.Tester to Substrate without loading a scene: the tester scene's level is the
+            // one generated, from the tester save's seed and the bootstrap's flow token.
+            Assert.True(NullpointApp.App.GameStateMachine.IsInState(GameState.Substrate));
+            Assert.False(NullpointApp.App.GameStateMachine.SkipSceneLoad);
+            Assert.Equal(TesterScene.Name, SceneManager.GetActiveScene().name);
+            SaveManager save = NullpointApp.App.Save;
+            Assert.Equal("TesterBootstrap", save.CurrentGameName);
+            Assert.Equal(1, save.CurrentGameSeed);
+            Assert.Equal("Substrate_Shell01", save.CurrentLevelSettings.FlowToken);
+            Assert.Equal(AssetDirectoryUtility.GetFullPath("") + "Assets/TesterBootstrap.json", save.GameSaveRefs[0].SavePath);
+            Assert.True(GameManager.current.Generator.IsLoaded);
+            Assert.Equal(1, CrewManager.current.CrewSize);
+
+            // Quitting writes the tester save to its path.
+            DateTime before = File.GetLastWriteTimeUtc(save.GameSaveRefs[0].SavePath);
+            Program.Event("quit");
+            Assert.True(File.GetLastWriteTimeUtc(save.GameSaveRefs[0].SavePath) > before);
+            Assert.Empty(_errors);
+        }
+
+        [Fact]
+        public void WithoutAStartingStateTheBootstrapRefusesAndTheFlowStartsAtTheMainScreen()
+        {
+            Program.RegisterScenes();
+            SceneManager.LoadScene(TesterScene.WithoutStateName);
+            Program.Frames(20);
+
+            Assert.Contains("Scene Tester will not initialize the game without an \"Starting State Override\" specified!", Assert.Single(_errors));
+            Assert.False(NullpointApp.App.GameStateMachine.IsTesterFlow);
+            Assert.False(NullpointApp.App.Save.GameSaveActive);
+            Assert.True(NullpointApp.App.GameStateMachine.IsInState(GameState.MainScreen));
+        }
+    }
+}
