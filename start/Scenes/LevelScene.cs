@@ -134,6 +134,7 @@ namespace Nullpoint.Start.Scenes
 			LevelInventory.Build(canvas, menus, portraits, inputControllers); // portraits with inventories, item and storage menus
 			LevelCrew.Build(menus); // the new-survivor menu
 			Combat.Build(); // the layer collision matrix projectiles rely on
+			LevelSenses.Build(camera, fog, sanity, minimap); // fog of war marker, sanity audio, minimap material
 			Set(menus, "_workshopLoader", Add<MenuLoader>(Node("WorkshopLoader", menus.gameObject), "_menuPrefab", Resources.Load<GameObject>("UI/Menus/WorkshopMenu")));
 
 			root.SetActive(true);

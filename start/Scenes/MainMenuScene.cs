@@ -46,8 +46,8 @@ namespace Nullpoint.Start.Scenes
 			for (int i = 0; i < portraits.Length; i++) portraits[i] = Node("Portrait" + i, crew).AddComponent<Image>();
 			Set(element, "_name", Label("Name", row), "_seed", Label("Seed", row), "_shell", Label("Shell", row),
 				"_lastSaved", Label("LastSaved", row), "_crewImages", portraits);
-			InspectorCall.Wire(Button("Load", row, null), element, "Load");
-			InspectorCall.Wire(Button("Delete", row, null), element, "Delete");
+			Persistent(Button("Load", row, null), element, "Load");
+			Persistent(Button("Delete", row, null), element, "Delete");
 			Add<LoadCyclePanel>(loadCycle, "_parent", menu, "_elementPrototype", row,
 				"_portraitLibrary", Resources.Load<CrewPortraitLibrary>("Data/Crew/Portraits"));
 

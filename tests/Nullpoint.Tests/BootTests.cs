@@ -19,7 +19,7 @@ namespace Nullpoint.Tests
 
         public BootTests()
         {
-            PlayerLoop.Reset();
+            TestGame.Reset();
             Directory.CreateDirectory(_dataPath);
             Application.persistentDataPath = _dataPath;
             Application.logMessageReceived += OnLog;
@@ -28,7 +28,7 @@ namespace Nullpoint.Tests
         public void Dispose()
         {
             Application.logMessageReceived -= OnLog;
-            PlayerLoop.Reset();
+            TestGame.Reset();
             Application.persistentDataPath = null;
             Directory.Delete(_dataPath, true);
         }

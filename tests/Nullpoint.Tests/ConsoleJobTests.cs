@@ -25,9 +25,7 @@ namespace Nullpoint.Tests
 
         public ConsoleJobTests()
         {
-            PlayerLoop.Reset();
-            // Set when an earlier test quit the game; a static the engine's reset does not clear.
-            LevelDirector.ShuttingDown = false;
+            TestGame.Reset();
             Directory.CreateDirectory(_dataPath);
             Application.persistentDataPath = _dataPath;
             Application.logMessageReceived += OnLog;
@@ -36,7 +34,7 @@ namespace Nullpoint.Tests
         public void Dispose()
         {
             Application.logMessageReceived -= OnLog;
-            PlayerLoop.Reset();
+            TestGame.Reset();
             Application.persistentDataPath = null;
             Directory.Delete(_dataPath, true);
         }

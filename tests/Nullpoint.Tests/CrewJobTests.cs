@@ -28,7 +28,7 @@ namespace Nullpoint.Tests
 
         public CrewJobTests()
         {
-            PlayerLoop.Reset();
+            TestGame.Reset();
             Directory.CreateDirectory(_dataPath);
             Application.persistentDataPath = _dataPath;
             Application.logMessageReceived += OnLog;
@@ -37,7 +37,7 @@ namespace Nullpoint.Tests
         public void Dispose()
         {
             Application.logMessageReceived -= OnLog;
-            PlayerLoop.Reset();
+            TestGame.Reset();
             Application.persistentDataPath = null;
             Directory.Delete(_dataPath, true);
         }
@@ -207,13 +207,14 @@ namespace Nullpoint.Tests
             Assert.Equal(0f, kim.agent.target.position.y, 3);
             Assert.True(AstarPath.active.GetNearest(kim.agent.target.position).node.Walkable);
 
-            // D deploys them where they are; H flips the hold-fire flag of their (deployed) state.
+            // D deploys them where they are. Standing they hold fire, deployed they fire (separate flags);
+            // H flips the flag of their (deployed) state only.
             Key("D");
             Program.Frames(120);
             Assert.True(kim.agent.IsDeployed && bob.agent.IsDeployed);
-            bool holdFire = kim.crewBehavior.HoldFireDeployed.Value;
+            Assert.True(kim.crewBehavior.HoldFire.Value && !kim.crewBehavior.HoldFireDeployed.Value);
             Key("H");
-            Assert.Equal(!holdFire, kim.crewBehavior.HoldFireDeployed.Value);
+            Assert.True(kim.crewBehavior.HoldFireDeployed.Value);
             Assert.Empty(_exceptions);
         }
     }

@@ -20,7 +20,7 @@ namespace Nullpoint.Tests
 
         public DungeonTests()
         {
-            PlayerLoop.Reset();
+            TestGame.Reset();
             GameObject room = TilePrefab("Room", 4, 4, 0, 90, 180, 270);
             GameObject corridor = TilePrefab("Corridor", 2, 4, 0, 180);
             GameObject corner = TilePrefab("Corner", 2, 2, 180, 90);

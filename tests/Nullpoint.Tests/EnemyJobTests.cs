@@ -24,7 +24,7 @@ namespace Nullpoint.Tests
 
         public JobLevel()
         {
-            PlayerLoop.Reset();
+            TestGame.Reset();
             Directory.CreateDirectory(_dataPath);
             Application.persistentDataPath = _dataPath;
             Application.logMessageReceived += OnLog;
@@ -62,7 +62,7 @@ namespace Nullpoint.Tests
         public void Dispose()
         {
             Application.logMessageReceived -= OnLog;
-            PlayerLoop.Reset();
+            TestGame.Reset();
             Application.persistentDataPath = null;
             Directory.Delete(_dataPath, true);
         }
@@ -77,9 +77,7 @@ namespace Nullpoint.Tests
             using (var level = new JobLevel())
             {
                 var actions = new List<string>();
-                // H holds the member's fire, so only the Shambler fights.
-                Program.Event("key down H");
-                Program.Event("key up H");
+                // Standing, the member holds its fire, so only the Shambler fights.
                 level.RunUntil(() => actions.Contains("WanderAction"), 600, actions);
                 // Walking north into the door of its room brings the member into its sight.
                 Program.Event("click world 0 0 4 right");

@@ -27,10 +27,7 @@ namespace Nullpoint.Tests
 
         public InteractionJobTests()
         {
-            PlayerLoop.Reset();
-            // A static outlives PlayerLoop.Reset (Unity's domain reload would clear it): an earlier test's quit leaves it set,
-            // and lost crew destroyed with a level would then stay tracked.
-            LevelDirector.ShuttingDown = false;
+            TestGame.Reset();
             Directory.CreateDirectory(_dataPath);
             Application.persistentDataPath = _dataPath;
             Application.logMessageReceived += OnLog;
@@ -39,7 +36,7 @@ namespace Nullpoint.Tests
         public void Dispose()
         {
             Application.logMessageReceived -= OnLog;
-            PlayerLoop.Reset();
+            TestGame.Reset();
             Application.persistentDataPath = null;
             Directory.Delete(_dataPath, true);
         }

@@ -31,7 +31,7 @@ namespace Nullpoint.Tests
 
         public ItemJobTests()
         {
-            PlayerLoop.Reset();
+            TestGame.Reset();
             Directory.CreateDirectory(_dataPath);
             Application.persistentDataPath = _dataPath;
             Application.logMessageReceived += OnLog;
@@ -40,7 +40,7 @@ namespace Nullpoint.Tests
         public void Dispose()
         {
             Application.logMessageReceived -= OnLog;
-            PlayerLoop.Reset();
+            TestGame.Reset();
             Application.persistentDataPath = null;
             Directory.Delete(_dataPath, true);
         }
@@ -71,7 +71,8 @@ namespace Nullpoint.Tests
         public void PickedUpItemsAreUsedDroppedAndReloadedFromTheItemMenu()
         {
             CompoundEntity kim = StartLevel();
-            Play("click world -3.5 0.25 -0.5", "run 150", "click world 1.5 0.25 0", "run 150");
+            // H lets her fire at will (standing crew hold fire): she shoots the Shambler that comes in.
+            Play("key down H", "key up H", "click world -3.5 0.25 -0.5", "run 150", "click world 1.5 0.25 0", "run 150");
             Assert.Equal("C-4", kim.inventory[1].ItemState.GetName());
             Assert.Equal(2, kim.inventory[2].Amount);
 

@@ -25,7 +25,7 @@ namespace Nullpoint.Tests
 
         public MainMenuJobTests()
         {
-            PlayerLoop.Reset();
+            TestGame.Reset();
             Directory.CreateDirectory(_dataPath);
             Application.persistentDataPath = _dataPath;
             Application.logMessageReceived += OnLog;
@@ -34,7 +34,7 @@ namespace Nullpoint.Tests
         public void Dispose()
         {
             Application.logMessageReceived -= OnLog;
-            PlayerLoop.Reset();
+            TestGame.Reset();
             Application.persistentDataPath = null;
             AudioListener.volume = 1f;
             Directory.Delete(_dataPath, true);
@@ -61,7 +61,7 @@ namespace Nullpoint.Tests
             Program.Frames(240);
             Assert.Equal(1, CrewManager.current.CrewSize);
             Program.Event("quit");
-            PlayerLoop.Reset();
+            TestGame.Reset();
         }
 
         static List<string> RowNames()

@@ -28,9 +28,7 @@ namespace Nullpoint.Tests
 
         public PauseJobTests()
         {
-            PlayerLoop.Reset();
-            // Set when an earlier test quit the game; a static the engine's reset does not clear.
-            LevelDirector.ShuttingDown = false;
+            TestGame.Reset();
             Directory.CreateDirectory(_dataPath);
             Application.persistentDataPath = _dataPath;
             Application.logMessageReceived += OnLog;
@@ -39,7 +37,7 @@ namespace Nullpoint.Tests
         public void Dispose()
         {
             Application.logMessageReceived -= OnLog;
-            PlayerLoop.Reset();
+            TestGame.Reset();
             Application.persistentDataPath = null;
             Directory.Delete(_dataPath, true);
         }
@@ -139,11 +137,15 @@ namespace Nullpoint.Tests
             Press("Return");
 
             // Resume only starts the close; the menu is dismissed (and the game unpaused) when the close has played.
-            Press("Escape");
-            Program.Event("click " + Pause + "Main/Resume");
-            Assert.True(GameManager.current.PauseManager.IsPaused);
-            Program.Frames(30);
-            Assert.False(GameManager.current.PauseManager.IsPaused);
+            // Reopened, its open state makes it interactable again, so Resume works the second time too.
+            for (int i = 0; i < 2; i++)
+            {
+                Press("Escape");
+                Program.Event("click " + Pause + "Main/Resume");
+                Assert.True(GameManager.current.PauseManager.IsPaused);
+                Program.Frames(30);
+                Assert.False(GameManager.current.PauseManager.IsPaused);
+            }
             Assert.Equal(1f, Time.timeScale);
             Assert.Null(GameObject.Find(Pause));
 

@@ -1,5 +1,7 @@
 using System.Linq;
 using RENNOTIA.Nullpoint.Actions;
+using RENNOTIA.Nullpoint.Audio;
+using RENNOTIA.Nullpoint.Core;
 using RENNOTIA.Nullpoint.Modules;
 using RENNOTIA.Nullpoint.Inventory;
 using RENNOTIA.Nullpoint.Items;
@@ -20,14 +22,20 @@ namespace Nullpoint.Tests
         {
             using (var level = new JobLevel())
             {
-                Program.Event("key down H");
-                Program.Event("key up H");
+                SanityAudio audio = GameManager.current.SanityVisualizer.sound;
                 Program.Event("click world 0 0 4 right");
                 level.RunUntil(() => level.Crew.sanity.CurrentSanity < 1, 900);
 
                 // The member's sight took in the Shambler; each tick its bleeder's penalty, by distance, comes off.
                 Assert.Contains(level.Monster, level.Crew.los_Manager.VisibleEntities);
                 Assert.True(level.Crew.sanity.CurrentSanity < 1 && level.Crew.sanity.CurrentSanity > 0.9f);
+
+                // The camera's visualizer takes each loss as its intensity (fading with the camera's distance) and passes it,
+                // decaying, to the sanity music before each render: the ticks grow until the first layer plays and fades in.
+                Assert.False(audio.layer1.isPlaying);
+                level.RunUntil(() => audio.layer1.volume > 0.2f, 600);
+                Assert.True(audio.layer1.isPlaying && audio.layer1.volume > 0.2f);
+                Assert.False(audio.layer2.isPlaying);
 
                 // At zero the insanity action runs its timer: the member leaves the crew and a Shambler stands there.
                 Vector3 at = level.Crew.transform.position;
@@ -37,6 +45,8 @@ namespace Nullpoint.Tests
                 Program.Frames(200);
 
                 Assert.Empty(level.Errors);
+                // That critical loss took the intensity to its most: every layer plays.
+                Assert.True(audio.layer3.isPlaying);
                 Assert.False(level.Crew.gameObject.activeSelf);
                 Assert.True(CrewManager.current.IsCrewEmpty);
                 Assert.Equal(monsters + 1, LevelDirector.Instance.All<MonsterId>().Count);

@@ -28,7 +28,7 @@ namespace Nullpoint.Tests
 
         public SaveJobTests()
         {
-            PlayerLoop.Reset();
+            TestGame.Reset();
             Directory.CreateDirectory(_dataPath);
             Application.persistentDataPath = _dataPath;
             Application.logMessageReceived += OnLog;
@@ -37,7 +37,7 @@ namespace Nullpoint.Tests
         public void Dispose()
         {
             Application.logMessageReceived -= OnLog;
-            PlayerLoop.Reset();
+            TestGame.Reset();
             Application.persistentDataPath = null;
             Directory.Delete(_dataPath, true);
         }
@@ -112,7 +112,7 @@ namespace Nullpoint.Tests
             Assert.Equal(position.x + 1, (float)ReadSave()["CrewSaves"][0]["Position"][0], 3);
 
             // Continuing from a fresh start rebuilds the same tiles, and the crew member as it was at the quit.
-            PlayerLoop.Reset();
+            TestGame.Reset();
             MainMenuJobTests.Boot();
             Program.Event("click MainMenu/Canvas/Default/Continue");
             Program.Frames(200);

@@ -27,7 +27,7 @@ namespace Nullpoint.Tests
 
         public SaveManagerTests()
         {
-            PlayerLoop.Reset();
+            TestGame.Reset();
             Directory.CreateDirectory(_dataPath);
             Application.persistentDataPath = _dataPath;
             SignalDispatcher.AddListener<SaveManager.ErrorSignal>(OnError);
@@ -36,7 +36,7 @@ namespace Nullpoint.Tests
         public void Dispose()
         {
             SignalDispatcher.RemoveListener<SaveManager.ErrorSignal>(OnError);
-            PlayerLoop.Reset();
+            TestGame.Reset();
             Application.persistentDataPath = null;
             Directory.Delete(_dataPath, true);
         }
@@ -119,7 +119,7 @@ namespace Nullpoint.Tests
             File.WriteAllText(Path.Combine(_dataPath, "nullpt.nps"), "{}");
             File.WriteAllText(Path.Combine(_dataPath, "nullptOld.nps"), "{}");
 
-            PlayerLoop.Reset();
+            TestGame.Reset();
             save = StartApp();
 
             Assert.Equal(new[] { "Beta", "Alpha" }, Array.ConvertAll(save.GameSaveRefs.ToArray(), r => r.ThinGameSave.GameName));
@@ -139,7 +139,7 @@ namespace Nullpoint.Tests
         {
             SaveManager save = StartApp();
             PlayAndQuitToMenu(save, "Alpha", 1);
-            PlayerLoop.Reset();
+            TestGame.Reset();
             save = StartApp();
             File.Delete(save.GameSaveRefs[0].SavePath);
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using RENNOTIA.Nullpoint.Hearing;
+using RENNOTIA.Nullpoint.Managers;
 using Nullpoint.Start;
 using UnityEngine;
 using Xunit;
@@ -10,19 +11,24 @@ namespace Nullpoint.Tests
     public class SenseJobTests
     {
         [Fact]
-        public void FootstepsMakeNoisesAndSightFollowsTheCrewBothWays()
+        public void FootstepsAndShotsMakeNoisesAndSightAndFogFollowTheCrewButNotThroughWalls()
         {
             using (var level = new JobLevel())
             {
-                var distances = new List<float>();
-                level.Monster.hearingMod.RegisterForHearableEvents(e => distances.Add(Vector3.Distance(e.origin, level.Monster.transform.position) - e.intensity));
+                var heard = new List<HearableEvent>();
+                level.Monster.hearingMod.RegisterForHearableEvents(heard.Add);
                 var all = new List<HearableEvent>();
                 HearingManager.instance.RegisterForHearableEvents(all.Add);
-                Program.Event("key down H");
-                Program.Event("key up H");
                 Assert.DoesNotContain(level.Monster, level.Crew.los_Manager.VisibleEntities);
 
-                // Walking north: the walk's animation events make footstep noises of the crew's layer (2 loud).
+                // Beside the door the member comes within the Shambler's sight volume (all round it), but the wall is between.
+                Program.Event("click world 3 0 4 right");
+                level.RunUntil(() => level.Monster.los_Manager.PossibleEntities.Contains(level.Crew), 600);
+                Program.Frames(120);
+                Assert.Contains(level.Crew, level.Monster.los_Manager.PossibleEntities);
+                Assert.DoesNotContain(level.Crew, level.Monster.los_Manager.VisibleEntities);
+
+                // Walking into the door: the walk's animation events make footstep noises of the crew's layer (2 loud).
                 Program.Event("click world 0 0 4 right");
                 level.RunUntil(() => level.Crew.los_Manager.VisibleEntities.Contains(level.Monster), 900);
                 Assert.Contains(all, e => e.layer == Hearable.Crew && e.intensity == 2);
@@ -31,8 +37,20 @@ namespace Nullpoint.Tests
                 level.RunUntil(() => level.Monster.los_Manager.VisibleEntities.Contains(level.Crew), 300);
                 Assert.Contains(level.Crew, level.Monster.los_Manager.VisibleEntities);
 
+                // The member's fog marker followed it on the fog plane, on the layer the fog's cameras draw.
+                Transform marker = level.Crew.fow.marker.transform;
+                Vector3 at = level.Crew.transform.position;
+                Assert.Equal(new Vector3(at.x, FogOfWarManager.Instance.fogPlaneHeight, at.z), marker.position);
+                Assert.NotEqual(0, FogOfWarManager.Instance.fowCamera.cullingMask & (1 << marker.gameObject.layer));
+
+                // An attack order: the pistol's shot is a noise of 10, which the Shambler's hearing passes on.
+                Vector3 monster = level.Monster.transform.position;
+                Program.Event($"click world {monster.x} 0.9 {monster.z}");
+                level.RunUntil(() => heard.Exists(e => e.intensity == 10), 300);
+                Assert.Contains(heard, e => e.layer == Hearable.Crew && e.intensity == 10);
+
                 // What the Shambler's hearing module passed on came from within its range: its hearing (8) plus the noise.
-                Assert.All(distances, d => Assert.True(d < 8));
+                Assert.All(heard, e => Assert.True(Vector3.Distance(e.origin, level.Monster.transform.position) - e.intensity < 8));
                 Assert.Empty(level.Errors);
             }
         }

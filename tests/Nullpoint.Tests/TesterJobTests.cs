@@ -26,9 +26,7 @@ namespace Nullpoint.Tests
 
         public TesterJobTests()
         {
-            PlayerLoop.Reset();
-            // Set when an earlier test quit the game; a static the engine's reset does not clear.
-            LevelDirector.ShuttingDown = false;
+            TestGame.Reset();
             Directory.CreateDirectory(_dataPath);
             Application.persistentDataPath = _dataPath;
             Application.logMessageReceived += OnLog;
@@ -37,11 +35,7 @@ namespace Nullpoint.Tests
         public void Dispose()
         {
             Application.logMessageReceived -= OnLog;
-            // The refused tester's level is unloaded before it has generated: its spawn markers stay subscribed to the
-            // static LevelGenerator.Initialized (SpawnMarker.OnDestroy unsubscribes only while the scene is a DunGen one,
-            // and by then its SceneRoot is gone), so they are dropped here, not run by the next test's level.
-            LevelGenerator.Initialized = null;
-            PlayerLoop.Reset();
+            TestGame.Reset();
             Application.persistentDataPath = null;
             Directory.Delete(_dataPath, true);
         }

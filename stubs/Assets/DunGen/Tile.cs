@@ -42,10 +42,12 @@ namespace DunGen
 		}
 
 		/// <summary>
-		/// Adds a trigger box covering the placement bounds, sized in the tile's own axes.
+		/// Adds a trigger box covering the placement bounds, sized in the tile's own axes, on the Ignore Raycast layer so
+		/// that rays (line of fire, wander probes) pass through it.
 		/// </summary>
 		public void AddTriggerVolume()
 		{
+			gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
 			BoxCollider box = gameObject.AddComponent<BoxCollider>();
 			box.center = transform.InverseTransformPoint(Placement.Bounds.center);
 			box.size = Placement.Bounds.size;

@@ -1,6 +1,7 @@
-// Stand-in for Unity's Animator: parameters, layers, and a state machine run from a RuntimeAnimatorController's data (nothing is animated).
+// Stand-in for Unity's Animator: parameters, layers, and a state machine run from a RuntimeAnimatorController's data (only float and bool fields are animated).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -9,7 +10,7 @@ namespace UnityEngine
 	/// entering its default state, or the first transition whose conditions hold (AnyState transitions first; triggers a
 	/// transition tests are consumed). Leaving a state calls OnStateExit and then OnStateMachineExit for the sub-state
 	/// machines left; entering calls OnStateMachineEnter for the sub-state machines entered and then OnStateEnter. A frame
-	/// without a step calls OnStateUpdate.
+	/// without a step calls OnStateUpdate. Then the current state's curves are written into the fields they animate.
 	/// </summary>
 	public class Animator : Behaviour
 	{
@@ -280,7 +281,29 @@ namespace UnityEngine
 		private void Update()
 		{
 			LayerRuntime[] layers = Layers;
-			for (int i = 0; i < layers.Length; i++) Step(i, layers[i]);
+			for (int i = 0; i < layers.Length; i++)
+			{
+				Step(i, layers[i]);
+				ApplyCurves(layers[i]);
+			}
+		}
+
+		/// <summary>Writes each curve of the layer's state at its normalized time; a curve whose target is missing is skipped.</summary>
+		private void ApplyCurves(LayerRuntime layer)
+		{
+			if (layer.current == null) return;
+			float time = StateInfo(layer).normalizedTime;
+			foreach (RuntimeAnimatorController.CurveData data in layer.current.state.curves ?? new RuntimeAnimatorController.CurveData[0])
+			{
+				Transform target = string.IsNullOrEmpty(data.path) ? transform : transform.Find(data.path);
+				Component component = target == null ? null : Array.Find(target.GetComponents<Component>(), c => c.GetType().FullName == data.type || c.GetType().Name == data.type);
+				FieldInfo field = null;
+				for (Type t = component?.GetType(); t != null && field == null; t = t.BaseType)
+					field = t.GetField(data.propertyName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				if (field == null) continue;
+				float value = data.curve.Evaluate(time);
+				field.SetValue(component, field.FieldType == typeof(bool) ? (object)(value != 0f) : value);
+			}
 		}
 
 		private void Step(int index, LayerRuntime layer)

@@ -46,6 +46,22 @@ namespace UnityEngine
 			public string clip;
 			/// <summary>The clip's animation events, called on every loop of the state.</summary>
 			public AnimationEventData[] events = new AnimationEventData[0];
+			/// <summary>The clip's curves, written each frame the state plays.</summary>
+			public CurveData[] curves = new CurveData[0];
+		}
+
+		/// <summary>
+		/// A clip's curve on a serialized field of a component: the object at path under the Animator's ("" for its own), the
+		/// component of the type (full or short name), the field by name (e.g. "m_Alpha"). Keys are over the state's
+		/// normalized time, the first or last value held outside them; a bool field is true where the value is not 0.
+		/// </summary>
+		[Serializable]
+		public class CurveData
+		{
+			public string path;
+			public string type;
+			public string propertyName;
+			public AnimationCurve curve = new AnimationCurve();
 		}
 
 		/// <summary>An animation event: the method called by name on the Animator's object at a normalized time of the clip.</summary>

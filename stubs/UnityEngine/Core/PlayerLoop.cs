@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// The host's handle on the engine. Each Step is one frame of 1/60 s (scaled by Time.timeScale): pending Start calls,
-	/// PhysicsStep, Update, coroutines, LateUpdate, WaitForEndOfFrame, deferred Destroy, then FrameEnded.
+	/// PhysicsStep, Update, coroutines, LateUpdate, the cameras' OnPreRender, WaitForEndOfFrame, deferred Destroy, then FrameEnded.
 	/// Messages (Awake, OnEnable, Start, Update, ...) are methods of any access found by name in the class and its bases.
 	/// </summary>
 	public static class PlayerLoop
@@ -57,6 +57,7 @@ namespace UnityEngine
 			Broadcast("Update");
 			Coroutines.RunFrame();
 			Broadcast("LateUpdate");
+			Render();
 			Coroutines.RunEndOfFrame();
 			RunDestroys();
 			FrameEnded?.Invoke();
@@ -134,6 +135,28 @@ namespace UnityEngine
 			foreach (Component c in s_Buffer.ToArray())
 			{
 				if (c.m_Started && c.m_EnabledDelivered && !c.m_Destroyed) Send(c, message);
+			}
+		}
+
+		/// <summary>Nothing is drawn: each enabled camera, by depth, sends OnPreRender to the enabled scripts on its object.</summary>
+		private static void Render()
+		{
+			var cameras = new List<Camera>();
+			foreach (GameObject go in Objects)
+			{
+				if (go.m_Destroyed || !go.activeInHierarchy) continue;
+				foreach (Component c in go.m_Components)
+				{
+					if (c is Camera camera && camera.enabled) cameras.Add(camera);
+				}
+			}
+			cameras.Sort((a, b) => a.depth.CompareTo(b.depth));
+			foreach (Camera camera in cameras)
+			{
+				foreach (Component c in camera.gameObject.m_Components.ToArray())
+				{
+					if (c is MonoBehaviour && c.m_Started && c.m_EnabledDelivered && !c.m_Destroyed) Send(c, "OnPreRender");
+				}
 			}
 		}
 
