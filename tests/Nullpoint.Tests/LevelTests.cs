@@ -68,6 +68,7 @@ namespace Nullpoint.Tests
             Assert.Equal(0, CrewManager.current.CrewSize);
             Program.Frames(150);
             Assert.True(member.acquisition.IsAcquired);
+            Assert.True(member.selectableMod.IsSelected());
             Assert.Equal(1, CrewManager.current.CrewSize);
             Assert.Equal("Crew Member " + member.stats.Name, member.name);
             Assert.Empty(_errors);

@@ -94,9 +94,8 @@ namespace Nullpoint.Tests
             Selections.RemoveSelection(c);
             Assert.Equal(new[] { a }, Selections.GetSelected());
 
-            // A crew member who may not be picked (dead, insane) leaves and cannot come back.
+            // A crew member who may not be picked (dead, insane) leaves the selection.
             a.SetSelectable(false);
-            Selections.AddSelection(a, false);
             Assert.Equal(0, Selections.GetSelectionCount());
             Assert.Equal(1, aDeselected);
 

@@ -69,7 +69,7 @@ namespace RENNOTIA.Nullpoint.SimpleSelect
         /// </summary>
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left)
+            if (eventData.button != PointerEventData.InputButton.Left || !IsSelectable)
             {
                 return;
             }

@@ -74,7 +74,7 @@ namespace RENNOTIA.Nullpoint.SimpleSelect
         }
 
         /// <summary>
-        /// Adds the selectable ones of 'selectables' (destroyed entries are skipped); with
+        /// Adds the active ones of 'selectables' (destroyed entries are skipped); with
         /// 'clearOthers' everything else leaves the selection first.
         /// </summary>
         public static void AddSelection(Selectable[] selectables, bool clearOthers)
@@ -97,7 +97,7 @@ namespace RENNOTIA.Nullpoint.SimpleSelect
 
             foreach (Selectable selectable in selectables)
             {
-                if (selectable != null && selectable.IsSelectable && !_selected.Contains(selectable))
+                if (selectable != null && selectable.isActiveAndEnabled && !_selected.Contains(selectable))
                 {
                     _selected.Add(selectable);
                     selectable.RaiseSelected();
