@@ -1,49 +1,18 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
 using Nullpoint.Start;
-using Nullpoint.Start.Scenes;
 using RENNOTIA.Nullpoint;
 using RENNOTIA.Nullpoint.Core;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Nullpoint.Tests
 {
     [Collection("Global state")]
-    public class BootTests : IDisposable
+    public class BootTests : GameTest
     {
-        readonly string _dataPath = Path.Combine(Path.GetTempPath(), "nullpoint-boot-" + Guid.NewGuid().ToString("N"));
-        readonly List<string> _errors = new List<string>();
-
-        public BootTests()
-        {
-            TestGame.Reset();
-            Directory.CreateDirectory(_dataPath);
-            Application.persistentDataPath = _dataPath;
-            Application.logMessageReceived += OnLog;
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= OnLog;
-            TestGame.Reset();
-            Application.persistentDataPath = null;
-            Directory.Delete(_dataPath, true);
-        }
-
-        void OnLog(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception || type == LogType.Error) _errors.Add(condition);
-        }
-
         [Fact]
         public void BootReachesTheMainScreenAndItsNewCycleStartsTheNamedGame()
         {
-            Program.RegisterScenes();
-            SceneManager.LoadScene(BootScene.Name);
-            Program.Frames(10);
+            Boot();
 
             Assert.True(NullpointApp.App.GameStateMachine.IsInState(GameState.MainScreen));
             Assert.Null(GameObject.Find("Bootstrap"));

@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json.Linq;
 using Nullpoint.Start;
@@ -17,42 +15,16 @@ namespace Nullpoint.Tests
     /// start's console script drives it: a save to disk, entering a saved level again, and a level with no save.
     /// </summary>
     [Collection("Global state")]
-    public class ConsoleJobTests : IDisposable
+    public class ConsoleJobTests : GameTest
     {
-        readonly string _dataPath = Path.Combine(Path.GetTempPath(), "nullpoint-consolejob-" + Guid.NewGuid().ToString("N"));
-        readonly List<string> _errors = new List<string>();
-        readonly List<string> _warnings = new List<string>();
-
-        public ConsoleJobTests()
-        {
-            TestGame.Reset();
-            Directory.CreateDirectory(_dataPath);
-            Application.persistentDataPath = _dataPath;
-            Application.logMessageReceived += OnLog;
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= OnLog;
-            TestGame.Reset();
-            Application.persistentDataPath = null;
-            Directory.Delete(_dataPath, true);
-        }
-
-        void OnLog(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception || type == LogType.Error) _errors.Add(condition);
-            if (type == LogType.Warning) _warnings.Add(condition);
-        }
-
         [Fact]
         public void TheLevelsConsoleSavesReentersTheSavedLevelAndOutlivesTheReload()
         {
             PauseJobTests.StartLevel("Ada", 42);
-            PauseJobTests.Press("Return");
+            Press("Return");
             ConsoleController console = ConsoleController.current;
             Assert.Null(GameObject.Find("DEBUG-SharedCanvas/Console"));
-            PauseJobTests.Press("BackQuote");
+            Press("BackQuote");
             Assert.NotNull(GameObject.Find("DEBUG-SharedCanvas/Console"));
 
             Program.Event("click DEBUG-SharedCanvas/CommandBar/DoASaveToFile");
@@ -63,7 +35,7 @@ namespace Nullpoint.Tests
             // Level 0 has a save now: entering it loads the level again from its save. The console and its bar survive
             // the load, and the new level's GameDebugManager builds no second pair.
             Program.Event("type debugenterlevel 0");
-            PauseJobTests.Press("Return");
+            Press("Return");
             Program.Frames(240);
             Assert.True(NullpointApp.App.GameStateMachine.IsInState(GameState.Substrate));
             Assert.True(GameManager.current.IsFromDisk);
@@ -73,7 +45,7 @@ namespace Nullpoint.Tests
 
             // Level 3 has no save: SaveManager refuses with a warning and the level stays.
             Program.Event("type debugenterlevel 3");
-            PauseJobTests.Press("Return");
+            Press("Return");
             Assert.Contains("Can't DebugEnterLevel 3 without an existing LevelSave for it.", string.Join("\n", _warnings));
             Assert.True(NullpointApp.App.GameStateMachine.IsInState(GameState.Substrate));
             Assert.Empty(_errors);

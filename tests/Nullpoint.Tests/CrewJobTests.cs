@@ -1,15 +1,11 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using Nullpoint.Start;
-using Nullpoint.Start.Scenes;
 using RENNOTIA.Nullpoint;
 using RENNOTIA.Nullpoint.Core;
 using RENNOTIA.Nullpoint.Managers;
 using RENNOTIA.Nullpoint.SimpleSelect;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Nullpoint.Tests
@@ -19,41 +15,11 @@ namespace Nullpoint.Tests
     /// survivor, select crew, move them.
     /// </summary>
     [Collection("Global state")]
-    public class CrewJobTests : IDisposable
+    public class CrewJobTests : GameTest
     {
         const string Confirm = "Substrate_Shell01/Canvas/Menus/NewSurvivorLoader/NewSurvivorMenu(Clone)/Confirm";
 
-        readonly string _dataPath = Path.Combine(Path.GetTempPath(), "nullpoint-crew-" + Guid.NewGuid().ToString("N"));
-        readonly List<string> _exceptions = new List<string>();
-
-        public CrewJobTests()
-        {
-            TestGame.Reset();
-            Directory.CreateDirectory(_dataPath);
-            Application.persistentDataPath = _dataPath;
-            Application.logMessageReceived += OnLog;
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= OnLog;
-            TestGame.Reset();
-            Application.persistentDataPath = null;
-            Directory.Delete(_dataPath, true);
-        }
-
-        void OnLog(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception) _exceptions.Add(condition);
-        }
-
         static bool Paused => GameManager.current.PauseManager.IsPaused;
-
-        static void Key(string key)
-        {
-            Program.Event("key down " + key);
-            Program.Event("key up " + key);
-        }
 
         static void Click(Vector3 at, string button = "left")
         {
@@ -68,14 +34,10 @@ namespace Nullpoint.Tests
         /// <summary>A new game's level; the starting member's naming dialog (which pauses the game) names it Kim.</summary>
         static CompoundEntity Level()
         {
-            Program.RegisterScenes();
-            SceneManager.LoadScene(BootScene.Name);
-            Program.Frames(10);
-            NullpointApp.App.Save.StartNewGame("Ada", 42);
-            Program.Frames(220);
+            BootToLevel("Ada", 42, 220);
             Assert.True(Paused);
             Program.Event("type Kim");
-            Key("Return");
+            Press("Return");
             Assert.False(Paused);
             return CrewManager.current.initialCrewMember;
         }
@@ -120,11 +82,7 @@ namespace Nullpoint.Tests
         [Fact]
         public void AnEmptyNameIsNotTakenAndTurnsConfirmOffButReturnStillClosesTheDialog()
         {
-            Program.RegisterScenes();
-            SceneManager.LoadScene(BootScene.Name);
-            Program.Frames(10);
-            NullpointApp.App.Save.StartNewGame("Ada", 42);
-            Program.Frames(220);
+            BootToLevel("Ada", 42, 220);
             CompoundEntity kim = CrewManager.current.initialCrewMember;
             string drawn = kim.stats.Name;
 
@@ -132,7 +90,7 @@ namespace Nullpoint.Tests
             Program.Event("click " + Confirm);
             Assert.True(Paused);
             Assert.True(GameObject.Find(Confirm.Replace("/Confirm", "/Detail/NameInvalid")).activeSelf);
-            Key("Return");
+            Press("Return");
             Assert.False(Paused);
             Assert.Equal(drawn, kim.stats.Name);
         }
@@ -144,12 +102,12 @@ namespace Nullpoint.Tests
             CompoundEntity bob = Recruit(kim);
             Selectable k = kim.selectableMod, b = bob.selectableMod;
 
-            Key("Alpha2");
+            Press("Alpha2");
             Assert.Equal(new[] { b }, Selections.GetSelected());
-            Key("Alpha1");
+            Press("Alpha1");
             Assert.Equal(new[] { k }, Selections.GetSelected());
             // No fifth member: key 5 changes nothing.
-            Key("Alpha5");
+            Press("Alpha5");
             Assert.Equal(new[] { k }, Selections.GetSelected());
 
             Program.Event("key down LeftShift");
@@ -157,15 +115,15 @@ namespace Nullpoint.Tests
             Program.Event("key up LeftShift");
             Assert.Equal(new[] { k, b }, Selections.GetSelected());
             Program.Event("key down LeftControl");
-            Key("Alpha1");
+            Press("Alpha1");
             Program.Event("key up LeftControl");
 
             // The empty floor clears; Shift+1 recalls group 1; Shift+3, a group never formed, changes nothing.
             Click(new Vector3(-3, 0, -3));
             Assert.Empty(Selections.GetSelected());
             Program.Event("key down LeftShift");
-            Key("Alpha1");
-            Key("Alpha3");
+            Press("Alpha1");
+            Press("Alpha3");
             Program.Event("key up LeftShift");
             Assert.Equal(new[] { k, b }, Selections.GetSelected());
 
@@ -194,7 +152,7 @@ namespace Nullpoint.Tests
             Assert.True(Vector3.Distance(bob.transform.position, bobGoal) < 0.5f);
 
             // Walking is slower, but arrives.
-            Key("R");
+            Press("R");
             Assert.True(kim.agent.ForceWalkSpeed && bob.agent.ForceWalkSpeed);
             Click(new Vector3(-2, 0, -2), "right");
             Program.Frames(60);
@@ -209,11 +167,11 @@ namespace Nullpoint.Tests
 
             // D deploys them where they are. Standing they hold fire, deployed they fire (separate flags);
             // H flips the flag of their (deployed) state only.
-            Key("D");
+            Press("D");
             Program.Frames(120);
             Assert.True(kim.agent.IsDeployed && bob.agent.IsDeployed);
             Assert.True(kim.crewBehavior.HoldFire.Value && !kim.crewBehavior.HoldFireDeployed.Value);
-            Key("H");
+            Press("H");
             Assert.True(kim.crewBehavior.HoldFireDeployed.Value);
             Assert.Empty(_exceptions);
         }

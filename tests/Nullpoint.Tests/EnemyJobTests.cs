@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Nullpoint.Start;
 using Nullpoint.Start.Scenes;
@@ -17,25 +16,15 @@ namespace Nullpoint.Tests
     /// A new game of seed "nullpoint" played through start's scene builders: the starting member Kim at 0 0 -2 holds the
     /// pistol, and a Shambler (the Room tile's EnemySpawnMarker) stands in the room to the north at 2 0 12.
     /// </summary>
-    internal sealed class JobLevel : IDisposable
+    internal sealed class JobLevel : GameTest
     {
-        readonly string _dataPath = Path.Combine(Path.GetTempPath(), "nullpoint-j9-" + Guid.NewGuid().ToString("N"));
-        public readonly List<string> Errors = new List<string>();
-
         public JobLevel()
         {
-            TestGame.Reset();
-            Directory.CreateDirectory(_dataPath);
-            Application.persistentDataPath = _dataPath;
-            Application.logMessageReceived += OnLog;
             Program.RegisterScenes();
             SceneManager.LoadScene(BootScene.Name);
-            foreach (string line in new[] { "run 10", "click MainMenu/Canvas/Default/NewCycle", "run 1", "click MainMenu/Canvas/NewCycle/Seed",
+            Play("run 10", "click MainMenu/Canvas/Default/NewCycle", "run 1", "click MainMenu/Canvas/NewCycle/Seed",
                 "type nullpoint", "click MainMenu/Canvas/NewCycle/Confirm", "run 220", "type Kim", "key down Return", "key up Return",
-                "click world 0 0.9 -2" })
-            {
-                Program.Event(line);
-            }
+                "click world 0 0.9 -2");
             Crew = CrewManager.current.initialCrewMember;
             Monster = UnityEngine.Object.FindObjectsOfType<MonsterId>().Select(m => m.CompoundEntity).OrderBy(m => m.transform.position.z).First();
         }
@@ -43,10 +32,8 @@ namespace Nullpoint.Tests
         public CompoundEntity Crew { get; private set; }
         public CompoundEntity Monster { get; private set; }
 
-        void OnLog(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception) Errors.Add(condition);
-        }
+        /// <summary>The exceptions logged.</summary>
+        public List<string> Errors { get { return _exceptions; } }
 
         /// <summary>Runs frames until the condition holds (or the limit), noting the monster's actions as they change.</summary>
         public void RunUntil(Func<bool> done, int limit, List<string> monsterActions = null)
@@ -57,14 +44,6 @@ namespace Nullpoint.Tests
                 string action = Monster ? Monster.aiBehavior.CurrentAction.GetType().Name : null;
                 if (monsterActions != null && action != null && (monsterActions.Count == 0 || monsterActions[monsterActions.Count - 1] != action)) monsterActions.Add(action);
             }
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= OnLog;
-            TestGame.Reset();
-            Application.persistentDataPath = null;
-            Directory.Delete(_dataPath, true);
         }
     }
 

@@ -1,16 +1,10 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using Nullpoint.Start;
-using Nullpoint.Start.Scenes;
 using RENNOTIA.Nullpoint;
 using RENNOTIA.Nullpoint.Core;
 using RENNOTIA.Nullpoint.Environment;
 using RENNOTIA.Nullpoint.Managers;
 using RENNOTIA.Nullpoint.UI;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Nullpoint.Tests
@@ -20,46 +14,13 @@ namespace Nullpoint.Tests
     /// start/scripts/interact.txt does (seed "dock": the start room, three corridors, then the goal room behind its door).
     /// </summary>
     [Collection("Global state")]
-    public class InteractionJobTests : IDisposable
+    public class InteractionJobTests : GameTest
     {
-        readonly string _dataPath = Path.Combine(Path.GetTempPath(), "nullpoint-interact-" + Guid.NewGuid().ToString("N"));
-        readonly List<string> _errors = new List<string>();
-
-        public InteractionJobTests()
-        {
-            TestGame.Reset();
-            Directory.CreateDirectory(_dataPath);
-            Application.persistentDataPath = _dataPath;
-            Application.logMessageReceived += OnLog;
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= OnLog;
-            TestGame.Reset();
-            Application.persistentDataPath = null;
-            Directory.Delete(_dataPath, true);
-        }
-
-        void OnLog(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception || type == LogType.Error) _errors.Add(condition);
-        }
-
         /// <summary>A new game on the "dock" seed, its survivor named (Return) and selected (key 1).</summary>
         static void StartOnDock()
         {
-            Program.RegisterScenes();
-            SceneManager.LoadScene(BootScene.Name);
-            Program.Frames(10);
-            NullpointApp.App.Save.StartNewGame("Ada", "dock".Aggregate(0, (hash, c) => unchecked(hash * 31 + c)));
-            Program.Frames(300);
-            Run("key down Return", "key up Return", "key down Alpha1", "key up Alpha1");
-        }
-
-        static void Run(params string[] events)
-        {
-            foreach (string e in events) Program.Event(e);
+            BootToLevel("Ada", "dock".Aggregate(0, (hash, c) => unchecked(hash * 31 + c)), 300);
+            Play("key down Return", "key up Return", "key down Alpha1", "key up Alpha1");
         }
 
         static int CurrentLevel => NullpointApp.App.Save.CurrentLevelSeed - NullpointApp.App.Save.CurrentGameSeed;
@@ -68,25 +29,25 @@ namespace Nullpoint.Tests
         public void TheCrewReadsTheNoteOpensAndClosesTheDoorAndTakesTheLevelTransition()
         {
             StartOnDock();
-            Run("click world 3 0.5 2", "run 240");
+            Play("click world 3 0.5 2", "run 240");
             NoteGUIController note = UnityEngine.Object.FindObjectOfType<NoteGUIController>();
             Assert.False(note.IsHidden());
             Assert.Equal("Maintenance log, Shell 01", note.Header.text);
 
             DoorIEOController door = UnityEngine.Object.FindObjectOfType<DoorIEOController>();
             Vector3 doorway = door.transform.position;
-            Run("click world 0 1 29.25", "run 900");
+            Play("click world 0 1 29.25", "run 900");
             Assert.True(door.GetDoorState());
             Assert.True(AstarPath.active.GetNearest(doorway).node.Walkable);
-            Run("key down UpArrow", "run 96", "key up UpArrow", "click world 0 2.9 29.25", "run 120");
+            Play("key down UpArrow", "run 96", "key up UpArrow", "click world 0 2.9 29.25", "run 120");
             Assert.False(door.GetDoorState());
 
             // The closed door takes the doorway off the graph: the crew can't reach the transition, which refuses.
-            Run("click world 0 0.5 36", "run 300");
+            Play("click world 0 0.5 36", "run 300");
             Assert.True(CrewManager.current.ActiveCrew[0].transform.position.z < doorway.z);
             Assert.Equal(0, CurrentLevel);
 
-            Run("click world 0 2.9 29.25", "run 120", "click world 0 0.5 36", "run 600");
+            Play("click world 0 2.9 29.25", "run 120", "click world 0 0.5 36", "run 600");
             Assert.True(NullpointApp.App.GameStateMachine.IsInState(GameState.Substrate));
             Assert.Equal(1, CurrentLevel);
             Assert.Equal(1, CrewManager.current.CrewSize);
@@ -97,21 +58,21 @@ namespace Nullpoint.Tests
         public void TheCrewReturnsToTheShipCraftsAtItsWorkshopAndTogglesItsExterior()
         {
             StartOnDock();
-            Run("click world -3 0.5 2", "run 400");
+            Play("click world -3 0.5 2", "run 400");
             Assert.True(NullpointApp.App.GameStateMachine.IsInState(GameState.ShipInterior));
             Assert.True(GameManager.current.IsSuperStructure);
 
             // The recipe takes 10 of the ship's 30 rounds and the made med kit goes to the ship.
-            Run("key down Alpha1", "key up Alpha1", "click world 3 0.6 0", "run 240",
+            Play("key down Alpha1", "key up Alpha1", "click world 3 0.6 0", "run 240",
                 "click SuperStructure_Ship/Canvas/Menus/WorkshopLoader/WorkshopMenu(Clone)/Recipes/Recipe(Clone)/Craft");
             var ship = GameManager.current.ShipManager.ShipEntity.inventory;
             Assert.Equal(20, Enumerable.Range(0, ship.Count).Where(i => ship[i].Item && ship[i].Item.Name == "Pistol Ammo").Sum(i => ship[i].Amount));
             Assert.Contains(Enumerable.Range(0, ship.Count), i => ship[i].Item && ship[i].Item.Name == "Med Kit");
 
-            Run("key down Tab", "key up Tab", "run 2");
+            Play("key down Tab", "key up Tab", "run 2");
             Assert.True(NullpointApp.App.GameStateMachine.IsInState(GameState.ShipExterior));
             Assert.IsType<RENNOTIA.Nullpoint.GameInput.ShipInputController>(GameManager.current.InputController);
-            Run("key down Tab", "key up Tab", "run 2");
+            Play("key down Tab", "key up Tab", "run 2");
             Assert.True(NullpointApp.App.GameStateMachine.IsInState(GameState.ShipInterior));
             Assert.Empty(_errors);
         }

@@ -1,15 +1,10 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
-using Nullpoint.Start;
-using Nullpoint.Start.Scenes;
 using RENNOTIA.Nullpoint;
 using RENNOTIA.Nullpoint.Actions;
 using RENNOTIA.Nullpoint.Environment;
 using RENNOTIA.Nullpoint.Inventory;
 using RENNOTIA.Nullpoint.Managers;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Nullpoint.Tests
@@ -20,49 +15,16 @@ namespace Nullpoint.Tests
     /// inventories and the item and storage menus.
     /// </summary>
     [Collection("Global state")]
-    public class ItemJobTests : IDisposable
+    public class ItemJobTests : GameTest
     {
         const string Portraits = "Substrate_Shell01/Canvas/PortraitContainer/";
         const string Kim = Portraits + "Portrait(Clone)[1]";
         const string ItemMenu = "Substrate_Shell01/Canvas/Menus/ItemMenuLoader/ItemMenu(Clone)/Layout/";
 
-        readonly string _dataPath = Path.Combine(Path.GetTempPath(), "nullpoint-items-" + Guid.NewGuid().ToString("N"));
-        readonly List<string> _errors = new List<string>();
-
-        public ItemJobTests()
-        {
-            TestGame.Reset();
-            Directory.CreateDirectory(_dataPath);
-            Application.persistentDataPath = _dataPath;
-            Application.logMessageReceived += OnLog;
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= OnLog;
-            TestGame.Reset();
-            Application.persistentDataPath = null;
-            Directory.Delete(_dataPath, true);
-        }
-
-        void OnLog(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception || type == LogType.Error) _errors.Add(condition);
-        }
-
-        static void Play(params string[] lines)
-        {
-            foreach (string line in lines) Program.Event(line);
-        }
-
         /// <summary>A new game with the starting member named and selected: returns it.</summary>
         static CompoundEntity StartLevel()
         {
-            Program.RegisterScenes();
-            SceneManager.LoadScene(BootScene.Name);
-            Program.Frames(10);
-            NullpointApp.App.Save.StartNewGame("Ada", 42);
-            Program.Frames(220);
+            BootToLevel("Ada", 42, 220);
             Play("key down Return", "key up Return", "click world 0 0.9 -2");
             return CrewManager.current.initialCrewMember;
         }

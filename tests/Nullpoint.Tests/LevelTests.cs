@@ -1,53 +1,20 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
 using Nullpoint.Start;
-using Nullpoint.Start.Scenes;
 using RENNOTIA.Nullpoint;
 using RENNOTIA.Nullpoint.Core;
 using RENNOTIA.Nullpoint.Environment.Spawning;
 using RENNOTIA.Nullpoint.Managers;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Nullpoint.Tests
 {
     [Collection("Global state")]
-    public class LevelTests : IDisposable
+    public class LevelTests : GameTest
     {
-        readonly string _dataPath = Path.Combine(Path.GetTempPath(), "nullpoint-level-" + Guid.NewGuid().ToString("N"));
-        readonly List<string> _errors = new List<string>();
-
-        public LevelTests()
-        {
-            TestGame.Reset();
-            Directory.CreateDirectory(_dataPath);
-            Application.persistentDataPath = _dataPath;
-            Application.logMessageReceived += OnLog;
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= OnLog;
-            TestGame.Reset();
-            Application.persistentDataPath = null;
-            Directory.Delete(_dataPath, true);
-        }
-
-        void OnLog(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception || type == LogType.Error) _errors.Add(condition);
-        }
-
         [Fact]
         public void ANewGameGeneratesTheLevelFromItsSeedAndTheStartingCrewJoins()
         {
-            Program.RegisterScenes();
-            SceneManager.LoadScene(BootScene.Name);
-            Program.Frames(10);
-            NullpointApp.App.Save.StartNewGame("Ada", 42);
-            Program.Frames(60);
+            BootToLevel("Ada", 42, 60);
 
             // The level scene was built and DunGen laid the flow's tiles, start tile first at the dungeon root.
             Assert.True(NullpointApp.App.GameStateMachine.IsInState(GameState.Substrate));

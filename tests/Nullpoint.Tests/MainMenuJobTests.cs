@@ -1,13 +1,10 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using Nullpoint.Start;
-using Nullpoint.Start.Scenes;
 using RENNOTIA.Nullpoint;
 using RENNOTIA.Nullpoint.Core;
 using RENNOTIA.Nullpoint.Managers;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -18,47 +15,18 @@ namespace Nullpoint.Tests
     /// disk (delete one, load the other), and quit.
     /// </summary>
     [Collection("Global state")]
-    public class MainMenuJobTests : IDisposable
+    public class MainMenuJobTests : GameTest
     {
-        readonly string _dataPath = Path.Combine(Path.GetTempPath(), "nullpoint-menu-" + Guid.NewGuid().ToString("N"));
-        readonly List<string> _errors = new List<string>();
-
-        public MainMenuJobTests()
+        public override void Dispose()
         {
-            TestGame.Reset();
-            Directory.CreateDirectory(_dataPath);
-            Application.persistentDataPath = _dataPath;
-            Application.logMessageReceived += OnLog;
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= OnLog;
-            TestGame.Reset();
-            Application.persistentDataPath = null;
+            base.Dispose();
             AudioListener.volume = 1f;
-            Directory.Delete(_dataPath, true);
-        }
-
-        void OnLog(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception || type == LogType.Error) _errors.Add(condition);
-        }
-
-        /// <summary>Boots to the main screen through the start's scenes.</summary>
-        internal static void Boot()
-        {
-            Program.RegisterScenes();
-            SceneManager.LoadScene(BootScene.Name);
-            Program.Frames(10);
         }
 
         /// <summary>A new game played until its first crew member has joined; quitting the app saves it.</summary>
         internal static void PlayNewGameAndQuit(string name, int seed)
         {
-            Boot();
-            NullpointApp.App.Save.StartNewGame(name, seed);
-            Program.Frames(240);
+            BootToLevel(name, seed, 240);
             Assert.Equal(1, CrewManager.current.CrewSize);
             Program.Event("quit");
             TestGame.Reset();

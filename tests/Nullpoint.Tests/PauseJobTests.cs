@@ -1,15 +1,11 @@
-using System;
-using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json.Linq;
 using Nullpoint.Start;
-using Nullpoint.Start.Scenes;
 using RENNOTIA.Nullpoint;
 using RENNOTIA.Nullpoint.Core;
 using RENNOTIA.Nullpoint.Environment;
 using RENNOTIA.Nullpoint.Managers;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Nullpoint.Tests
@@ -19,50 +15,15 @@ namespace Nullpoint.Tests
     /// MenuGUIManager from their prefabs and driven by keys and clicks as the start's scripts drive them.
     /// </summary>
     [Collection("Global state")]
-    public class PauseJobTests : IDisposable
+    public class PauseJobTests : GameTest
     {
         const string Pause = "Substrate_Shell01/Canvas/Menus/PauseLoader/PauseMenu(Clone)/";
-
-        readonly string _dataPath = Path.Combine(Path.GetTempPath(), "nullpoint-pause-" + Guid.NewGuid().ToString("N"));
-        readonly List<string> _errors = new List<string>();
-
-        public PauseJobTests()
-        {
-            TestGame.Reset();
-            Directory.CreateDirectory(_dataPath);
-            Application.persistentDataPath = _dataPath;
-            Application.logMessageReceived += OnLog;
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= OnLog;
-            TestGame.Reset();
-            Application.persistentDataPath = null;
-            Directory.Delete(_dataPath, true);
-        }
-
-        void OnLog(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception || type == LogType.Error) _errors.Add(condition);
-        }
 
         /// <summary>Boots and starts a new game, played until its first crew member has joined.</summary>
         internal static void StartLevel(string name, int seed)
         {
-            Program.RegisterScenes();
-            SceneManager.LoadScene(BootScene.Name);
-            Program.Frames(10);
-            NullpointApp.App.Save.StartNewGame(name, seed);
-            Program.Frames(240);
+            BootToLevel(name, seed, 240);
             Assert.Equal(1, CrewManager.current.CrewSize);
-        }
-
-        /// <summary>Keys pressed and released, a frame each.</summary>
-        internal static void Press(string key)
-        {
-            Program.Event("key down " + key);
-            Program.Event("key up " + key);
         }
 
         static JObject SaveFile(string dataPath)

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -21,32 +20,8 @@ namespace Nullpoint.Tests
     /// the save by its SaveGame scene, with the crew, their stats and inventories.
     /// </summary>
     [Collection("Global state")]
-    public class SaveJobTests : IDisposable
+    public class SaveJobTests : GameTest
     {
-        readonly string _dataPath = Path.Combine(Path.GetTempPath(), "nullpoint-savejob-" + Guid.NewGuid().ToString("N"));
-        readonly List<string> _errors = new List<string>();
-
-        public SaveJobTests()
-        {
-            TestGame.Reset();
-            Directory.CreateDirectory(_dataPath);
-            Application.persistentDataPath = _dataPath;
-            Application.logMessageReceived += OnLog;
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= OnLog;
-            TestGame.Reset();
-            Application.persistentDataPath = null;
-            Directory.Delete(_dataPath, true);
-        }
-
-        void OnLog(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception || type == LogType.Error) _errors.Add(condition);
-        }
-
         string SaveFile { get { return Path.Combine(_dataPath, "nullpt00.nps"); } }
 
         /// <summary>The save file once it can be read whole (autosaves write it on a worker thread).</summary>
@@ -74,11 +49,8 @@ namespace Nullpoint.Tests
         [Fact]
         public void CrewJoiningTheTimerAndQuittingSaveAndContinuingRestoresTheLevelAndTheCrew()
         {
-            MainMenuJobTests.Boot();
-            NullpointApp.App.Save.StartNewGame("Ada", 7);
-
             // The level is up but its crew member has not joined yet: autosave skips an empty crew.
-            Program.Frames(60);
+            BootToLevel("Ada", 7, 60);
             Assert.True(GameManager.current.Generator.IsLoaded);
             Assert.False(File.Exists(SaveFile));
 
@@ -91,8 +63,7 @@ namespace Nullpoint.Tests
 
             // Its naming dialog pauses the game; Return confirms the drawn name. Then the timer's save (every 10 s of
             // game time) takes the wounded member's health and the item it was given.
-            Program.Event("key down Return");
-            Program.Event("key up Return");
+            Press("Return");
             CompoundEntity member = CrewManager.current.ActiveCrew.First(c => c);
             member.GetModule<HealthModule>().RemoveHealth(3);
             bool taken;
@@ -113,7 +84,7 @@ namespace Nullpoint.Tests
 
             // Continuing from a fresh start rebuilds the same tiles, and the crew member as it was at the quit.
             TestGame.Reset();
-            MainMenuJobTests.Boot();
+            Boot();
             Program.Event("click MainMenu/Canvas/Default/Continue");
             Program.Frames(200);
             Assert.True(NullpointApp.App.GameStateMachine.IsInState(GameState.Substrate));

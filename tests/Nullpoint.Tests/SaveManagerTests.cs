@@ -20,25 +20,19 @@ namespace Nullpoint.Tests
     /// whose file is gone; through SaveManager on an app object as the prefab holds it.
     /// </summary>
     [Collection("Global state")]
-    public class SaveManagerTests : IDisposable
+    public class SaveManagerTests : GameTest
     {
-        readonly string _dataPath = Path.Combine(Path.GetTempPath(), "nullpoint-save-" + Guid.NewGuid().ToString("N"));
         int _errorSignals;
 
         public SaveManagerTests()
         {
-            TestGame.Reset();
-            Directory.CreateDirectory(_dataPath);
-            Application.persistentDataPath = _dataPath;
             SignalDispatcher.AddListener<SaveManager.ErrorSignal>(OnError);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             SignalDispatcher.RemoveListener<SaveManager.ErrorSignal>(OnError);
-            TestGame.Reset();
-            Application.persistentDataPath = null;
-            Directory.Delete(_dataPath, true);
+            base.Dispose();
         }
 
         void OnError(object sender, SignalArgument args) { _errorSignals++; }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using Nullpoint.Start;
 using Nullpoint.Start.Scenes;
@@ -19,32 +18,8 @@ namespace Nullpoint.Tests
     /// the tester save; without one the bootstrap refuses and the flow starts as usual.
     /// </summary>
     [Collection("Global state")]
-    public class TesterJobTests : IDisposable
+    public class TesterJobTests : GameTest
     {
-        readonly string _dataPath = Path.Combine(Path.GetTempPath(), "nullpoint-tester-" + Guid.NewGuid().ToString("N"));
-        readonly List<string> _errors = new List<string>();
-
-        public TesterJobTests()
-        {
-            TestGame.Reset();
-            Directory.CreateDirectory(_dataPath);
-            Application.persistentDataPath = _dataPath;
-            Application.logMessageReceived += OnLog;
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= OnLog;
-            TestGame.Reset();
-            Application.persistentDataPath = null;
-            Directory.Delete(_dataPath, true);
-        }
-
-        void OnLog(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception || type == LogType.Error) _errors.Add(condition);
-        }
-
         [Fact]
         public void TheTesterSceneStartsSubstrateInPlaceWithItsBlankTesterSave()
         {
