@@ -77,7 +77,7 @@ namespace Nullpoint.Start
 			SceneManager.RegisterSceneBuilder(LevelScene.Name, LevelScene.Build);
 			SceneManager.RegisterSceneBuilder(TesterScene.Name, TesterScene.Build);
 			SceneManager.RegisterSceneBuilder(TesterScene.WithoutStateName, TesterScene.BuildWithoutState);
-			SceneManager.RegisterSceneBuilder(SaveGameLevelScene.Name, SaveGameLevelScene.Build);
+			SceneManager.RegisterSceneBuilder(LevelScene.SaveGameName, LevelScene.BuildSaveGame);
 			SceneManager.RegisterSceneBuilder(ShipScene.Name, ShipScene.Build);
 			SceneManager.RegisterSceneBuilder(ShipScene.SaveGameName, ShipScene.BuildSaveGame);
 		}

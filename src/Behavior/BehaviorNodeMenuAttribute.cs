@@ -8,11 +8,9 @@ namespace RENNOTIA.Behavior
     [AttributeUsage(AttributeTargets.Class)]
     public class BehaviorNodeMenuAttribute : Attribute
     {
+        /// <param name="menuPath">Read only by the Unity editor, which is not part of this build.</param>
         public BehaviorNodeMenuAttribute(string menuPath)
         {
-            MenuPath = menuPath;
         }
-
-        public string MenuPath { get; private set; }
     }
 }

@@ -30,10 +30,5 @@ namespace Nullpoint.Start.Scenes
 			useOnIcon.enabled = false;
 			foreach (InputController controller in controllers) controller.useOnIcon = useOnIcon;
 		}
-
-		private static MenuLoader Loader(string name, GameObject parent, string prefab)
-		{
-			return Add<MenuLoader>(Node(name, parent), "_menuPrefab", Resources.Load<GameObject>(prefab));
-		}
 	}
 }

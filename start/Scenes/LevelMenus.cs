@@ -19,10 +19,5 @@ namespace Nullpoint.Start.Scenes
 			Button("LeaveMap", canvas, Add<LeaveMapButtonController>(canvas).EndExperience);
 			game.GameDebugManager = Node("GameDebugManager", root).AddComponent<GameDebugManager>();
 		}
-
-		private static MenuLoader Loader(string name, GameObject parent, string prefab)
-		{
-			return Add<MenuLoader>(Node(name, parent), "_menuPrefab", Resources.Load<GameObject>(prefab));
-		}
 	}
 }

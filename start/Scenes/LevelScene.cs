@@ -31,9 +31,17 @@ namespace Nullpoint.Start.Scenes
 		/// <summary>The flow tokens the generator knows; each flow is the asset Dungeon/Flows/&lt;token&gt;.</summary>
 		private static readonly string[] FlowTokens = { "Substrate_Shell01", ShipScene.Name };
 
+		/// <summary>The scene of a saved Shell01 level (its settings carry GeneratorType.SaveGame).</summary>
+		public const string SaveGameName = "Substrate_Shell01_SaveGame";
+
 		public static void Build()
 		{
 			Build(Name, AddDungenGenerator);
+		}
+
+		public static void BuildSaveGame()
+		{
+			Build(SaveGameName, AddSaveGameGenerator);
 		}
 
 		/// <summary>A level scene by its name, with the generator that addGenerator puts on the given object.</summary>
@@ -132,10 +140,10 @@ namespace Nullpoint.Start.Scenes
 				"InputControllers", inputControllers);
 			LevelMenus.Build(root, canvas, menus, game); // pause, reset and success menus; debug console
 			LevelInventory.Build(canvas, menus, portraits, inputControllers); // portraits with inventories, item and storage menus
-			LevelCrew.Build(menus); // the new-survivor menu
+			Set(menus, "_newSurvivorLoader", Loader("NewSurvivorLoader", menus.gameObject, "UI/Menus/NewSurvivorMenu"), // the naming dialog of a recruit
+				"_workshopLoader", Loader("WorkshopLoader", menus.gameObject, "UI/Menus/WorkshopMenu"));
 			Combat.Build(); // the layer collision matrix projectiles rely on
 			LevelSenses.Build(camera, fog, sanity, minimap); // fog of war marker, sanity audio, minimap material
-			Set(menus, "_workshopLoader", Add<MenuLoader>(Node("WorkshopLoader", menus.gameObject), "_menuPrefab", Resources.Load<GameObject>("UI/Menus/WorkshopMenu")));
 
 			root.SetActive(true);
 		}
@@ -147,6 +155,12 @@ namespace Nullpoint.Start.Scenes
 			RuntimeDungeon dungeon = generatorObject.AddComponent<RuntimeDungeon>();
 			dungeon.Generator.DungeonFlow = flows[0]; // the default flow, for a level without settings
 			return Add<DungenLevelGenerator>(generatorObject, "Generator", dungeon, "_flowTokens", FlowTokens, "_flows", flows);
+		}
+
+		/// <summary>The generator that rebuilds the level from the save, in place of the DunGen one.</summary>
+		internal static LevelGenerator AddSaveGameGenerator(GameObject generatorObject)
+		{
+			return generatorObject.AddComponent<SaveGameLevelGenerator>();
 		}
 
 		private static MapMode MapModeAsset(string name)

@@ -1,5 +1,3 @@
-using RENNOTIA.Nullpoint.Core;
-
 namespace Nullpoint.Start.Scenes
 {
 	/// <summary>
@@ -18,7 +16,7 @@ namespace Nullpoint.Start.Scenes
 
 		public static void BuildSaveGame()
 		{
-			LevelScene.Build(SaveGameName, generatorObject => generatorObject.AddComponent<SaveGameLevelGenerator>());
+			LevelScene.Build(SaveGameName, LevelScene.AddSaveGameGenerator);
 		}
 	}
 }

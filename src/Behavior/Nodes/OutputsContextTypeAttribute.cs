@@ -8,11 +8,9 @@ namespace RENNOTIA.Behavior.Nodes
     [AttributeUsage(AttributeTargets.Class)]
     public class OutputsContextTypeAttribute : Attribute
     {
+        /// <param name="contextType">Read only by the Unity editor, which is not part of this build.</param>
         public OutputsContextTypeAttribute(Type contextType)
         {
-            ContextType = contextType;
         }
-
-        public Type ContextType { get; private set; }
     }
 }

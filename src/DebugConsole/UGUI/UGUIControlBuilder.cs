@@ -15,10 +15,7 @@ namespace RENNOTIA.DebugConsole.UGUI
 		public static LabeledButton CreateButton(Transform parent, Sprite sprite, Font font, string text, Color color)
 		{
 			GameObject buttonObject = new GameObject("Button", typeof(RectTransform));
-			if (parent != null)
-			{
-				buttonObject.transform.SetParent(parent, false);
-			}
+			buttonObject.transform.SetParent(parent, false);
 
 			Image image = buttonObject.AddComponent<Image>();
 			image.sprite = sprite;

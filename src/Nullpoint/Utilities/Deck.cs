@@ -56,14 +56,7 @@ namespace RENNOTIA.Nullpoint.Utilities
 		{
 			_remaining.Clear();
 			_remaining.AddRange(_cards);
-			// Fisher-Yates shuffle.
-			for (int i = _remaining.Count - 1; i > 0; --i)
-			{
-				int j = Random.Range(0, i + 1);
-				T swap = _remaining[i];
-				_remaining[i] = _remaining[j];
-				_remaining[j] = swap;
-			}
+			_remaining.ShuffleList();
 		}
 	}
 }

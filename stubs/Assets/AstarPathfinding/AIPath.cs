@@ -1,5 +1,4 @@
 // Stand-in for A* Pathfinding's AIPath: an agent that follows paths from its Seeker to its target.
-using System.Collections.Generic;
 using Pathfinding.RVO;
 using UnityEngine;
 
@@ -7,10 +6,8 @@ namespace Pathfinding
 {
 	/// <summary>
 	/// SearchPath asks the Seeker for a path from the feet to target; OnPathComplete takes the result.
-	/// Each Update steers along vectorPath at Speed, turning toward the heading with turningSpeed,
-	/// until the last point is within endReachedDistance, when OnTargetReached is called once for
-	/// that path. Movement goes through an RVOController, else a CharacterController, else the
-	/// transform.
+	/// The steering helpers (CalculateTargetPoint, XZSqrMagnitude, RotateTowards) and the fields are
+	/// for the subclass that moves the agent.
 	/// </summary>
 	public class AIPath : MonoBehaviour
 	{
@@ -86,72 +83,11 @@ namespace Pathfinding
 			return tr.position;
 		}
 
+		/// <summary>
+		/// Nothing here: the game's agents (MovableAgent) override Update with their own movement.
+		/// </summary>
 		public virtual void Update()
 		{
-			if (!canMove)
-			{
-				return;
-			}
-			Vector3 velocity = CalculateVelocity(GetFeetPosition());
-			RotateTowards(targetDirection);
-			if (rvoController != null)
-			{
-				rvoController.Move(velocity);
-			}
-			else if (controller != null)
-			{
-				controller.SimpleMove(velocity);
-			}
-			else
-			{
-				tr.position += velocity * Time.deltaTime;
-			}
-		}
-
-		/// <summary>
-		/// Velocity along the current segment: forward at Speed, less while facing away (down to
-		/// minMoveScale) and within slowdownDistance of the end; zero once the end is reached.
-		/// </summary>
-		protected Vector3 CalculateVelocity(Vector3 position)
-		{
-			if (path == null || path.vectorPath.Count < 2)
-			{
-				return Vector3.zero;
-			}
-			List<Vector3> points = path.vectorPath;
-			if (currentWaypointIndex < 1)
-			{
-				currentWaypointIndex = 1;
-			}
-			while (currentWaypointIndex < points.Count - 1 && XZSqrMagnitude(points[currentWaypointIndex], position) < pickNextWaypointDist * pickNextWaypointDist)
-			{
-				lastFoundWaypointPosition = position;
-				lastFoundWaypointTime = Time.time;
-				currentWaypointIndex++;
-			}
-
-			targetPoint = CalculateTargetPoint(position, points[currentWaypointIndex - 1], points[currentWaypointIndex]);
-			Vector3 dir = targetPoint - position;
-			dir.y = 0;
-			float remaining = dir.magnitude;
-			targetDirection = dir;
-			if (currentWaypointIndex == points.Count - 1 && remaining <= endReachedDistance)
-			{
-				if (!targetReached)
-				{
-					targetReached = true;
-					OnTargetReached();
-				}
-				return Vector3.zero;
-			}
-
-			float dot = Vector3.Dot(dir / remaining, tr.forward);
-			float speed = Speed * Mathf.Max(dot, minMoveScale) * Mathf.Clamp01(remaining / slowdownDistance);
-			if (Time.deltaTime > 0)
-			{
-				speed = Mathf.Clamp(speed, 0, remaining / (Time.deltaTime * 2));
-			}
-			return tr.forward * speed;
 		}
 
 		/// <summary>

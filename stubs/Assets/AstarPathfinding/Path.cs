@@ -34,7 +34,6 @@ namespace Pathfinding
 		public string errorLog = "";
 
 		internal PathState state = PathState.Created;
-		private readonly List<object> claimedBy = new List<object>();
 
 		public PathCompleteState CompleteState { get; private set; }
 
@@ -49,16 +48,14 @@ namespace Pathfinding
 		}
 
 		/// <summary>
-		/// Marks the path as in use by o until o releases it.
+		/// Paths are not pooled here, so claiming and releasing one changes nothing.
 		/// </summary>
 		public void Claim(object o)
 		{
-			claimedBy.Add(o);
 		}
 
 		public void Release(object o)
 		{
-			claimedBy.Remove(o);
 		}
 
 		/// <summary>

@@ -59,14 +59,9 @@ namespace DunGen
 			public Template Template;
 			public int Turns;
 			public Vector3 Position;
-			public Bounds Bounds;
 			public Tile Tile;
 			public Doorway[] Doorways;
-			public int PathDepth;
-			public int BranchDepth;
-			public float NormalizedPathDepth;
-			public float NormalizedBranchDepth;
-			public bool IsOnMainPath;
+			public TilePlacementData Data;
 		}
 
 		#endregion
@@ -125,9 +120,9 @@ namespace DunGen
 				{
 					return null;
 				}
-				p.IsOnMainPath = true;
-				p.PathDepth = i;
-				p.NormalizedPathDepth = i / (float)(length - 1);
+				p.Data.IsOnMainPath = true;
+				p.Data.PathDepth = i;
+				p.Data.NormalizedPathDepth = i / (float)(length - 1);
 				mainPath.Add(p);
 			}
 			return mainPath;
@@ -149,10 +144,10 @@ namespace DunGen
 						{
 							break;
 						}
-						p.PathDepth = mainPath[i].PathDepth;
-						p.NormalizedPathDepth = mainPath[i].NormalizedPathDepth;
-						p.BranchDepth = d;
-						p.NormalizedBranchDepth = depth > 1 ? d / (float)(depth - 1) : 0;
+						p.Data.PathDepth = mainPath[i].Data.PathDepth;
+						p.Data.NormalizedPathDepth = mainPath[i].Data.NormalizedPathDepth;
+						p.Data.BranchDepth = d;
+						p.Data.NormalizedBranchDepth = depth > 1 ? d / (float)(depth - 1) : 0;
 						from = p;
 					}
 				}
@@ -217,9 +212,9 @@ namespace DunGen
 				Template = t,
 				Turns = turns,
 				Position = position,
-				Bounds = Turn(t.Bounds, turns, position),
 				Tile = go.GetComponent<Tile>(),
-				Doorways = go.GetComponentsInChildren<Doorway>()
+				Doorways = go.GetComponentsInChildren<Doorway>(),
+				Data = new TilePlacementData { Bounds = Turn(t.Bounds, turns, position) }
 			};
 			placed.Add(p);
 			return p;
@@ -232,15 +227,7 @@ namespace DunGen
 		{
 			foreach (Placed p in placed)
 			{
-				TilePlacementData data = new TilePlacementData
-				{
-					PathDepth = p.PathDepth,
-					NormalizedPathDepth = p.NormalizedPathDepth,
-					BranchDepth = p.BranchDepth,
-					NormalizedBranchDepth = p.NormalizedBranchDepth,
-					IsOnMainPath = p.IsOnMainPath,
-					Bounds = p.Bounds
-				};
+				TilePlacementData data = p.Data;
 				foreach (Doorway doorway in p.Doorways)
 				{
 					doorway.Tile = p.Tile;
@@ -365,7 +352,7 @@ namespace DunGen
 			const float margin = 0.05f;
 			foreach (Placed p in placed)
 			{
-				Bounds o = p.Bounds;
+				Bounds o = p.Data.Bounds;
 				if (b.min.x + margin < o.max.x && b.max.x - margin > o.min.x &&
 					b.min.y <= o.max.y && b.max.y >= o.min.y &&
 					b.min.z + margin < o.max.z && b.max.z - margin > o.min.z)

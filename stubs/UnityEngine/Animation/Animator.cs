@@ -56,8 +56,6 @@ namespace UnityEngine
 
 		public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
 		public void SetInteger(int id, int value) { Params[id] = value; }
-		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-		public int GetInteger(int id) { return (int)Get(id); }
 
 		private double Get(int id)
 		{
@@ -68,8 +66,6 @@ namespace UnityEngine
 		#endregion
 
 		public bool applyRootMotion { get { return m_ApplyRootMotion; } set { m_ApplyRootMotion = value; } }
-		/// <summary>UnscaledTime: states advance while Time.timeScale is 0 (e.g. a pause menu's animations).</summary>
-		public AnimatorUpdateMode updateMode { get { return m_UpdateMode; } set { m_UpdateMode = value; } }
 
 		public RuntimeAnimatorController runtimeAnimatorController
 		{

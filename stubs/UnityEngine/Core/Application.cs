@@ -101,7 +101,6 @@ namespace UnityEngine
 
 		public static void SetString(string key, string value) { Set(key, value); }
 
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
 		public static void DeleteKey(string key)
 		{

@@ -52,9 +52,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
 	public sealed class ContextMenu : Attribute
 	{
-		public readonly string menuItem;
-
-		public ContextMenu(string itemName) { menuItem = itemName; }
+		public ContextMenu(string itemName) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, Inherited = false)]
@@ -68,9 +66,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, Inherited = false)]
 	public sealed class AddComponentMenu : Attribute
 	{
-		public string componentMenu { get; private set; }
-
-		public AddComponentMenu(string menuName) { componentMenu = menuName; }
+		public AddComponentMenu(string menuName) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, Inherited = false)]

@@ -76,7 +76,6 @@ namespace UnityEngine
 			PlayerLoop.Refresh(this);
 		}
 
-		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		/// <summary>The active scene object with this name, or with this path from a root ("a/b/c").</summary>
 		public static GameObject Find(string name)

@@ -33,7 +33,6 @@ namespace UnityEngine
 			set { Component c = this as Component; if (c?.m_GameObject is null) m_Name = value; else c.m_GameObject.m_Name = value; }
 		}
 
-		public int GetInstanceID() { return m_InstanceID; }
 
 		public override int GetHashCode() { return m_InstanceID; }
 

@@ -342,6 +342,5 @@ namespace UnityEngine
 
 		public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }
 
-		public static int frameCount { get { return PlayerLoop.FrameCount; } }
 	}
 }

@@ -280,16 +280,8 @@ namespace UnityEngine
 				if (t.IsPrimitive || t == typeof(decimal)) return token.ToObject(t);
 				if (t.IsArray || Serialized.IsList(t))
 				{
-					Type et = Serialized.ElementType(t);
 					var items = (JArray)token;
-					IList list = t.IsArray ? Array.CreateInstance(et, items.Count) : (IList)Activator.CreateInstance(t);
-					for (int i = 0; i < items.Count; i++)
-					{
-						object v = Value(items[i], et, null, depth);
-						if (t.IsArray) list[i] = v;
-						else list.Add(v);
-					}
-					return list;
+					return Serialized.NewList(t, items.Count, (i, et) => Value(items[i], et, null, depth));
 				}
 				if (token is JArray numbers && t.IsValueType)
 				{

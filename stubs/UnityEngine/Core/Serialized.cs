@@ -41,6 +41,19 @@ namespace UnityEngine
 
 		internal static Type ElementType(Type t) { return t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0]; }
 
+		/// <summary>An array or List of type t holding item(i, element type) for i below count.</summary>
+		internal static IList NewList(Type t, int count, Func<int, Type, object> item)
+		{
+			Type et = ElementType(t);
+			IList list = t.IsArray ? Array.CreateInstance(et, count) : (IList)Activator.CreateInstance(t);
+			for (int i = 0; i < count; i++)
+			{
+				if (t.IsArray) list[i] = item(i, et);
+				else list.Add(item(i, et));
+			}
+			return list;
+		}
+
 		private static bool IsSerializable(Type t)
 		{
 			if ((t.IsArray && t.GetArrayRank() == 1) || IsList(t)) return IsElement(ElementType(t));
@@ -116,16 +129,8 @@ namespace UnityEngine
 			if (t == typeof(string)) return v;
 			if (t.IsArray || IsList(t))
 			{
-				Type et = ElementType(t);
 				var source = (IList)v;
-				IList list = t.IsArray ? Array.CreateInstance(et, source.Count) : (IList)Activator.CreateInstance(t);
-				for (int i = 0; i < source.Count; i++)
-				{
-					object e = CopyValue(source[i], et, map, depth);
-					if (t.IsArray) list[i] = e;
-					else list.Add(e);
-				}
-				return list;
+				return NewList(t, source.Count, (i, et) => CopyValue(source[i], et, map, depth));
 			}
 			if (depth >= MaxDepth) return null;
 			BeforeSerialize(v);

@@ -89,7 +89,6 @@ namespace UnityEngine
 			if (p != null) p.m_Children.Add(this);
 		}
 
-		public int GetSiblingIndex() { return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this); }
 
 		public void SetSiblingIndex(int index)
 		{

@@ -22,7 +22,6 @@ namespace UnityEngine.EventSystems
 		public Vector2 delta;
 		public Vector2 pressPosition;
 		public RaycastResult pointerCurrentRaycast;
-		public RaycastResult pointerPressRaycast;
 		public GameObject pointerPress;
 		public GameObject pointerDrag;
 		public bool eligibleForClick;

@@ -180,7 +180,6 @@ namespace UnityEngine.EventSystems
 			data.dragging = false;
 			data.delta = Vector2.zero;
 			data.pressPosition = position;
-			data.pointerPressRaycast = data.pointerCurrentRaycast;
 			// Pressing anything that would not take the selection deselects.
 			if (ExecuteEvents.GetEventHandler<ISelectHandler>(over) != m_CurrentSelected) SetSelectedGameObject(null, data);
 			GameObject pressed = ExecuteEvents.ExecuteHierarchy(over, data, ExecuteEvents.pointerDownHandler);

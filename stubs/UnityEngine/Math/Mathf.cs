@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		public const float PI = MathF.PI;
 		public const float Epsilon = float.Epsilon;
-		public const float Infinity = float.PositiveInfinity;
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
 

@@ -18,7 +18,6 @@ namespace UnityEngine
 		public Vector3 normal { get => m_Normal; set => m_Normal = value; }
 		public float distance { get => m_Distance; set => m_Distance = value; }
 
-		public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(m_Normal, point) + m_Distance;
 
 		/// <summary>Distance along the ray to the plane; false when parallel or behind (enter is then negative or 0).</summary>
 		public bool Raycast(Ray ray, out float enter)

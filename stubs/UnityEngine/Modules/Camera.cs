@@ -55,7 +55,6 @@ namespace UnityEngine
 		private RenderTexture m_TargetTexture;
 		private float m_Aspect = -1f;
 		private DepthTextureMode m_DepthTextureMode;
-		private Matrix4x4? m_ProjectionMatrix;
 
 		/// <summary>The first enabled camera tagged "MainCamera".</summary>
 		public static Camera main
@@ -92,20 +91,17 @@ namespace UnityEngine
 			set => m_Aspect = value;
 		}
 
-		/// <summary>The projection from the camera's settings unless one was set.</summary>
+		/// <summary>The projection from the camera's settings.</summary>
 		public Matrix4x4 projectionMatrix
 		{
 			get
 			{
-				if (m_ProjectionMatrix.HasValue) return m_ProjectionMatrix.Value;
 				if (!orthographic) return Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
 				float w = orthographicSize * aspect;
 				return Matrix4x4.Ortho(-w, w, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane);
 			}
-			set => m_ProjectionMatrix = value;
 		}
 
-		public void ResetProjectionMatrix() => m_ProjectionMatrix = null;
 
 		/// <summary>Nothing is drawn.</summary>
 		public void Render() { }
@@ -146,7 +142,6 @@ namespace UnityEngine
 			return transform.position + transform.rotation * local;
 		}
 
-		public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewportPoint(position));
 
 		/// <summary>A ray from the near plane through the viewport point.</summary>
 		public Ray ViewportPointToRay(Vector3 position)

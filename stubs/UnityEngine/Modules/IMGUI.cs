@@ -1,4 +1,4 @@
-// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUIStyleState, GUISkin, GUIContent, GUILayoutOption, TextAnchor, FontStyle): nothing drawn, nothing clicked.
+// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUIStyleState, GUISkin, GUIContent, GUILayoutOption, TextAnchor): nothing drawn, nothing clicked.
 namespace UnityEngine
 {
 	public enum TextAnchor
@@ -12,14 +12,6 @@ namespace UnityEngine
 		LowerLeft = 6,
 		LowerCenter = 7,
 		LowerRight = 8,
-	}
-
-	public enum FontStyle
-	{
-		Normal = 0,
-		Bold = 1,
-		Italic = 2,
-		BoldAndItalic = 3,
 	}
 
 	public class GUIContent
@@ -53,13 +45,11 @@ namespace UnityEngine
 		{
 			alignment = other.alignment;
 			fontSize = other.fontSize;
-			fontStyle = other.fontStyle;
 			normal = new GUIStyleState { textColor = other.normal.textColor };
 		}
 
 		public TextAnchor alignment { get; set; }
 		public int fontSize { get; set; }
-		public FontStyle fontStyle { get; set; }
 		public GUIStyleState normal { get; set; } = new GUIStyleState();
 
 		/// <summary>Width of the longest line and height of all lines of the content's text.</summary>

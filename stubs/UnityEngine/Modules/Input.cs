@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// Keys, mouse buttons and mouse position as set by the host (SetKey, SetMouseButton, SetMousePosition).
-	/// A press or release is seen by GetKeyDown/GetKeyUp (GetMouseButtonDown/Up) until the end of the frame.
+	/// A press or release is seen by GetKeyDown/GetKeyUp until the end of the frame.
 	/// </summary>
 	public static class Input
 	{
@@ -40,16 +40,12 @@ namespace UnityEngine
 		public static Touch[] touches => new Touch[0];
 		/// <summary>The characters typed this frame, in order ('\b' for Backspace, '\n' for Return).</summary>
 		public static string inputString => Typed.ToString();
-		public static bool anyKey => Held.Count > 0;
-		public static bool anyKeyDown => Pressed.Count > 0;
 
 		public static bool GetKey(KeyCode key) => Held.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => Pressed.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => Released.Contains(key);
 
 		public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-		public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-		public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
 		#region Host
 
@@ -85,8 +81,6 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId;
-		public Vector2 position;
 		public Vector2 deltaPosition;
 	}
 
@@ -100,14 +94,8 @@ namespace UnityEngine
 	public static class Cursor
 	{
 		public static bool visible { get; set; } = true;
-		internal static Texture2D Texture { get; private set; }
-		internal static Vector2 Hotspot { get; private set; }
 
-		public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
-		{
-			Texture = texture;
-			Hotspot = hotspot;
-		}
+		public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
 	}
 
 	/// <summary>Unity's key codes (same numbers), the ones a game or its settings may name.</summary>

@@ -38,7 +38,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		private Dictionary<int, object> _properties = new Dictionary<int, object>();
-		private Dictionary<string, string> _tags = new Dictionary<string, string>();
 
 		/// <summary>The renderer that made this material as its own copy (Renderer.material), if any.</summary>
 		internal Renderer InstanceOwner;
@@ -57,7 +56,6 @@ namespace UnityEngine
 			shader = source.shader;
 			name = source.name;
 			_properties = new Dictionary<int, object>(source._properties);
-			_tags = new Dictionary<string, string>(source._tags);
 		}
 
 		public Shader shader { get; set; }
@@ -89,13 +87,9 @@ namespace UnityEngine
 
 		public void SetVector(string name, Vector4 value) => SetVector(Shader.PropertyToID(name), value);
 		public void SetVector(int nameID, Vector4 value) => _properties[nameID] = value;
-		public Vector4 GetVector(string name) => GetVector(Shader.PropertyToID(name));
-		public Vector4 GetVector(int nameID) => Get<Vector4>(nameID);
 
-		public bool HasProperty(string name) => _properties.ContainsKey(Shader.PropertyToID(name));
-
-		public void SetOverrideTag(string tag, string val) => _tags[tag] = val;
-		public string GetTag(string tag, bool searchFallbacks) => _tags.TryGetValue(tag, out string val) ? val : "";
+		/// <summary>Tags choose shader passes in Unity; nothing is drawn here.</summary>
+		public void SetOverrideTag(string tag, string val) { }
 
 		/// <summary>Nothing is drawn; the pass is always there.</summary>
 		public bool SetPass(int pass) => true;

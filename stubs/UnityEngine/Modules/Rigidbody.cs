@@ -22,8 +22,6 @@ namespace UnityEngine
 
 		private Vector3 m_Velocity;
 		public Vector3 velocity { get => m_Velocity; set => m_Velocity = value; }
-		private Vector3 m_AngularVelocity;
-		public Vector3 angularVelocity { get => m_AngularVelocity; set => m_AngularVelocity = value; }
 		private float m_Mass = 1f;
 		public float mass { get => m_Mass; set => m_Mass = value; }
 		private bool m_IsKinematic;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Texture, Texture2D, RenderTexture, Sprite, Font, ImageConversion and their enums: sizes and pixels kept, nothing drawn.
+// Stand-in for Unity's Texture, Texture2D, RenderTexture, Sprite, Font, ImageConversion and their enums: sizes kept, nothing drawn.
 namespace UnityEngine
 {
 	public enum FilterMode
@@ -47,11 +47,9 @@ namespace UnityEngine
 		public TextureWrapMode wrapMode { get => m_WrapMode; set => m_WrapMode = value; }
 	}
 
-	/// <summary>A texture whose pixels are kept in memory (all clear at first).</summary>
+	/// <summary>A texture; nothing reads its pixels back, so none are kept.</summary>
 	public class Texture2D : Texture
 	{
-		private Color[] _pixels;
-
 		/// <summary>A blank 1 x 1 texture (an asset placeholder).</summary>
 		internal Texture2D() : this(1, 1) { }
 
@@ -59,21 +57,10 @@ namespace UnityEngine
 		{
 			m_Width = width;
 			m_Height = height;
-			_pixels = new Color[width * height];
 		}
 
-		/// <summary>Pixel x, y from the bottom left; outside the texture nothing is set.</summary>
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x >= 0 && y >= 0 && x < width && y < height) _pixels[y * width + x] = color;
-		}
-
-		/// <summary>Pixel x, y from the bottom left, clamped to the edges.</summary>
-		public Color GetPixel(int x, int y)
-		{
-			if (_pixels.Length == 0) return Color.clear;
-			return _pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-		}
+		/// <summary>Nothing is drawn and nothing reads pixels back, so the pixel is not kept.</summary>
+		public void SetPixel(int x, int y, Color color) { }
 
 		/// <summary>Uploads the pixels to the GPU in Unity; there is no GPU here.</summary>
 		public void Apply() { }
@@ -109,12 +96,9 @@ namespace UnityEngine
 		public RenderTextureFormat format { get; set; }
 		public bool useMipMap { get; set; }
 		public bool generateMips { get; set; } = true;
-		public bool IsCreated() => _created;
-
-		private bool _created;
-
-		public bool Create() => _created = true;
-		public void Release() => _created = false;
+		/// <summary>There is no GPU memory to make or free.</summary>
+		public bool Create() => true;
+		public void Release() { }
 	}
 
 	/// <summary>A rectangle of a texture with a pivot and borders.</summary>

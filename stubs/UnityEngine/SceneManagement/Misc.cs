@@ -1,12 +1,10 @@
 // Stand-in for Unity's AudioMixerSnapshot (UnityEngine.Audio) and for namespaces the game imports without using: UnityEngine.AI, .Analytics, .Assertions.
 namespace UnityEngine.Audio
 {
-	/// <summary>Nothing is heard; a snapshot only records that the mix moved to it.</summary>
+	/// <summary>Nothing is heard, so a transition changes nothing.</summary>
 	public class AudioMixerSnapshot : Object
 	{
-		internal static AudioMixerSnapshot s_Current;
-
-		public void TransitionTo(float timeToReach) { s_Current = this; }
+		public void TransitionTo(float timeToReach) { }
 	}
 }
 

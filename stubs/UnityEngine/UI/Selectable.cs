@@ -101,7 +101,6 @@ namespace UnityEngine.UI
 		public SliderEvent onValueChanged = new SliderEvent();
 
 		public float minValue { get { return m_MinValue; } set { m_MinValue = value; this.value = m_Value; } }
-		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; this.value = m_Value; } }
 
 		/// <summary>Clamped to the range; a change invokes onValueChanged.</summary>
 		public float value
