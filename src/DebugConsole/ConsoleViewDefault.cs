@@ -1,5 +1,6 @@
 using RENNOTIA.DebugConsole.UGUI;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace RENNOTIA.DebugConsole
@@ -7,10 +8,12 @@ namespace RENNOTIA.DebugConsole
     /// <summary>
     /// Shows the console's output lines and the line being typed under the shared canvas. Typed
     /// characters come from Input.inputString; Return runs the line, the arrow keys step through
-    /// the history. Starts hidden; the toggle handlers show it.
+    /// the history. Starts hidden; the toggle handlers show it. While shown, the console holds the
+    /// EventSystem's selection and takes update-selected events, as a focused uGUI text field does,
+    /// so the input module skips the game's hotkeys while a command is typed.
     /// </summary>
     [RequireComponent(typeof(ConsoleController))]
-    internal class ConsoleViewDefault : UGUIVirtualPanel
+    internal class ConsoleViewDefault : UGUIVirtualPanel, IUpdateSelectedHandler
     {
         const int MAX_VISIBLE_LINES = 30;
 
@@ -66,8 +69,17 @@ namespace RENNOTIA.DebugConsole
             _history = GetComponent<ConsoleHistoryDefault>();
         }
 
+        public void OnUpdateSelected(BaseEventData eventData)
+        {
+        }
+
         void Update()
         {
+            if (EventSystem.current.currentSelectedGameObject != gameObject)
+            {
+                EventSystem.current.SetSelectedGameObject(gameObject);
+            }
+
             foreach (char c in Input.inputString)
             {
                 if (c == '\b')

@@ -3,6 +3,7 @@ using Newtonsoft.Json.Linq;
 using Nullpoint.Start;
 using RENNOTIA.DebugConsole;
 using RENNOTIA.Nullpoint;
+using RENNOTIA.Nullpoint.Actions;
 using RENNOTIA.Nullpoint.Core;
 using RENNOTIA.Nullpoint.Managers;
 using UnityEngine;
@@ -12,7 +13,8 @@ namespace Nullpoint.Tests
 {
     /// <summary>
     /// The debug console of the level scene (its GameDebugManager), driven by keys, typing and command bar clicks as the
-    /// start's console script drives it: a save to disk, entering a saved level again, and a level with no save.
+    /// start's console script drives it: a save to disk, entering a saved level again, and a level with no save; typed
+    /// commands reach none of the game's hotkeys.
     /// </summary>
     [Collection("Global state")]
     public class ConsoleJobTests : GameTest
@@ -22,6 +24,7 @@ namespace Nullpoint.Tests
         {
             PauseJobTests.StartLevel("Ada", 42);
             Press("Return");
+            Press("Alpha1");
             ConsoleController console = ConsoleController.current;
             Assert.Null(GameObject.Find("DEBUG-SharedCanvas/Console"));
             Press("BackQuote");
@@ -35,6 +38,10 @@ namespace Nullpoint.Tests
             // Level 0 has a save now: entering it loads the level again from its save. The console and its bar survive
             // the load, and the new level's GameDebugManager builds no second pair.
             Program.Event("type debugenterlevel 0");
+            // The console took the selection back from the bar's button: d, e and r reached no deploy, reload or walk hotkey.
+            CompoundEntity crew = CrewManager.current.initialCrewMember;
+            Assert.IsType<CrewIdleAction>(crew.behavior.CurrentCommandAction);
+            Assert.False(crew.agent.ForceWalkSpeed);
             Press("Return");
             Program.Frames(240);
             Assert.True(NullpointApp.App.GameStateMachine.IsInState(GameState.Substrate));
