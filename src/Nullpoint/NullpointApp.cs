@@ -1,5 +1,4 @@
 using System;
-using RENNOTIA.Core;
 using RENNOTIA.Nullpoint.Core;
 using RENNOTIA.Nullpoint.Serialization;
 using RENNOTIA.Nullpoint.Utilities;
@@ -14,11 +13,6 @@ namespace RENNOTIA.Nullpoint
     /// </summary>
     public class NullpointApp : MonoBehaviour
     {
-        #region Static Fields
-
-        private static readonly Notify Log = NotifyManager.GetInstance<NullpointApp>();
-
-        #endregion
         #region Instance Fields
 
         [SerializeField]
@@ -70,19 +64,11 @@ namespace RENNOTIA.Nullpoint
         }
 
         /// <summary>
-        /// Stops the game on the error screen, which runs onAbort from its button; without an
-        /// error screen onAbort runs at once.
+        /// Stops the game on the error screen, which runs onAbort from its button.
         /// </summary>
         public static void Abort(Action onAbort, string stackTrace, string condition)
         {
-            ErrorScreenManager errorScreen = App ? App.GetComponentInChildren<ErrorScreenManager>(true) : null;
-            if (!errorScreen)
-            {
-                Log.Error("Aborting: {0}\n{1}", condition, stackTrace);
-                onAbort();
-                return;
-            }
-
+            ErrorScreenManager errorScreen = App.GetComponentInChildren<ErrorScreenManager>(true);
             if (GameManager.current)
             {
                 GameManager.current.PauseManager.RequestPause(LockToken.ErrorState);

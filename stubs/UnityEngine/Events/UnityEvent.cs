@@ -14,7 +14,7 @@ namespace UnityEngine.Events
 	{
 		[SerializeField] private Object m_Target;
 		[SerializeField] private string m_MethodName;
-		/// <summary>Bool: the method takes m_Arguments' bool set in the inspector instead of the event's argument.</summary>
+		/// <summary>Bool, Int: the method takes m_Arguments' bool or int set in the inspector instead of the event's argument.</summary>
 		[SerializeField] private PersistentListenerMode m_Mode;
 		[SerializeField] private ArgumentCache m_Arguments = new ArgumentCache();
 
@@ -22,6 +22,7 @@ namespace UnityEngine.Events
 		{
 			if (!m_Target) return;
 			if (m_Mode == PersistentListenerMode.Bool) args = new object[] { m_Arguments.m_BoolArgument };
+			if (m_Mode == PersistentListenerMode.Int) args = new object[] { m_Arguments.m_IntArgument };
 			foreach (MethodInfo method in m_Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
 			{
 				if (method.Name != m_MethodName) continue;
@@ -43,6 +44,7 @@ namespace UnityEngine.Events
 	public class ArgumentCache
 	{
 		[SerializeField] internal bool m_BoolArgument;
+		[SerializeField] internal int m_IntArgument;
 	}
 
 	/// <summary>
