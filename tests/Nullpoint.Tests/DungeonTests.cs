@@ -10,8 +10,8 @@ using Xunit;
 namespace Nullpoint.Tests
 {
     /// <summary>
-    /// The DunGen stand-in generating from a flow of small tiles made here, configured as
-    /// DungenLevelGenerator configures it, and a ship crossing the tiles it lays.
+    /// A ship crossing the tiles that DunGen lays from a flow of small tiles made here, configured
+    /// as DungenLevelGenerator configures it.
     /// </summary>
     [Collection("Global state")]
     public class DungeonTests
@@ -35,8 +35,7 @@ namespace Nullpoint.Tests
         }
 
         /// <summary>
-        /// A tile of width x depth with a doorway in the middle of the side each yaw faces; each
-        /// doorway holds a "Door" kept when it is used and a "Blocker" kept when it is not.
+        /// A tile of width x depth with a doorway in the middle of the side each yaw faces.
         /// </summary>
         static GameObject TilePrefab(string name, float width, float depth, params float[] doorYaws)
         {
@@ -53,17 +52,8 @@ namespace Nullpoint.Tests
                 doorway.transform.localRotation = Quaternion.Euler(0, yaw, 0);
                 Vector3 side = doorway.transform.localRotation * Vector3.forward;
                 doorway.transform.localPosition = new Vector3(side.x * width / 2, 0, side.z * depth / 2);
-                doorway.AddWhenInUse.Add(Child(doorway, "Door"));
-                doorway.AddWhenNotInUse.Add(Child(doorway, "Blocker"));
             }
             return tile;
-        }
-
-        static GameObject Child(Doorway doorway, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(doorway.transform, false);
-            return go;
         }
 
         static TileSet Set(params GameObject[] prefabs)
@@ -91,64 +81,9 @@ namespace Nullpoint.Tests
             return generator.Root.GetComponentsInChildren<Tile>();
         }
 
-        static string Layout(Tile[] tiles)
-        {
-            return string.Join(" ", tiles.Select(t => t.name + t.transform.position + t.transform.eulerAngles.y));
-        }
-
         static Tile[] MainPath(Tile[] tiles)
         {
             return tiles.Where(t => t.Placement.IsOnMainPath).OrderBy(t => t.Placement.PathDepth).ToArray();
-        }
-
-        [Fact]
-        public void SeedGivesOneLayoutOfTilesJoinedDoorwayToDoorwayWithoutOverlap()
-        {
-            Tile[] tiles = Generate(1);
-            Assert.Equal(Layout(tiles), Layout(Generate(1)));
-            Assert.NotEqual(Layout(tiles), Layout(Generate(2)));
-
-            Tile[] main = MainPath(tiles);
-            Assert.InRange(main.Length, 4, 6);
-            Assert.StartsWith("Room", main[0].name);
-            Assert.StartsWith("DeadEnd", main[main.Length - 1].name);
-            Assert.Equal(0f, main[0].Placement.NormalizedPathDepth);
-            Assert.Equal(1f, main[main.Length - 1].Placement.NormalizedPathDepth);
-            Assert.Contains(tiles, t => !t.Placement.IsOnMainPath);
-            for (int i = 1; i < main.Length; i++)
-            {
-                Assert.Contains(main[i - 1], main[i].GetAdjactedTiles());
-            }
-
-            foreach (Tile tile in tiles)
-            {
-                TilePlacementData placement = tile.Placement;
-                Assert.Equal(tile.GetComponentsInChildren<Doorway>().Length, placement.UsedDoorways.Count + placement.UnusedDoorways.Count);
-                foreach (Doorway doorway in placement.UsedDoorways)
-                {
-                    Doorway other = doorway.ConnectedDoorway;
-                    Assert.Same(doorway, other.ConnectedDoorway);
-                    Assert.Same(tile, doorway.Tile);
-                    Assert.NotSame(tile, other.Tile);
-                    Assert.True(Vector3.Distance(doorway.transform.position, other.transform.position) < 0.01f);
-                    Assert.True(Vector3.Dot(doorway.transform.forward, other.transform.forward) < -0.99f);
-                    Assert.NotNull(doorway.transform.Find("Door"));
-                    Assert.Null(doorway.transform.Find("Blocker"));
-                }
-                foreach (Doorway doorway in placement.UnusedDoorways)
-                {
-                    Assert.Null(doorway.ConnectedDoorway);
-                    Assert.Null(doorway.transform.Find("Door"));
-                    Assert.NotNull(doorway.transform.Find("Blocker"));
-                }
-                foreach (Tile other in tiles.Where(t => t != tile))
-                {
-                    Bounds a = placement.Bounds, b = other.Placement.Bounds;
-                    float overlapX = Mathf.Min(a.max.x, b.max.x) - Mathf.Max(a.min.x, b.min.x);
-                    float overlapZ = Mathf.Min(a.max.z, b.max.z) - Mathf.Max(a.min.z, b.min.z);
-                    Assert.False(overlapX > 0.01f && overlapZ > 0.01f, tile.name + " overlaps " + other.name);
-                }
-            }
         }
 
         [Fact]

@@ -17,7 +17,7 @@ namespace Nullpoint.Tests
 {
     /// <summary>
     /// Saving while playing (crew joining, the autosave timer, quitting) and continuing: the level is rebuilt from
-    /// the save by its SaveGame scene, with the crew, their stats and inventories.
+    /// the save by its SaveGame scene, with its door, the crew, their stats and inventories.
     /// </summary>
     [Collection("Global state")]
     public class SaveJobTests : GameTest
@@ -78,6 +78,7 @@ namespace Nullpoint.Tests
             float health = member.GetModule<HealthModule>().CurrentHealth();
             Vector3 position = member.transform.position;
             string[] tiles = Tiles();
+            Vector3 doorway = LevelDirector.Instance.All<DoorId>().Single().GetComponent<Collider>().bounds.center;
             member.transform.position += Vector3.right;
             Program.Event("quit");
             Assert.Equal(position.x + 1, (float)ReadSave()["CrewSaves"][0]["Position"][0], 3);
@@ -90,6 +91,9 @@ namespace Nullpoint.Tests
             Assert.True(NullpointApp.App.GameStateMachine.IsInState(GameState.Substrate));
             Assert.True(GameManager.current.IsFromDisk && GameManager.current.Generator.IsLoaded);
             Assert.Equal(tiles, Tiles());
+            // The goal room's door comes back once, closed as it was saved, and keeps its doorway off the graph.
+            Assert.Equal(DoorId.DoorControlState.Closed, LevelDirector.Instance.All<DoorId>().Single().State);
+            Assert.False(AstarPath.active.GetNearest(doorway).node.Walkable);
             CompoundEntity restored = CrewManager.current.ActiveCrew.Single(c => c);
             Assert.Equal(name, restored.stats.Name);
             Assert.Equal(health, restored.GetModule<HealthModule>().CurrentHealth());

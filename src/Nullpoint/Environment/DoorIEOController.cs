@@ -25,15 +25,15 @@ namespace RENNOTIA.Nullpoint.Environment {
 		}
 
 		private void OnEnable() {
-			// In generated levels bounds are only valid after generation, so Initialize waits for
-			// the generator; otherwise nothing here calls it.
-			if(GameManager.current.IsDungen) {
+			// In generated and rebuilt levels bounds are only valid after generation, so Initialize
+			// waits for the generator (after its A* scan); otherwise nothing here calls it.
+			if(GameManager.current.IsDungen || GameManager.current.IsFromDisk) {
 				LevelGenerator.Initialized += Initialize;
 			}
 		}
 
 		private void OnDisable() {
-			if(GameManager.current.IsDungen) {
+			if(GameManager.current.IsDungen || GameManager.current.IsFromDisk) {
 				LevelGenerator.Initialized -= Initialize;
 			}
 		}

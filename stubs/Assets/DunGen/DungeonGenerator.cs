@@ -62,6 +62,8 @@ namespace DunGen
 			public Tile Tile;
 			public Doorway[] Doorways;
 			public TilePlacementData Data;
+			/// <summary>The doorway joined to the tile before it; null on the first tile.</summary>
+			public Doorway Entrance;
 		}
 
 		#endregion
@@ -196,6 +198,7 @@ namespace DunGen
 						Placed p = Place(t, turns, position);
 						p.Doorways[j].ConnectedDoorway = from.Doorways[i];
 						from.Doorways[i].ConnectedDoorway = p.Doorways[j];
+						p.Entrance = p.Doorways[j];
 						return p;
 					}
 				}
@@ -221,7 +224,9 @@ namespace DunGen
 		}
 
 		/// <summary>
-		/// Fills each tile's placement data, settles its doorways and props and adds its trigger volume.
+		/// Fills each tile's placement data, settles its doorways and props and adds its trigger volume;
+		/// then each joined pair of doorways gets one door, a random prefab of the entrance's DoorPrefabs
+		/// or else of the doorway it joins, placed on that doorway as its child.
 		/// </summary>
 		private void Finish()
 		{
@@ -247,6 +252,15 @@ namespace DunGen
 					props.Process(random);
 				}
 				p.Tile.AddTriggerVolume();
+			}
+			foreach (Placed p in placed)
+			{
+				Doorway doorway = p.Entrance != null && p.Entrance.DoorPrefabs.Count == 0 ? p.Entrance.ConnectedDoorway : p.Entrance;
+				if (doorway != null && doorway.DoorPrefabs.Count > 0)
+				{
+					GameObject door = UnityEngine.Object.Instantiate(doorway.DoorPrefabs[random.Next(doorway.DoorPrefabs.Count)], doorway.transform.position, doorway.transform.rotation) as GameObject;
+					door.transform.SetParent(doorway.transform, true);
+				}
 			}
 		}
 
