@@ -1,17 +1,21 @@
 // The start: does Unity's part as the host. It registers the scene builders, loads the first scene (Bootstrap; or the one
 // "--scene <name>" names, e.g. the tester scene "Tester") and runs frames by a script, one event a line ('#' starts a
-// comment); every event but "run" is followed by one frame:
+// comment); every event but "run" and "show" is followed by one frame; before a button goes down or up the pointer
+// moves there from where it is as a mouse does (see MoveTo), so a click or drag takes the frames it takes:
 //   run <N>                            run N frames (1/60 s each)
 //   key down|up <KeyCode>              press or release a key (Unity's KeyCode names: Escape, Space, A, Alpha1, ...)
 //   mouse down|up <button> <x> <y>     press or release a mouse button at a screen point (pixels from the bottom left)
 //   click <path> [button]              click a UI object by its hierarchy path, e.g. MainMenu/Canvas/Default/NewCycle;
 //                                      a name ending in [N] is the Nth active child of that name, e.g. List/Row(Clone)[2]/Load
 //   click world <x> <y> <z> [button]   click what a ray from the main camera (without one: straight down) hits there
+//   click gui <text>                   the next GUI.Button or GUILayout.Button whose text begins with text is clicked
 //   drag <path> <path>                 press on one UI object, drag onto the other and release there
 //   drag world <x y z> <x y z> [button] press on what the main camera sees at one point, drag to the other, release there
-//   type <text>                        type text into the selected InputField (a click on a field selects it); with none
-//                                      selected, press and release the keys of its characters (e.g. into the debug console)
+//   type <text>                        type text into the selected InputField (a click on a field selects it) if it is
+//                                      active and interactable; else press and release the keys of its characters (e.g.
+//                                      into the debug console)
 //   slide <path> <fraction>            drag the Slider at path to that fraction (0..1) of its length
+//   show <path>                        print the text of each active Text under the UI object at path, in hierarchy order
 //   quit                               quit the game
 // Buttons are left, right, middle (or 0, 1, 2); left if not given. The run ends at the script's end or when the game quits;
 // the exit code is 1 if the game logged an exception or the script has an error.
@@ -121,7 +125,6 @@ namespace Nullpoint.Start
 		public static void Event(string line)
 		{
 			string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-			Vector2 mouse = Input.mousePosition;
 			switch (w[0])
 			{
 				case "run":
@@ -131,40 +134,44 @@ namespace Nullpoint.Start
 					Input.SetKey(Enum.Parse<KeyCode>(w[2], true), w[1] == "down");
 					break;
 				case "mouse":
-					mouse = new Vector2(float.Parse(w[3]), float.Parse(w[4]));
-					Input.SetMousePosition(mouse);
-					Input.SetMouseButton((int)ButtonOf(w, 2), w[1] == "down");
 					Vector3 point;
-					GameObject under = Hit(Camera.main != null ? Camera.main.ScreenPointToRay(mouse) : (Ray?)null, out point);
-					if (w[1] == "down") Events().PointerDown(under, mouse, point, ButtonOf(w, 2));
-					else Events().PointerUp(under, mouse, point, ButtonOf(w, 2));
+					GameObject under = MoveTo(() => new Vector2(float.Parse(w[3]), float.Parse(w[4])), null, out point);
+					Input.SetMouseButton((int)ButtonOf(w, 2), w[1] == "down");
+					if (w[1] == "down") Events().PointerDown(under, Input.mousePosition, point, ButtonOf(w, 2));
+					else Events().PointerUp(under, Input.mousePosition, point, ButtonOf(w, 2));
 					break;
 				case "click" when w.Length > 1 && w[1] == "world":
 					var at = new Vector3(float.Parse(w[2]), float.Parse(w[3]), float.Parse(w[4]));
-					Camera cam = Camera.main;
-					if (cam != null) mouse = cam.WorldToScreenPoint(at);
-					Input.SetMousePosition(mouse);
-					GameObject hit = Hit(cam != null ? cam.ScreenPointToRay(mouse) : new Ray(at + Vector3.up * 1000f, Vector3.down), out point);
-					Events().PointerClick(hit, mouse, point, ButtonOf(w, 5));
+					GameObject hit = MoveTo(() => Camera.main != null ? Camera.main.WorldToScreenPoint(at) : Input.mousePosition, null, out point);
+					if (Camera.main == null) hit = Hit(new Ray(at + Vector3.up * 1000f, Vector3.down), out point);
+					Events().PointerClick(hit, Input.mousePosition, point, ButtonOf(w, 5));
+					break;
+				case "click" when w.Length > 2 && w[1] == "gui":
+					GUI.Click(string.Join(" ", w, 2, w.Length - 2));
 					break;
 				case "click":
-					Events().PointerClick(Find(w[1]), mouse, Vector3.zero, ButtonOf(w, 2));
+					GameObject target = Find(w[1]);
+					MoveTo(() => target.transform.position, target, out point);
+					Events().PointerClick(target, Input.mousePosition, Vector3.zero, ButtonOf(w, 2));
 					break;
 				case "drag" when w.Length > 1 && w[1] == "world":
-					Vector2 from = Camera.main.WorldToScreenPoint(new Vector3(float.Parse(w[2]), float.Parse(w[3]), float.Parse(w[4])));
-					mouse = Camera.main.WorldToScreenPoint(new Vector3(float.Parse(w[5]), float.Parse(w[6]), float.Parse(w[7])));
-					GameObject pressed = Hit(Camera.main.ScreenPointToRay(from), out point);
-					Input.SetMousePosition(mouse);
-					Events().PointerDragAndDrop(pressed, from, Hit(Camera.main.ScreenPointToRay(mouse), out point), mouse, point, ButtonOf(w, 8));
+					var from = new Vector3(float.Parse(w[2]), float.Parse(w[3]), float.Parse(w[4]));
+					var to = new Vector3(float.Parse(w[5]), float.Parse(w[6]), float.Parse(w[7]));
+					Events().PointerDown(MoveTo(() => Camera.main.WorldToScreenPoint(from), null, out point), Input.mousePosition, point, ButtonOf(w, 8));
+					Frames(1);
+					Events().PointerUp(MoveTo(() => Camera.main.WorldToScreenPoint(to), null, out point), Input.mousePosition, point, ButtonOf(w, 8));
 					break;
 				case "drag":
-					Events().PointerDragAndDrop(Find(w[1]), mouse, Find(w[2]), mouse, Vector3.zero, Button.Left);
+					GameObject pressed = Find(w[1]), dropped = Find(w[2]);
+					Events().PointerDown(MoveTo(() => pressed.transform.position, pressed, out point), Input.mousePosition, Vector3.zero, Button.Left);
+					Frames(1);
+					Events().PointerUp(MoveTo(() => dropped.transform.position, dropped, out point), Input.mousePosition, Vector3.zero, Button.Left);
 					break;
 				case "type":
 					GameObject selected = Events().currentSelectedGameObject;
 					InputField field = selected != null ? selected.GetComponent<InputField>() : null;
 					string text = line.Substring(line.IndexOf("type", StringComparison.Ordinal) + 4).Trim();
-					if (field != null) field.Type(text);
+					if (field != null && field.IsActive() && field.IsInteractable()) field.Type(text);
 					else
 					{
 						foreach (char c in text.ToLowerInvariant())
@@ -174,6 +181,12 @@ namespace Nullpoint.Start
 						}
 					}
 					break;
+				case "show":
+					foreach (Text shown in Find(w[1]).GetComponentsInChildren<Text>())
+					{
+						if (shown.IsActive()) Console.WriteLine(shown.text);
+					}
+					return;
 				case "slide":
 					Slider slider = Find(w[1]).GetComponent<Slider>();
 					if (slider == null) throw new ArgumentException("no Slider at " + w[1]);
@@ -186,6 +199,30 @@ namespace Nullpoint.Start
 					throw new ArgumentException("unknown event: " + line);
 			}
 			Frames(1);
+		}
+
+		/// <summary>Pixels the pointer moves at most in a frame.</summary>
+		private const float Step = 20f;
+
+		/// <summary>
+		/// Moves the pointer as a mouse moves: from where it is to the point (asked again each frame, as the camera may move)
+		/// in steps of at most Step pixels, a frame each, each a move over what is under it (on the point: target, if given);
+		/// the frame of the last step, on the point, is its rest before a button goes down. Returns what is under it there.
+		/// </summary>
+		private static GameObject MoveTo(Func<Vector2> to, GameObject target, out Vector3 point)
+		{
+			Vector2 at;
+			GameObject under;
+			do
+			{
+				at = Vector2.MoveTowards(Input.mousePosition, to(), Step);
+				Input.SetMousePosition(at);
+				point = Vector3.zero;
+				under = target != null && at == to() ? target : Hit(Camera.main != null ? Camera.main.ScreenPointToRay(at) : (Ray?)null, out point);
+				Events().PointerMove(under, at, point);
+				Frames(1);
+			} while (at != to());
+			return under;
 		}
 
 		private static Button ButtonOf(string[] w, int index)

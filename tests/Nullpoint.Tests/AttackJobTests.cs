@@ -18,21 +18,23 @@ namespace Nullpoint.Tests
             {
                 int monsters = LevelDirector.Instance.All<MonsterId>().Count;
                 // The Shambler under the cursor: an attack order; the member closes in and fires.
-                Program.Event("click world 2 0.9 12");
+                Vector3 monster = level.Monster.transform.position;
+                Program.Event($"click world {monster.x} 0.9 {monster.z}");
                 level.RunUntil(() => level.Monster.healthMod.IsDead(), 1800);
 
                 Assert.Empty(level.Errors);
-                // Three pistol bullets of 10 took its 30 health; the death action made it a dead entity, no longer tracked.
+                // Three pistol bullets of 10 took its 30 health (three more missed it on the move); the death action made it a
+                // dead entity, no longer tracked.
                 Assert.True(level.Monster.healthMod.IsDead());
                 Assert.Equal(Layer.DeadEntity, level.Monster.gameObject.layer);
                 Assert.Equal(monsters - 1, LevelDirector.Instance.All<MonsterId>().Count);
-                Assert.Equal(7, level.Crew.weaponMod.Weapon.Ammo);
+                Assert.Equal(4, level.Crew.weaponMod.Weapon.Ammo);
 
                 // E with no ammo carried: the reload is refused, the clip unchanged.
                 Program.Event("key down E");
                 Program.Event("key up E");
                 Program.Frames(120);
-                Assert.Equal(7, level.Crew.weaponMod.Weapon.Ammo);
+                Assert.Equal(4, level.Crew.weaponMod.Weapon.Ammo);
 
                 // With a box of rounds, E reloads the clip from it.
                 Item ammo = Resources.Load<Item>("Items/PistolAmmo");

@@ -18,7 +18,7 @@ namespace Nullpoint.Tests
                 // Unarmed (its pistol dropped through the item menu) the member cannot fight back when clawed.
                 Program.Event("click Substrate_Shell01/Canvas/PortraitContainer/Portrait(Clone)[1]/Inventory/Slot0 right");
                 Program.Event("click Substrate_Shell01/Canvas/Menus/ItemMenuLoader/ItemMenu(Clone)/Layout/Drop");
-                Program.Event("click world 0 0 4 right");
+                Program.Event("click world 0 0 5 right");
                 level.RunUntil(() => level.Crew.healthMod.IsDead(), 2400);
                 Program.Frames(2);
 

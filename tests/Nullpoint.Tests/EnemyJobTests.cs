@@ -59,7 +59,7 @@ namespace Nullpoint.Tests
                 // Standing, the member holds its fire, so only the Shambler fights.
                 level.RunUntil(() => actions.Contains("WanderAction"), 600, actions);
                 // Walking north into the door of its room brings the member into its sight.
-                Program.Event("click world 0 0 4 right");
+                Program.Event("click world 0 0 5 right");
                 level.RunUntil(() => level.Crew.healthMod.CurrentHealth() < level.Crew.healthMod.MaxHealth, 1200, actions);
 
                 Assert.Empty(level.Errors);

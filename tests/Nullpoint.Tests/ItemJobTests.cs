@@ -57,9 +57,9 @@ namespace Nullpoint.Tests
             Play("click " + Kim + "/Inventory/Slot0 right", "click " + ItemMenu + "Drop", "click world -2.5 0.25 -2", "run 200");
             Assert.NotSame(dropped, weaponSlot.ItemState);
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<WeaponPickup>(), p => p.Interactive);
-            Play("click world 3.5 0.25 0.5", "run 300");
+            Play("click world 3.5 0.25 0.5", "run 300", "click " + Kim + "/Inventory/Slot0 right");
             int clip = kim.weaponMod.Weapon.Ammo, carried = kim.inventory[1].Amount;
-            Play("click " + Kim + "/Inventory/Slot0 right", "click " + ItemMenu + "Reload", "run 92");
+            Play("click " + ItemMenu + "Reload", "run 92");
             Assert.Equal(10, kim.weaponMod.Weapon.Ammo);
             Assert.Equal(carried - (10 - clip), kim.inventory[1].Amount);
             Assert.Empty(_errors);

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Nullpoint.Start;
 using RENNOTIA.Core;
+using RENNOTIA.Nullpoint.Log;
 using UnityEngine;
 using Xunit;
 
@@ -96,6 +98,25 @@ namespace Nullpoint.Tests
 
             Assert.Equal(NotifySeverity.Debug, NotifyManager.MinimumSeverity);
             Assert.Equal(new[] { "[Game]: game debug" }, _log.Lines);
+        }
+
+        [Fact]
+        public void TheNotifyWindowsButtonsRaiseAClassAndTheGlobalLevelOneStepAndXClosesIt()
+        {
+            Notify net = NotifyManager.GetInstance("Net");
+            NotifyManager.SetMinimumSeverity("Net", NotifySeverity.Trace);
+
+            // The command opens the window; its buttons "Net: Trace" and "Global: Debug (1 Overrides)" each raise a level a step.
+            NotifyMenu.Toggle();
+            Program.Event("click gui Net:");
+            Program.Event("click gui Global:");
+            Program.Event("click gui x");
+            net.Trace("dropped");
+
+            Assert.Equal(NotifySeverity.Debug, NotifyManager.MinimumSeverityOverrides["Net"]);
+            Assert.Equal(NotifySeverity.Warning, NotifyManager.MinimumSeverity);
+            Assert.Empty(_log.Lines);
+            Assert.Null(GameObject.Find("_NotifySettings"));
         }
 
         [Fact]

@@ -23,7 +23,7 @@ namespace Nullpoint.Tests
             using (var level = new JobLevel())
             {
                 SanityAudio audio = GameManager.current.SanityVisualizer.sound;
-                Program.Event("click world 0 0 4 right");
+                Program.Event("click world 0 0 5 right");
                 level.RunUntil(() => level.Crew.sanity.CurrentSanity < 1, 900);
 
                 // The member's sight took in the Shambler; each tick its bleeder's penalty, by distance, comes off.

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// The host's handle on the engine. Each Step is one frame of 1/60 s (scaled by Time.timeScale): pending Start calls,
-	/// PhysicsStep, Update, coroutines, LateUpdate, the cameras' OnPreRender, WaitForEndOfFrame, deferred Destroy, then FrameEnded.
+	/// PhysicsStep, Update, coroutines, LateUpdate, the cameras' OnPreRender, OnGUI, WaitForEndOfFrame, deferred Destroy, then FrameEnded.
 	/// Messages (Awake, OnEnable, Start, Update, ...) are methods of any access found by name in the class and its bases.
 	/// </summary>
 	public static class PlayerLoop
@@ -58,6 +58,7 @@ namespace UnityEngine
 			Coroutines.RunFrame();
 			Broadcast("LateUpdate");
 			Render();
+			Broadcast("OnGUI");
 			Coroutines.RunEndOfFrame();
 			RunDestroys();
 			FrameEnded?.Invoke();

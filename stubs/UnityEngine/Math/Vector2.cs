@@ -18,6 +18,13 @@ namespace UnityEngine
 
 		public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
 
+		/// <summary>From current towards target by at most maxDistanceDelta.</summary>
+		public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
+		{
+			float distance = Distance(current, target);
+			return distance <= maxDistanceDelta ? target : current + (target - current) * (maxDistanceDelta / distance);
+		}
+
 		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
 		public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);

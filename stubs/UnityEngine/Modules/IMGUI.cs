@@ -1,4 +1,4 @@
-// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUIStyleState, GUISkin, GUIContent, GUILayoutOption, TextAnchor): nothing drawn, nothing clicked.
+// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUIStyleState, GUISkin, GUIContent, GUILayoutOption, TextAnchor): nothing drawn; the host clicks a button by its text.
 namespace UnityEngine
 {
 	public enum TextAnchor
@@ -75,12 +75,23 @@ namespace UnityEngine
 		internal GUILayoutOption() { }
 	}
 
-	/// <summary>Immediate-mode controls: nothing is drawn and no control is ever clicked.</summary>
+	/// <summary>Immediate-mode controls: nothing is drawn; a button is clicked when the host asks for it (Click).</summary>
 	public static class GUI
 	{
 		public delegate void WindowFunction(int id);
 
 		private static GUISkin _skin;
+		private static string _click;
+
+		/// <summary>Host API: the next button (GUI or GUILayout) whose text begins with text returns true, once.</summary>
+		public static void Click(string text) => _click = text;
+
+		internal static bool Clicked(string text)
+		{
+			if (_click == null || !text.StartsWith(_click, System.StringComparison.Ordinal)) return false;
+			_click = null;
+			return true;
+		}
 
 		/// <summary>The skin in use; a default one until set.</summary>
 		public static GUISkin skin
@@ -93,7 +104,7 @@ namespace UnityEngine
 		public static void Box(Rect position, string text, GUIStyle style) { }
 		public static void Box(Rect position, GUIContent content) { }
 
-		public static bool Button(Rect position, string text) => false;
+		public static bool Button(Rect position, string text) => Clicked(text);
 
 		/// <summary>Runs the window's contents and returns its rect unmoved.</summary>
 		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
@@ -105,7 +116,7 @@ namespace UnityEngine
 		public static void DragWindow() { }
 	}
 
-	/// <summary>Automatic-layout controls: nothing is drawn and no button is ever clicked.</summary>
+	/// <summary>Automatic-layout controls: nothing is drawn; buttons are clicked as GUI's are.</summary>
 	public static class GUILayout
 	{
 		public static void BeginArea(Rect screenRect) { }
@@ -120,7 +131,7 @@ namespace UnityEngine
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style) => scrollPosition;
 		public static void EndScrollView() { }
 
-		public static bool Button(string text, params GUILayoutOption[] options) => false;
+		public static bool Button(string text, params GUILayoutOption[] options) => GUI.Clicked(text);
 		public static void Label(string text, params GUILayoutOption[] options) { }
 		public static void Space(float pixels) { }
 	}
