@@ -75,7 +75,7 @@ namespace RENNOTIA.DebugConsole
 
         void Update()
         {
-            if (EventSystem.current.currentSelectedGameObject != gameObject)
+            if (EventSystem.current != null && EventSystem.current.currentSelectedGameObject != gameObject)
             {
                 EventSystem.current.SetSelectedGameObject(gameObject);
             }
