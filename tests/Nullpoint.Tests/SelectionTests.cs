@@ -34,7 +34,11 @@ namespace Nullpoint.Tests
 
         static void Drag(GameObject ground, Vector2 from, Vector2 to)
         {
-            EventSystem.current.PointerDragAndDrop(ground, from, ground, to, Vector3.zero, PointerEventData.InputButton.Left);
+            EventSystem events = EventSystem.current;
+            events.PointerMove(ground, from, Vector3.zero);
+            events.PointerDown(ground, from, Vector3.zero, PointerEventData.InputButton.Left);
+            events.PointerMove(ground, to, Vector3.zero);
+            events.PointerUp(ground, to, Vector3.zero, PointerEventData.InputButton.Left);
             PlayerLoop.Step();
         }
 

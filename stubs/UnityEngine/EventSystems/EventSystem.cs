@@ -6,8 +6,8 @@ namespace UnityEngine.EventSystems
 {
 	/// <summary>
 	/// Each frame ticks the input modules on its game object and lets the active one process input. Pointer input comes from
-	/// the host (the start program) through <see cref="PointerMove"/>, <see cref="PointerDown"/>, <see cref="PointerUp"/>,
-	/// <see cref="PointerClick"/> and <see cref="PointerDragAndDrop"/>: it is queued and delivered by the active
+	/// the host (the start program) through <see cref="PointerMove"/>, <see cref="PointerDown"/>, <see cref="PointerUp"/>
+	/// and <see cref="PointerClick"/>: it is queued and delivered by the active
 	/// StandaloneInputModule's Process in the next frame's Update; input the active module does not process that frame is dropped.
 	/// </summary>
 	public class EventSystem : UIBehaviour
@@ -118,15 +118,6 @@ namespace UnityEngine.EventSystems
 			PointerMove(target, position, worldPosition);
 			PointerDown(target, position, worldPosition, button);
 			PointerUp(target, position, worldPosition, button);
-		}
-
-		/// <summary>Press on one object, drag to another and release there.</summary>
-		public void PointerDragAndDrop(GameObject from, Vector2 fromPosition, GameObject to, Vector2 toPosition, Vector3 toWorldPosition, PointerEventData.InputButton button)
-		{
-			PointerMove(from, fromPosition, Vector3.zero);
-			PointerDown(from, fromPosition, Vector3.zero, button);
-			PointerMove(to, toPosition, toWorldPosition);
-			PointerUp(to, toPosition, toWorldPosition, button);
 		}
 
 		/// <summary>Delivers the queued pointer input; called by the active input module's Process.</summary>
