@@ -40,6 +40,12 @@ namespace Nullpoint.Tests
             Assert.True(GameManager.current.Generator.IsLoaded);
             Assert.Equal(1, CrewManager.current.CrewSize);
 
+            // Once named, the member walks to a floor point of the start room, though the goal room's door closed after it
+            // spawned.
+            Play("key down Return", "key up Return", "key down Alpha1", "key up Alpha1", "click world -1 0 -1 right", "run 240");
+            Vector3 at = CrewManager.current.ActiveCrew[0].transform.position;
+            Assert.True(Vector2.Distance(new Vector2(at.x, at.z), new Vector2(-1f, -1f)) < 0.5f, at.ToString());
+
             // Quitting writes the tester save to its path.
             DateTime before = File.GetLastWriteTimeUtc(save.GameSaveRefs[0].SavePath);
             Program.Event("quit");

@@ -1,6 +1,7 @@
 // Stand-in for A* Pathfinding's RecastGraph: the level's walkable surface, rasterized here as a grid of cells over the floor colliders, with nearest-node queries, graph updates and A* search.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Pathfinding
@@ -203,7 +204,9 @@ namespace Pathfinding
 		}
 
 		/// <summary>
-		/// Numbers the connected walkable regions from 1; unwalkable nodes get area 0.
+		/// Numbers the connected walkable regions from 1, largest region first (ties in scan order), so that the
+		/// level's main region stays area 1 while a door cuts a room off and after it opens again; the game keeps an
+		/// agent's area from when it was enabled. Unwalkable nodes get area 0.
 		/// </summary>
 		private void FloodFill()
 		{
@@ -211,7 +214,7 @@ namespace Pathfinding
 			{
 				node.Area = 0;
 			}
-			uint area = 0;
+			List<List<GraphNode>> regions = new List<List<GraphNode>>();
 			Stack<GraphNode> stack = new Stack<GraphNode>();
 			foreach (GraphNode seed in nodes)
 			{
@@ -219,7 +222,9 @@ namespace Pathfinding
 				{
 					continue;
 				}
-				seed.Area = ++area;
+				List<GraphNode> region = new List<GraphNode> { seed };
+				regions.Add(region);
+				seed.Area = uint.MaxValue; // reached; numbered once all regions are known
 				stack.Push(seed);
 				while (stack.Count > 0)
 				{
@@ -229,11 +234,18 @@ namespace Pathfinding
 						GraphNode next = Neighbour(node, i);
 						if (next != null && next.Area == 0 && Joined(node, next))
 						{
-							next.Area = area;
+							next.Area = uint.MaxValue;
+							region.Add(next);
 							stack.Push(next);
 						}
 					}
 				}
+			}
+			uint area = 0;
+			foreach (List<GraphNode> region in regions.OrderByDescending(r => r.Count))
+			{
+				area++;
+				region.ForEach(node => node.Area = area);
 			}
 		}
 
