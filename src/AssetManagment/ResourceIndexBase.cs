@@ -69,11 +69,11 @@ namespace RENNOTIA.AssetManagment
             {
                 for(int i = 0; i < list.Count; i++)
                 {
-                    // Substring test, so path may match anywhere in the asset path. GUID strings
-                    // are collected, not paths.
+                    // Substring test, so path may match anywhere in the asset path. Asset paths
+                    // are collected.
                     if(list[i].AssetPath.Contains(path))
                     {
-                        entries.Add(list[i].Guid);
+                        entries.Add(list[i].AssetPath);
                     }
                 }
             }
