@@ -139,7 +139,7 @@ namespace RENNOTIA.Nullpoint.Actions
         /// <param name="action">Action.</param>
         protected override void VerifyLegalTransition(CommandAction action)
         {
-            ValidateTransition<ApplyMedkitAction>(action);
+            ValidateTransition<ApplySedativeAction>(action);
         }
     }
 }
