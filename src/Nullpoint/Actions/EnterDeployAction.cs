@@ -67,6 +67,9 @@ namespace RENNOTIA.Nullpoint.Actions
             
             gui.CompleteInteraction(false);
 
+            _agentMotor.ExitDeploy();
+            _agentMotor.OrientMode = MovableAgent.OrientModeType.Simple;
+
             _losManager.SetToStandard();
             base.Cancel (revertToDefault);
         }
