@@ -120,12 +120,12 @@ public abstract class PassiveAttackAction : CommandAction<CrewAgentBehaviors>,
         // float.MaxValue as range means any sighted AI entity qualifies, however far away.
         DestructableEntity newClosestEntity = _los.GetClosest<DestructableEntity>(Visibility.AI, Owner.Entity.Position.position, float.MaxValue);
 
-        // closestEntity is not cleared here, so if the same enemy reappears after losing sight no
-        // new assignment happens.
+        // closestEntity is not cleared here; the target is reassigned whenever it differs from the
+        // closest enemy, so an enemy that reappears after losing sight is engaged again.
         if(newClosestEntity == null) {
             Owner.Target       = null;
             Owner.TargetEntity = null;
-        } else if (newClosestEntity != closestEntity) {
+        } else if (newClosestEntity != closestEntity || Owner.TargetEntity != newClosestEntity) {
 		closestEntity      = newClosestEntity;
             Owner.Target       = closestEntity.Position;
             Owner.TargetEntity = closestEntity;
