@@ -43,10 +43,10 @@ public class ReloadAction : ItemUseAction, IDeployAction {
         weaponModule.ReloadFailed   += ReloadFailed;
 
         // With a null slot a failed Reload(null) cancels; otherwise Reload(slot) runs. When slot
-        // is null and Reload(null) succeeds, Reload(slot) is still called with null.
+        // is null and Reload(null) succeeds, no second reload is started.
         if (slot == null && !weaponModule.Reload(null)) {
             Cancel(true);
-        } else if(!weaponModule.Reload(slot)) {
+        } else if(slot != null && !weaponModule.Reload(slot)) {
             Cancel(true);
         } else if(cancelAStarMove) {
             Owner.Entity.agent.CancelAStarMove();
