@@ -14,7 +14,7 @@ namespace RENNOTIA.Nullpoint.Behavior.ExitConditions
         {
             // A target with no health module counts as never dead, so this condition never fires
             // for it.
-            return ai.TargetEntity.healthMod != null && ai.TargetEntity.healthMod.IsDead();
+            return ai.TargetEntity != null && ai.TargetEntity.healthMod != null && ai.TargetEntity.healthMod.IsDead();
         }
 
         public override void Subscribe(RENNOTIA.Behavior.BehaviorAction action)
