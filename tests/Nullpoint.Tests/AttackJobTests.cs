@@ -1,3 +1,4 @@
+using System.Linq;
 using RENNOTIA.Nullpoint.Inventory;
 using RENNOTIA.Nullpoint.Items;
 using RENNOTIA.Nullpoint.Managers;
@@ -48,6 +49,37 @@ namespace Nullpoint.Tests
                 // Its death clock (DespawnAfterDeath) then takes the body away.
                 Program.Frames(300);
                 Assert.True(level.Monster == null);
+                Assert.Empty(level.Errors);
+            }
+        }
+
+        [Fact]
+        public void FiringAtWillTheMemberReEngagesTheShamblerBackInSightAndAClickOnTheOtherAimsAtIt()
+        {
+            using (var level = new JobLevel())
+            {
+                var member = level.Crew.behavior;
+                // H lifts the hold fire; in the door of its room the member's passive attack takes the Shambler.
+                Program.Event("key down H");
+                Program.Event("key up H");
+                Program.Event("click world 0 0 5 right");
+                level.RunUntil(() => member.TargetEntity == level.Monster, 600);
+                Assert.Same(level.Monster, member.TargetEntity);
+
+                // Out of sight it is dropped; back in sight it is engaged again.
+                Vector3 at = level.Monster.transform.position;
+                level.Monster.transform.position = at + new Vector3(0, 0, 100);
+                level.RunUntil(() => member.TargetEntity == null, 60);
+                Assert.Null(member.TargetEntity);
+                level.Monster.transform.position = at;
+                Program.Frames(60);
+                Assert.Same(level.Monster, member.TargetEntity);
+
+                // A click on the other Shambler (no attack center) aims at it, not at the target the passive attack set.
+                var other = LevelDirector.Instance.All<MonsterId>().Select(m => m.CompoundEntity).First(m => m != level.Monster);
+                Vector3 there = other.transform.position;
+                Program.Event($"click world {there.x} 0.9 {there.z}");
+                Assert.Same(other.transform, member.Target);
                 Assert.Empty(level.Errors);
             }
         }

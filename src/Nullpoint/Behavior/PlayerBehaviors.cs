@@ -94,7 +94,7 @@ namespace RENNOTIA.Nullpoint.Behavior
                 Target = TargetEntity.attackCenterMod.center;
             }
             //otherwise, we use whatever was passed here
-            if (Target == null)
+            else
             {
                 Target = newTarget;
             }

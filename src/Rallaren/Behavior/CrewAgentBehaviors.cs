@@ -102,8 +102,7 @@ namespace RENNOTIA.Nullpoint.Behavior
             {
                 Target = TargetEntity.attackCenterMod.center;
 		    }
-
-            if (Target == null)
+            else
             {
                 Target = newTarget;
             }
