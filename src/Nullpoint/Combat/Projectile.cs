@@ -47,8 +47,8 @@ namespace RENNOTIA.Nullpoint.Combat {
 		GameObject _myTrail;
 
 		/// <summary>
-		/// Read by ShouldHit but never added to here, so any entity that passes the mask check can
-		/// be struck again.
+		/// Read by ShouldHit and filled as entities are damaged, so each entity is struck at most
+		/// once by this projectile.
 		/// </summary>
 		List<DestructableEntity> _entitiesHit = new List<DestructableEntity>();
 
@@ -87,9 +87,8 @@ namespace RENNOTIA.Nullpoint.Combat {
 					_armed = true;
 				}
 
-				// A Lifespan of 0 satisfies this on the first frame, so the MAX_LIFE check below
-				// only applies if this one is not met.
-				if (timeAlive >= _weaponItem.Lifespan) {
+				// A Lifespan of 0 skips this check, so the MAX_LIFE check below applies instead.
+				if (_weaponItem.Lifespan > 0 && timeAlive >= _weaponItem.Lifespan) {
 					CleanUp();
 				}
 
@@ -124,10 +123,10 @@ namespace RENNOTIA.Nullpoint.Combat {
 
 			if(_weaponItem.HasGravity) {
 				// Check this case because we currently rely on the OnTriggerEnter to handle collision.
-				_myCollider.isTrigger = false;
+				_myCollider.isTrigger = true;
 				_rigidbody.useGravity = true;
 
-				Debug.LogWarning("No Collision event is accounted for but projectile is no longer a Trigger volume.");
+				Debug.LogWarning("Projectile uses gravity and stays a Trigger volume; collision is handled by OnTriggerEnter.");
 			}
 
 			// make it looking at him
@@ -155,20 +154,20 @@ namespace RENNOTIA.Nullpoint.Combat {
 
 			HitBoxModule hitBox = null;
 			if((hitBox = other.GetComponent<HitBoxModule>()) != null) {
-				// This dereferences _myWeaponOwner, so a projectile must be launched before it can
-				// touch a hitbox.
-				ActionDebugger.LogTrace(_myWeaponOwner.Entity.behavior, this, "Projectile collided with hitbox of '{0}'", hitBox.RichTextName);
-
 				DestructableEntity hitEntity = hitBox.Entity;
 
-				// A hitbox with no entity passes ShouldHit, but the damage calls below still
-				// receive that null entity.
+				// A hitbox with no entity fails ShouldHit, so the damage calls below never
+				// receive a null entity.
 				if(!ShouldHit(hitEntity)) {
 					return;
 				}
 
+				// This dereferences _myWeaponOwner, so a projectile must be launched before it can
+				// touch a hitbox.
+				ActionDebugger.LogTrace(_myWeaponOwner.Entity.behavior, this, "Projectile collided with hitbox of '{0}'", hitBox.RichTextName);
+
 				if(_active && _armed) {
-					
+					_entitiesHit.Add(hitEntity);
 					float damage = _weaponItem.DirectDamage;
 
 					hit = CombatEvalUtils.DealDamage(hitEntity, damage, damageData, transform);
@@ -262,7 +261,7 @@ namespace RENNOTIA.Nullpoint.Combat {
 		/// <param name="hitEntity">Hit entity.</param>
 		private bool ShouldHit(DestructableEntity hitEntity) {
 			if(hitEntity == null) {
-				return true;
+				return false;
 			}
 
 			if(_entitiesHit.Contains(hitEntity)) {
@@ -290,6 +289,7 @@ namespace RENNOTIA.Nullpoint.Combat {
 				if(!ShouldHit(ent)) {
 					continue;
 				}
+				_entitiesHit.Add(ent);
 
 				// Every target in range takes the full splash damage; only knockback falls off
 				// with distance.
