@@ -104,8 +104,8 @@ namespace RENNOTIA.Nullpoint {
 
             // Once almost fully opaque again, the group restores its default materials and is
             // flagged for removal.
-            canRemove = active && alpha >= 0.999f;
-            if (canRemove) {
+            if (active && alpha >= 0.999f) {
+                canRemove = true;
                 SetOccluder(false);
             } else {
                 for (int i = 0; i < _occluders.Length; i++) {
