@@ -84,9 +84,8 @@ namespace RENNOTIA.Nullpoint {
 
                 var vec = ep - sp;
 
-                // Casts a fixed length rather than the distance to the crew member, so walls
-                // beyond the crew can also be hit.
-                var hits = Physics.RaycastAll(transform.position, vec, maxOccludeeDistance, raycastMask);
+                // Casts only as far as the crew member, so walls beyond the crew are not hit.
+                var hits = Physics.RaycastAll(transform.position, vec, vec.magnitude, raycastMask);
 
                 if (hits != null && hits.Length > 0) {
                     // Any mask hit counts as occluded, even when it has no group.
