@@ -56,12 +56,21 @@ namespace RENNOTIA.Nullpoint.Environment.FX
                 boundsCollider.size = Vector3.zero;
 
                 Bounds fitBounds = new Bounds();
+                bool hasFitBounds = false;
 
                 foreach (Collider col in GetComponentsInChildren<Collider>())
                 {
                     if (col.gameObject.isStatic)
                     {
-                        fitBounds.Encapsulate(col.bounds);
+                        if (!hasFitBounds)
+                        {
+                            fitBounds = col.bounds;
+                            hasFitBounds = true;
+                        }
+                        else
+                        {
+                            fitBounds.Encapsulate(col.bounds);
+                        }
                     }
                 }
 
