@@ -55,6 +55,20 @@ namespace Nullpoint.Tests
         }
 
         [Fact]
+        public void AMemberLeftOutsideTheSignalVolumeDiesWhenTheCrewReturnsToTheShip()
+        {
+            StartOnDock();
+            // The recruited member (key 2) walks north out of the start room's signal volume; the first takes the beacon.
+            Play("click world 0 0.5 2", "run 300", "type Bob", "click Substrate_Shell01/Canvas/Menus/NewSurvivorLoader/NewSurvivorMenu(Clone)/Confirm",
+                "key down Alpha2", "key up Alpha2", "click world 0 0 14 right", "run 300",
+                "key down Alpha1", "key up Alpha1", "click world -3 0.5 2", "run 400");
+            Assert.True(NullpointApp.App.GameStateMachine.IsInState(GameState.ShipInterior));
+            // The one left behind died and left the crew: only the returning member is in the ship.
+            Assert.Equal(1, CrewManager.current.CrewSize);
+            Assert.Empty(_errors);
+        }
+
+        [Fact]
         public void TheCrewReturnsToTheShipCraftsAtItsWorkshopAndTogglesItsExterior()
         {
             StartOnDock();

@@ -4,6 +4,7 @@ using RENNOTIA.Core;
 using RENNOTIA.Messenger;
 using RENNOTIA.Nullpoint.Behavior;
 using RENNOTIA.Nullpoint.Core;
+using RENNOTIA.Nullpoint.Data;
 using RENNOTIA.Nullpoint.Inventory;
 using RENNOTIA.Nullpoint.Managers;
 using RENNOTIA.Nullpoint.Modules;
@@ -50,7 +51,9 @@ namespace RENNOTIA.Nullpoint.Environment
             // recorded.
             if (deployedCrew[i] != null)
             {
-              LevelDirector.Instance.Casualties.Add(deployedCrew[i].stats.Name);
+              // Dies as from damage: DeathAction records the casualty and removes the member
+              // from the crew; a monster targeting it then holds a dead target, which saves.
+              deployedCrew[i].behavior.Die(new DamageData());
             }
           }
         }
