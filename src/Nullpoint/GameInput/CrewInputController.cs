@@ -282,7 +282,7 @@ namespace RENNOTIA.Nullpoint.GameInput
 		}
 		/// <summary>
 		/// A mixed selection is brought to all deployed: undeployed crew deploy in place and
-		/// already deployed crew are toggled. A uniform selection is toggled. The cast assumes
+		/// already deployed crew are left as they are. A uniform selection is toggled. The cast assumes
 		/// every selected behavior is a CrewAgentBehaviors.
 		/// </summary>
 		private void ToggleDeployOfSelection() {
@@ -307,13 +307,13 @@ namespace RENNOTIA.Nullpoint.GameInput
 				//toggle the deploy state based on the scan
                 for (int i = 0; i < selectedAgents.Length; i++)
                 {
-					// In the mixed case the else branch still toggles the crew that are already
-					// deployed.
+					// In the mixed case the crew that are already deployed are left as they
+					// are.
 					if(mixed && !selectedAgents[i].Entity.agent.IsDeployed)
 					{
 						(selectedAgents[i].Entity.behavior as CrewAgentBehaviors).CommandDeployInPlace();
 					}
-					else
+					else if(!mixed)
 					{
                     	(selectedAgents[i].Entity.behavior as CrewAgentBehaviors).CommandToggleDeployState();
 					}
