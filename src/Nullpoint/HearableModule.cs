@@ -17,9 +17,9 @@ namespace RENNOTIA.Nullpoint
         private Modules.AnimationModule _animMod;
         private static readonly Notify Log = NotifyManager.GetInstance<HearableModule>();
         /// <summary>
-        /// All bits set, so EvaluateMask matches any non-empty mask against this value.
+        /// No bits set, so EvaluateMask matches no mask against this value.
         /// </summary>
-        public static Hearable Silent { get { return (Hearable)(-1); } }
+        public static Hearable Silent { get { return (Hearable)0; } }
 
         public Hearable HearableLayer
         {
