@@ -127,6 +127,8 @@ namespace RENNOTIA.Nullpoint.Inventory
 				_itemState.Drop(position, Quaternion.identity, false);
 			}
 
+			UnequipWeapon();
+
 			base.Clear();
 		}
 
