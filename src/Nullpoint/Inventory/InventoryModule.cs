@@ -78,9 +78,10 @@ namespace RENNOTIA.Nullpoint.Inventory
                         Slots[i] = new ActiveWeaponSlot(Entity.weaponMod);
                     else
                         Slots[i] = new InventorySlot();
-
-                    Slots[i].SlotChanged += InventoryUpdate;
                 }
+
+                Slots[i].SlotChanged -= InventoryUpdate;
+                Slots[i].SlotChanged += InventoryUpdate;
             }
 
             // InventorySlotsUpdated fires only when the slot layout actually changed, not on every
