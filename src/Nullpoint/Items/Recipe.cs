@@ -149,6 +149,7 @@ namespace RENNOTIA.Nullpoint.Items
 
                 for (int i = 0; i < SingleItems.Length; i++)
                 {
+                    if (ReferenceEquals(SingleItems[i], null)) continue;
                     if (itemDictionary.ContainsKey(SingleItems[i]))
                     {
                         itemDictionary[SingleItems[i]]++;
@@ -161,6 +162,7 @@ namespace RENNOTIA.Nullpoint.Items
 
                 for (int i = 0; i < ConsumableItems.Length; i++)
                 {
+                    if (ReferenceEquals(ConsumableItems[i].Item, null)) continue;
                     if (itemDictionary.ContainsKey(ConsumableItems[i].Item))
                     {
                         itemDictionary[ConsumableItems[i].Item] += ConsumableItems[i].Amount;
