@@ -21,6 +21,8 @@ namespace RENNOTIA.Nullpoint.Modules {
 
         private bool IsSanityDying = false;
 
+        private bool hasStarted = false;
+
         [Tooltip("Enforces a maximum acceleration on Velocity. Used to smooth changes in the Velocity blend pose.")]
         public float MaxAccelPerSecond = 5f;
         public float MaxDecelPerSecond = 10f;
@@ -86,12 +88,19 @@ namespace RENNOTIA.Nullpoint.Modules {
                 SetWeaponAnimationLayers(null);
             }
             RegisterEvents();
+            hasStarted = true;
 
         }
 
         private void RegisterEvents() {
             if (Entity.weaponMod != null) {
                 Entity.weaponMod.EquipmentChanged += this.WeaponChangedEvent;
+            }
+        }
+
+        private void OnEnable() {
+            if (hasStarted) {
+                RegisterEvents();
             }
         }
 
