@@ -19,12 +19,12 @@ namespace RENNOTIA.Nullpoint.Modules
             base.Awake();
 
             if (autoStart)
-                activated = true;
+                StartCountDown(true);
         }
 
         /// <summary>
         /// Passing false resumes from the current timer; when autoStart fires, the timer starts at
-        /// zero, so the first Update kills unless StartCountDown(true) ran first.
+        /// countDown seconds.
         /// </summary>
         public void StartCountDown(bool resetTimer) 
         {
