@@ -69,8 +69,8 @@ namespace RENNOTIA.Nullpoint.Modules
         }
 
         public void Initialize() {
-            // Guarded so the handlers are subscribed only once. OnDisable unsubscribes but does
-            // not clear initialized, so after a re-enable the events are no longer received.
+            // Guarded so the handlers are subscribed only once. OnDisable unsubscribes and clears
+            // initialized, so a re-enable subscribes again.
             if(initialized || !myCrewEntity) {
                 return;
             }
@@ -119,6 +119,8 @@ namespace RENNOTIA.Nullpoint.Modules
             {
                 myCrewEntity.weaponMod.EquipmentChanged -= EquipmentEvent;
             }
+
+            initialized = false;
         }
         #endregion
 
