@@ -95,9 +95,12 @@ namespace RENNOTIA.Nullpoint.Modules
         void Start()
         {
             // during start to allow for flash lights to be spawned(Moving object over time)
-            MinLookTargetOriginal = MinLookTarget.localPosition;
-            LookTargetPrevious = MinLookTarget.localPosition;
-            FlinchTarget = MinLookTarget.localPosition;
+            if (MinLookTarget != null)
+            {
+                MinLookTargetOriginal = MinLookTarget.localPosition;
+                LookTargetPrevious = MinLookTarget.localPosition;
+                FlinchTarget = MinLookTarget.localPosition;
+            }
 
             if (EmissiveBodyLight != null)
             {
@@ -176,7 +179,7 @@ namespace RENNOTIA.Nullpoint.Modules
         public void FlinchSpotLight(DamageData data)
         {
             // Bleed-out damage does not flinch the light.
-            if (!data.fromBleedOut)
+            if (!data.fromBleedOut && MinLookTarget != null)
             {
                 flinchInterpolator = 0;
                 Flinching = true;
@@ -322,8 +325,11 @@ namespace RENNOTIA.Nullpoint.Modules
             // Aim, flinch and shake run only while active; once deactivated only the flicker runs.
             if (!Deactivated)
             {
-                this.LerpMinLookTarget();
-                this.ApplyShake();
+                if (this.MinLookTarget != null)
+                {
+                    this.LerpMinLookTarget();
+                    this.ApplyShake();
+                }
                 if (this.MinLookTarget != null && this.MaxLookTarget != null)
                 {
                     // currentInterpolation from SetRange also picks the look point between the two
