@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using RENNOTIA.Nullpoint.Data;
 using RENNOTIA.Nullpoint.Modules;
 using UnityEngine;
@@ -34,19 +35,20 @@ namespace RENNOTIA.Nullpoint.Modules.IEO
         }
 
         /// <summary>
-        /// Applies falloff damage, knockback and poise loss to every matching hit box in range,
+        /// Applies falloff damage, knockback and poise loss once to every matching entity in range,
         /// then makes a noise and leaves line of sight.
         /// </summary>
         public void OnDeath()
         {
             // Triggers are ignored, so only solid colliders on the mask count as hits.
             var hitCollliders = Physics.OverlapSphere(Entity.TargetingPosition.position, blastRadius, layerMask.value, QueryTriggerInteraction.Ignore);
+            var hitEntities = new HashSet<object>();
             for (int i = 0; i < hitCollliders.Length; ++i)
             {
                 var hitBox = hitCollliders[i].GetComponent<HitBoxModule>();
                 // Colliders without a HitBoxModule are skipped, and the target's layer must match
                 // damageMask.
-                if (hitBox && hitBox.Entity.EvaluateMask(damageMask))
+                if (hitBox && hitBox.Entity.EvaluateMask(damageMask) && hitEntities.Add(hitBox.Entity))
                 {
                     var distance = hitBox.Entity.Position.position - Entity.TargetingPosition.position;
                     // Scale is 1 at the centre and 0 at the edge, e.g. 3 units away in a 10 radius
@@ -73,8 +75,7 @@ namespace RENNOTIA.Nullpoint.Modules.IEO
                           origin = Entity.Position.position
                     };
 
-                    // An entity with several hit boxes inside the sphere is damaged once per hit
-                    // box.
+                    // An entity with several hit boxes inside the sphere is damaged only once.
                     hitBox.Entity.healthMod.RemoveHealth(dData);
                 }
             }
