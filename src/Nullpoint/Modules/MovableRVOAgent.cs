@@ -64,6 +64,10 @@ namespace RENNOTIA.Nullpoint.Modules
 		protected virtual void OnTargetReached()
 		{
 			targetReached = true;
+			if (TargetReached != null)
+			{
+				TargetReached();
+			}
 		}
 
 		//This is how the mover is told where next to move.
@@ -141,7 +145,7 @@ namespace RENNOTIA.Nullpoint.Modules
 			for (float t = 0; t <= desiredMagnitude; t += moveNextDist * 0.6f)
 			{
 				wp--;
-				var position = pos + (centerPos - pos) * t;//position is linear interpolation along the vector between t and d
+				var position = Vector3.MoveTowards(pos, centerPos, t);//position is linear interpolation along the vector between t and d
 				do
 				{
 					wp++;

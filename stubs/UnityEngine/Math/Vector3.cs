@@ -49,6 +49,14 @@ namespace UnityEngine
 		/// <summary>Interpolates between a and b by t clamped to [0, 1].</summary>
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 
+		/// <summary>Moves from current towards target by at most maxDistanceDelta, without passing it.</summary>
+		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
+		{
+			Vector3 delta = target - current;
+			float distance = delta.magnitude;
+			return distance <= maxDistanceDelta || distance == 0f ? target : current + delta / distance * maxDistanceDelta;
+		}
+
 		/// <summary>Unsigned angle in degrees between two directions (0 when either is zero).</summary>
 		public static float Angle(Vector3 from, Vector3 to)
 		{
