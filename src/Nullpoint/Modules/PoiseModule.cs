@@ -105,9 +105,9 @@ namespace RENNOTIA.Nullpoint.Modules
             }
             else if (PoiseRegenPerSecond < 0)
             {
-                // The rate is negative here, so the amount passed is negative and RemovePoise
-                // raises poise rather than lowering it.
-                RemovePoise(PoiseRegenPerSecond * Time.deltaTime);
+                // The rate is negative here, so it is negated to pass a positive amount that
+                // RemovePoise lowers poise by.
+                RemovePoise(-PoiseRegenPerSecond * Time.deltaTime);
             }
         }
 
@@ -174,7 +174,7 @@ namespace RENNOTIA.Nullpoint.Modules
             }
 
             // Epsilon tolerance lets regen that lands a hair under MaxPoise still count as full.
-            if (this._currentPoise > this.MaxPoise - Mathf.Epsilon)
+            if (this._currentPoise >= this.MaxPoise - Mathf.Epsilon)
             {
                 this.OnPoiseFull ();
             }
