@@ -294,6 +294,7 @@ namespace RENNOTIA.Nullpoint.Modules
 
         private void SelfDamage(DamageData dd)
         {
+            if (!selfDamageEffector) return;
             this.RemoveSanity(selfDamagePenalty, false);
         }
 
@@ -314,9 +315,10 @@ namespace RENNOTIA.Nullpoint.Modules
                 SanityEffectDisplay(0);
             }
 
-            // Disabling stops Update ticks and unsubscribes events; effectors are cleared without
-            // unsubscribing from their SanityEvent.
+            // Disabling stops Update ticks and unsubscribes events; effectors are unsubscribed
+            // from their SanityEvent and cleared.
             this.enabled = false;
+            effectors.ForEach(e => e.SanityEvent -= this.ReceiveSanityEvent);
             effectors.Clear();
             Entity.behavior.CurrentCommandAction.Cancel(false);
             Entity.behavior.CurrentCommandAction = new InsanityAction(Entity.behavior as CrewAgentBehaviors);
