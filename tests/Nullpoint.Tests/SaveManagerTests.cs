@@ -105,17 +105,20 @@ namespace Nullpoint.Tests
         }
 
         [Fact]
-        public void SavesTakeTheFirstFreeNumberAndAreListedNewestFirstSkippingUnnumberedFiles()
+        public void SavesTakeTheFirstFreeNumberAndAreListedNewestFirstSkippingUnnumberedAndUnreadableFiles()
         {
             SaveManager save = StartApp();
             PlayAndQuitToMenu(save, "Alpha", 1);
             PlayAndQuitToMenu(save, "Beta", 2);
             File.WriteAllText(Path.Combine(_dataPath, "nullpt.nps"), "{}");
             File.WriteAllText(Path.Combine(_dataPath, "nullptOld.nps"), "{}");
+            File.WriteAllText(Path.Combine(_dataPath, "nullpt05.nps"), "");
+            File.WriteAllText(Path.Combine(_dataPath, "nullpt06.nps"), "{\"GameName\": \"Del");
 
             TestGame.Reset();
             save = StartApp();
 
+            Assert.Empty(_exceptions);
             Assert.Equal(new[] { "Beta", "Alpha" }, Array.ConvertAll(save.GameSaveRefs.ToArray(), r => r.ThinGameSave.GameName));
             Assert.Equal(Path.Combine(_dataPath, "nullpt01.nps"), save.GameSaveRefs[0].SavePath);
 
@@ -144,6 +147,30 @@ namespace Nullpoint.Tests
             Assert.False(save.GameSaveActive);
             Assert.False(save.CanContinue());
             Assert.False(SpawnTriggered());
+        }
+
+        [Fact]
+        public void ATruncatedSaveIsDroppedWithAnErrorSignalWhenContinuedAndANewGameStillStarts()
+        {
+            SaveManager save = StartApp();
+            PlayAndQuitToMenu(save, "Alpha", 1);
+            TestGame.Reset();
+            save = StartApp();
+            string path = save.GameSaveRefs[0].SavePath;
+            File.WriteAllText(path, File.ReadAllText(path).Substring(0, 100));
+
+            save.Continue();
+            StepUntil(() => _errorSignals > 0);
+
+            Assert.Equal(1, _errorSignals);
+            Assert.False(save.CanContinue());
+
+            save.StartNewGame("Beta", 2);
+            PlayerLoop.Step();
+
+            Assert.True(SpawnTriggered());
+            Assert.True(save.GameSaveActive);
+            Assert.Equal(1, _errorSignals);
         }
     }
 }

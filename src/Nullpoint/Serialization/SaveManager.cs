@@ -82,6 +82,7 @@ namespace RENNOTIA.Nullpoint.Serialization
         private Coroutine _threadTrackingCoroutine;
         private Coroutine _enterLevelCoroutine;
         private bool _threadError;
+        private IAsyncResult _threadSaveResult;
 
         /// <summary>
         /// Delegate definition for AsyncLoadFromFile
@@ -217,7 +218,22 @@ namespace RENNOTIA.Nullpoint.Serialization
 
                 // Reads only the thin header; the full GameSave stays null until the game is
                 // started and AsyncEnterCurrentLevel loads it.
-                ThinGameSave save = LoadFileInto<ThinGameSave>(saves[i]);
+                ThinGameSave save;
+                try
+                {
+                    save = LoadFileInto<ThinGameSave>(saves[i]);
+                }
+                catch (Exception e)
+                {
+                    Log.Warning(this, "Unable to read game save file {0}: {1}", saves[i], e.Message);
+                    continue;
+                }
+
+                if (save == null)
+                {
+                    continue;
+                }
+
                 _gameSaveRefs.Add(new GameSaveRef
                                   {
                                       SavePath = saves[i],
@@ -333,6 +349,7 @@ namespace RENNOTIA.Nullpoint.Serialization
         {
             // Saves the level being left into memory before the GameSave switches its current
             // level, so leaving does not lose its state.
+            WaitForThreadSave();
             DoASaveToMemory();
             _activeGameSaveRef.GameSave.EnterLevel(levelNumber, settingsFromIEO);
             KickoffEnterCurrentLevel();
@@ -341,6 +358,7 @@ namespace RENNOTIA.Nullpoint.Serialization
         [DebugConsole.CommandDescription("Loads the most recent ship scene.")]
         public void ReturnToLastSuperStructureLevel()
         {
+            WaitForThreadSave();
             DoASaveToMemory();
             _activeGameSaveRef.GameSave.EnterLastSuperStructureLevel(_initialSuperStructureLevelSettings);
             KickoffEnterCurrentLevel();
@@ -516,6 +534,15 @@ namespace RENNOTIA.Nullpoint.Serialization
 
         
 
+        private void WaitForThreadSave()
+        {
+            IAsyncResult result = _threadSaveResult;
+            if (result != null && !result.IsCompleted)
+            {
+                result.AsyncWaitHandle.WaitOne();
+            }
+        }
+
         private void RequireGameSaveActive(string exceptionMessage)
         {
             if (!GameSaveActive)
@@ -547,6 +574,7 @@ namespace RENNOTIA.Nullpoint.Serialization
 
         private IEnumerator AsyncEnterCurrentLevel()
         {
+            _threadError = false;
             // A ref from the startup scan has only its thin header, so the full save is read from
             // disk on a worker thread first.
             if (!_activeGameSaveRef.GameSave)
@@ -751,6 +779,7 @@ namespace RENNOTIA.Nullpoint.Serialization
             GameSave save = _activeGameSaveRef.GameSave;
             string savePath = _activeGameSaveRef.SavePath;
             IAsyncResult result = System.Threading.Tasks.Task.Run(() => caller(save, savePath));
+            _threadSaveResult = result;
             if (!result.CompletedSynchronously)
             {
                 bool sentWarning = false;
@@ -805,7 +834,15 @@ namespace RENNOTIA.Nullpoint.Serialization
         private void OnThreadLoadFinished(string jsonSave)
         {
             _startTime = Time.realtimeSinceStartup;
-            _activeGameSaveRef.GameSave = _serializer.DeserializeObject<GameSave>(jsonSave);
+            try
+            {
+                _activeGameSaveRef.GameSave = _serializer.DeserializeObject<GameSave>(jsonSave);
+            }
+            catch (Exception e)
+            {
+                Log.Error(this, "Exception parsing game save {0}", e.Message);
+                _threadError = true;
+            }
 
             _jsonTime = Time.realtimeSinceStartup - _startTime;
         }
