@@ -243,8 +243,7 @@ namespace RENNOTIA.Nullpoint.UI {
                     SanityTimeOutTracker -= Time.deltaTime;
                 else {
                     SanityTimeOutTracker = 0f;
-                    // Hidden first, then restored when WhenSelected and selected. Always mode
-                    // stays hidden after a timeout until the next reset.
+                    // Hidden first, then restored when WhenSelected and selected, or when Always.
                     SetVisibleSanityBar(false);
 
                     if (myCrewEntity != null && myCrewEntity.selectableMod != null) {
@@ -253,6 +252,7 @@ namespace RENNOTIA.Nullpoint.UI {
                     }
 
                     if (DisplaySanity == GUIElementDisplayType.Never) SetVisibleSanityBar(false);
+                    else if (DisplaySanity == GUIElementDisplayType.Always) SetVisibleSanityBar(true);
 
                     SanityTimeOutActive = false;
                 }
@@ -295,11 +295,13 @@ namespace RENNOTIA.Nullpoint.UI {
         private void SelectedEventRaised() {
             if (DisplayHealth == GUIElementDisplayType.WhenSelected) SetVisibleHealthBar(true);
             if (DisplayName == GUIElementDisplayType.WhenSelected) SetVisibleName(true);
+            if (DisplaySanity == GUIElementDisplayType.WhenSelected) SetVisibleSanityBar(true);
         }
 
         private void DeselectedEventRaised() {
             if (DisplayHealth == GUIElementDisplayType.WhenSelected) SetVisibleHealthBar(false);
             if (DisplayName == GUIElementDisplayType.WhenSelected) SetVisibleName(false);
+            if (DisplaySanity == GUIElementDisplayType.WhenSelected) SetVisibleSanityBar(false);
         }
 
         private void MoveStartEvent() {
@@ -348,13 +350,13 @@ namespace RENNOTIA.Nullpoint.UI {
                 }
 
 
-            // The percent is written only while the bar is shown, so a hidden bar can show a stale
-            // value until it is next displayed.
-            if (HealthContainer.activeSelf && HealthBar.enabled) SetHealthPercent(myCrewEntity.healthMod.CurrentHealthPercent());
+            // The percent is written even while the bar is hidden, so it is current whenever the
+            // bar is next displayed.
+            SetHealthPercent(myCrewEntity.healthMod.CurrentHealthPercent());
 
-            if (DisplayDamageNumbers || DisplayHealthOnDamageTaken) {
-                // LastHitAmount is added even on heal and death events, because those share this
-                // handler.
+            if ((DisplayDamageNumbers || DisplayHealthOnDamageTaken) && damageData != null) {
+                // LastHitAmount is added only when damage data is present, because heal and death
+                // events share this handler.
                 AccumulatedDamage = AccumulatedDamage + myCrewEntity.healthMod.LastHitAmount;
                 SetDamageNumber(AccumulatedDamage);
             }
