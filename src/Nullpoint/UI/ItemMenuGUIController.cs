@@ -119,7 +119,7 @@ namespace RENNOTIA.Nullpoint.UI
             // Resets to the unflipped layout before checking overlap. Otherwise a menu flipped
             // last time would be measured in the flipped position.
             _rectTransform.pivot = _originalPivot;
-            for (var i = 0; i < _originalChildOrder.Length - 1; ++i)
+            for (var i = 0; _originalChildOrder != null && i < _originalChildOrder.Length - 1; ++i)
             {
                 _originalChildOrder[i].SetSiblingIndex(i);
             }
