@@ -80,7 +80,7 @@ namespace Nullpoint.Tests
         }
 
         [Fact]
-        public void AnEmptyNameIsNotTakenAndTurnsConfirmOffButReturnStillClosesTheDialog()
+        public void AnEmptyNameIsNotTakenAndTurnsConfirmOffSoReturnKeepsTheDialog()
         {
             BootToLevel("Ada", 42, 220);
             CompoundEntity kim = CrewManager.current.initialCrewMember;
@@ -91,7 +91,7 @@ namespace Nullpoint.Tests
             Assert.True(Paused);
             Assert.True(GameObject.Find(Confirm.Replace("/Confirm", "/Detail/NameInvalid")).activeSelf);
             Press("Return");
-            Assert.False(Paused);
+            Assert.True(Paused);
             Assert.Equal(drawn, kim.stats.Name);
         }
 

@@ -35,7 +35,7 @@ namespace RENNOTIA.Nullpoint.UI
         private void Update()
         {
             // The Return key confirms, the same as pressing the confirm button.
-            if (Input.GetKeyDown(KeyCode.Return)) Confirm();
+            if (Input.GetKeyDown(KeyCode.Return) && _confirm.interactable) Confirm();
         }
 
         public void Activate(CompoundEntity crewEntity)
