@@ -124,6 +124,12 @@ namespace RENNOTIA.Nullpoint.UI
             if (IsAnyKeyDown( _shipStateToggleKeys ))
                 SignalDispatcher.Broadcast<ShipStateToggleSignal>( this, GameTrigger.SuperStructureToggle );
 
+            if (IsAnyKeyDown( _lockKeys ))
+                SignalDispatcher.Broadcast<LockCameraSignal>( this, null );
+
+            if (IsAnyKeyDown( _debuggerKeys ))
+                SignalDispatcher.Broadcast<DebuggerSignal>( this, null );
+
             if (IsAnyKeyDown( _walkRunKeys ))
                 SignalDispatcher.Broadcast<WalkRunSignal>( this, null );
 
