@@ -13,6 +13,7 @@ public class ParalaxBackground : MonoBehaviour {
         if (FollowTarget != null)
         {
             newPos = new Vector3(FollowTarget.position.x, transform.position.y, FollowTarget.position.z);
+            transform.position = newPos;
         }
     }
 
