@@ -173,6 +173,7 @@ namespace RENNOTIA.Nullpoint.UI {
 					OnWalkRunChanged(myCrewEntity.agent.ForceWalkSpeed);
 					myCrewEntity.agent.WalkRunChanged += OnWalkRunChanged;
 
+					SetFireToggleMode(myCrewEntity.agent.IsDeployed);
 					OnDeployChanged(myCrewEntity.agent.IsDeployed);
 					// Deploying switches which hold-fire toggle is visible and also pushes the
 					// deploy state to the behavior.
@@ -501,6 +502,9 @@ namespace RENNOTIA.Nullpoint.UI {
 		}
 
 		public void ApplyDamageSplat() {
+			if (SplatGraphic == null) {
+				return;
+			}
 			SplatTimeCounter = 0f;
 		}
 
@@ -665,7 +669,12 @@ namespace RENNOTIA.Nullpoint.UI {
 		}
 
 		private void SetVisibleProgressBar(bool active) {
-			StartCoroutine(ProgressBarVisibilityRoutine(active));
+			if (isActiveAndEnabled) {
+				StartCoroutine(ProgressBarVisibilityRoutine(active));
+			}
+			else if (ProgressRing != null) {
+				ProgressRing.gameObject.SetActive(active);
+			}
 		}
 
 		//Because people come and go from the team automatically, we can attempt to start a profress bar 
