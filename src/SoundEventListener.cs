@@ -153,6 +153,8 @@ public class SoundEventListener : MonoBehaviour {
 			}
 			else {
 				FadingOut = false;
+				source.Stop();
+				source.volume = 1;
 			}
 		}
 	}
