@@ -150,7 +150,7 @@ public static class Layer
         if (position > 7) { return string.Empty; }  // doh
 
         // Finally, the magic.
-        byte attempt = (byte)Math.Pow((double)2, (double)position);
+        byte attempt = (byte)Math.Pow(2, position);
         if ((b & attempt) == attempt)
         {
             outty += "1";

@@ -218,7 +218,7 @@ namespace Nullpoint.Start
 				at = Vector2.MoveTowards(Input.mousePosition, to(), Step);
 				Input.SetMousePosition(at);
 				point = Vector3.zero;
-				under = target != null && at == to() ? target : Hit(Camera.main != null ? Camera.main.ScreenPointToRay(at) : (Ray?)null, out point);
+				under = target != null && at == to() ? target : Hit(Camera.main != null ? Camera.main.ScreenPointToRay(at) : null, out point);
 				Events().PointerMove(under, at, point);
 				Frames(1);
 			} while (at != to());

@@ -37,7 +37,7 @@ namespace RENNOTIA.Core
         {
             // Each half goes through uint so a negative Low is not sign-extended over High;
             // High=1, Low=-1 gives 0x1FFFFFFFF.
-            get { return ( ulong )( ( ulong )( uint )High << 32 | ( uint )Low ); }
+            get { return ( ulong )( uint )High << 32 | ( uint )Low; }
         }
 
         public override bool Equals( object obj )

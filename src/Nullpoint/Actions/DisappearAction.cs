@@ -46,7 +46,7 @@ namespace RENNOTIA.Nullpoint.Actions
 
             // The tracker stands in the member's place so the return can wait until nobody is
             // looking at that spot.
-            var gobj = (GameObject) UnityEngine.Object.Instantiate(CrewManager.current.CrewLostDisappearTracker, owner.transform.position, owner.transform.rotation);
+            var gobj = UnityEngine.Object.Instantiate(CrewManager.current.CrewLostDisappearTracker, owner.transform.position, owner.transform.rotation);
             _tracker = gobj.GetComponent<VisibleTracker>();
 
             _tracker.VisibilityUpdated += OnTrackerVisibilityUpdated;

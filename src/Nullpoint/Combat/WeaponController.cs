@@ -492,7 +492,7 @@ namespace RENNOTIA.Nullpoint.Combat
         
         private void GenerateProjectile(Vector3 TargetPosition)
         {
-            GameObject temp = (GameObject)Instantiate(item.ProjectileVisual, FirePoint.position, FirePoint.rotation);
+            GameObject temp = Instantiate(item.ProjectileVisual, FirePoint.position, FirePoint.rotation);
             Projectile proj = temp.GetComponent<Projectile>();
 
             // Note: This check assumes that the hit mask is consistent with whether or not

@@ -36,7 +36,7 @@ namespace RENNOTIA.Nullpoint.Environment
         {
             // The mask is 256 wide at 16:9, which gives 256 / 16 * 9 = 144 rows.
             int maskSizeX = 256;
-            int maskSizeY = Mathf.RoundToInt((float)maskSizeX / 16f * 9f);
+            int maskSizeY = Mathf.RoundToInt(maskSizeX / 16f * 9f);
 
             cam = GetComponent<Camera>();
             maskMaterial = new Material(maskShader);

@@ -189,7 +189,7 @@ namespace RENNOTIA.Nullpoint.Inventory
 				return;
 			}
 			
-			GameObject consumableObj = (GameObject)UnityEngine.Object.Instantiate(_consumableItem.pickupPrefabAsset, position, Quaternion.identity);
+			GameObject consumableObj = UnityEngine.Object.Instantiate(_consumableItem.pickupPrefabAsset, position, Quaternion.identity);
 			ConsumablePickupIEO consumableIEO = consumableObj.GetComponentInChildren<ConsumablePickupIEO>();
 			consumableIEO.SetFromItemState(this, fromDeserialization);
 		}
@@ -253,7 +253,7 @@ namespace RENNOTIA.Nullpoint.Inventory
 				return;
 			}
 			
-			GameObject weaponModel = (GameObject)UnityEngine.Object.Instantiate(_weaponItem.pickupPrefabAsset, position, Quaternion.identity);
+			GameObject weaponModel = UnityEngine.Object.Instantiate(_weaponItem.pickupPrefabAsset, position, Quaternion.identity);
 			WeaponController weapon = weaponModel.GetComponentInChildren<WeaponController>();
 			weapon.SetFromItemState(this);
 		}

@@ -38,7 +38,7 @@ namespace RENNOTIA.Nullpoint.Inventory
 				return;
 			}
 			
-			GameObject specialObj = (GameObject)Object.Instantiate(Item.pickupPrefabAsset, position, Quaternion.identity);
+			GameObject specialObj = Object.Instantiate(Item.pickupPrefabAsset, position, Quaternion.identity);
 			SpecialItemPickupIEO specialIEO = specialObj.GetComponentInChildren<SpecialItemPickupIEO>();
 			specialIEO.SetFromItemState(this, fromDeserialization);
 		}

@@ -277,7 +277,7 @@ namespace RENNOTIA.Nullpoint.Modules
         {
             if (FX_SanityLoss != null && ParentJoint != null)
             {
-                GameObject cachedSanityObj = Instantiate(FX_SanityLoss.gameObject, transform.position, transform.rotation) as GameObject;
+                GameObject cachedSanityObj = Instantiate(FX_SanityLoss.gameObject, transform.position, transform.rotation);
                 cachedSanityObj.transform.position = ParentJoint.position;
                 cachedSanityObj.transform.rotation = ParentJoint.rotation;
                 // Parenting with worldPositionStays false, then zeroing the local position, pins

@@ -53,7 +53,7 @@ namespace RENNOTIA.Nullpoint.Serialization
             if (!prefab)
                 throw new NullpointSerializationException(manager, "Unable to locate prefab for {0} Token {1}", name, Token);
 
-            GameObject instance = Object.Instantiate(prefab, Position, Quaternion.Euler(EulerRotation)) as GameObject;
+            GameObject instance = Object.Instantiate(prefab, Position, Quaternion.Euler(EulerRotation));
             if (!instance)
                 throw new NullpointSerializationException(manager, "Failed to generate instance for {0} Token {1}", name, Token);
 

@@ -20,7 +20,7 @@ namespace RENNOTIA.Nullpoint.Serialization
             // The door prefab is looked up by its token; the saved position and rotation are
             // applied to the new instance.
             GameObject prefab = (GameObject)manager.ObjectByToken(ResourceTypes.DoorToken, Token);
-            GameObject instance = Object.Instantiate(prefab, Position, Quaternion.Euler(EulerRotation)) as GameObject;
+            GameObject instance = Object.Instantiate(prefab, Position, Quaternion.Euler(EulerRotation));
             if (!instance)
                 throw new NullpointSerializationException(manager, "Failed to generate instance for {0} : {1}", ResourceTypes.DoorToken, Token);
 

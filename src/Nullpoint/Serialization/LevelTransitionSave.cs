@@ -33,7 +33,7 @@ namespace RENNOTIA.Nullpoint.Serialization {
 			var ieoGO = Object.Instantiate(
 				source,
 				Position,
-				Quaternion.Euler(EulerRotation)) as GameObject;
+				Quaternion.Euler(EulerRotation));
 			if (!ieoGO) {
 				throw new NullpointSerializationException(manager,
 				"Failed to generate instance for {0} : {1}",

@@ -121,7 +121,7 @@ namespace RENNOTIA.Nullpoint.Serialization
 		public TileId Deserialize(SerializationManager manager, GameObject parent)
 		{
 			GameObject prefab = (GameObject) manager.ObjectByToken(ResourceTypes.TileToken, Token);
-			GameObject gameObject = UnityEngine.Object.Instantiate(prefab, Position, Quaternion.Euler(EulerRotation)) as GameObject;
+			GameObject gameObject = UnityEngine.Object.Instantiate(prefab, Position, Quaternion.Euler(EulerRotation));
 			if(!gameObject)
 			{
 				throw new NullpointSerializationException(manager, "Failed to generate instance for {0} : {1}", ResourceTypes.TileToken, Token);

@@ -26,7 +26,7 @@ namespace RENNOTIA.Nullpoint.UI
 
         public void BeginExperience()
         {
-            CompoundEntity firstCrew = CrewManager.current.initialCrewMember as CompoundEntity;
+            CompoundEntity firstCrew = CrewManager.current.initialCrewMember;
             (firstCrew.acquisition as CrewAcquisitionModule).ForceAcquire();
             // The close animation starts first. Dismiss then waits CloseTime seconds before
             // deactivating the menu.

@@ -86,7 +86,7 @@ namespace RENNOTIA.Nullpoint.Modules
 			//Disable Status icons
 			Entity.gui.enabled = false;
 
-			var i = Instantiate(CrewMemberIEOPrefab, transform.position, transform.rotation) as GameObject;
+			var i = Instantiate(CrewMemberIEOPrefab, transform.position, transform.rotation);
 			IEO = i.GetComponent<CrewMemberIEO>();
 
 			if (IEO == null)

@@ -355,7 +355,7 @@ namespace RENNOTIA.Nullpoint.UI {
 				_showDurability = myCrewEntity.weaponMod.Weapon.Item.UseDurability;
 				if (_showDurability) {
 					// Example: 30 durability with MaxDurability 120 gives 0.25.
-					_durabilityPercent = (float)durability / (float)myCrewEntity.weaponMod.Weapon.Item.MaxDurability;
+					_durabilityPercent = (float)durability / myCrewEntity.weaponMod.Weapon.Item.MaxDurability;
 				}
 				else {
 					_durabilityPercent = 0f;

@@ -208,7 +208,7 @@ namespace DunGen
 
 		private Placed Place(Template t, int turns, Vector3 position)
 		{
-			GameObject go = UnityEngine.Object.Instantiate(t.Prefab, position, Quaternion.Euler(0, turns * 90, 0)) as GameObject;
+			GameObject go = UnityEngine.Object.Instantiate(t.Prefab, position, Quaternion.Euler(0, turns * 90, 0));
 			go.transform.SetParent(Root.transform, true);
 			Placed p = new Placed
 			{
@@ -258,7 +258,7 @@ namespace DunGen
 				Doorway doorway = p.Entrance != null && p.Entrance.DoorPrefabs.Count == 0 ? p.Entrance.ConnectedDoorway : p.Entrance;
 				if (doorway != null && doorway.DoorPrefabs.Count > 0)
 				{
-					GameObject door = UnityEngine.Object.Instantiate(doorway.DoorPrefabs[random.Next(doorway.DoorPrefabs.Count)], doorway.transform.position, doorway.transform.rotation) as GameObject;
+					GameObject door = UnityEngine.Object.Instantiate(doorway.DoorPrefabs[random.Next(doorway.DoorPrefabs.Count)], doorway.transform.position, doorway.transform.rotation);
 					door.transform.SetParent(doorway.transform, true);
 				}
 			}

@@ -298,7 +298,7 @@ namespace UnityEngine
 					field = t.GetField(data.propertyName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 				if (field == null) continue;
 				float value = data.curve.Evaluate(time);
-				field.SetValue(component, field.FieldType == typeof(bool) ? (object)(value != 0f) : value);
+				field.SetValue(component, field.FieldType == typeof(bool) ? (value != 0f) : value);
 			}
 		}
 

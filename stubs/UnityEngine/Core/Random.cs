@@ -10,7 +10,7 @@ namespace UnityEngine
 		/// <summary>Seeds the generator (the state is spread from the seed with splitmix steps).</summary>
 		public static void InitState(int seed)
 		{
-			ulong s = (ulong)(uint)seed;
+			ulong s = (uint)seed;
 			s_X = Mix(ref s); s_Y = Mix(ref s); s_Z = Mix(ref s); s_W = Mix(ref s);
 			if ((s_X | s_Y | s_Z | s_W) == 0) s_W = 1;
 		}

@@ -23,7 +23,7 @@ namespace RENNOTIA.Nullpoint.Behavior.Nodes
         public override RENNOTIA.Behavior.BehaviorExitCondition GetExitCondition()
         {
             // An empty mask can never match, so this warns but still builds the condition.
-            if (aggroMask == (Visibility)0)
+            if (aggroMask == 0)
                 Log.Warning(this, string.Format("aggroMask of '{0} [{1}]' is set to 'Nothing'. This ExitCondition will never execute.", name, NodeID));
             
             return new ExitConditions.CloserTargetExitCondition(aggroMask, checkInterval, this);

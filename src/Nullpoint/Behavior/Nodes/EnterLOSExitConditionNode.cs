@@ -16,7 +16,7 @@ namespace RENNOTIA.Nullpoint.Behavior.Nodes
         {
             // An empty mask can never match any entity; the warning does not stop the condition
             // being created.
-            if (aggroMask == (Visibility)0)
+            if (aggroMask == 0)
                 Log.Warning(this, string.Format("aggroMask of '{0} [{1}]' is set to 'Nothing'. This ExitCondition will never execute.", name, NodeID));
 
             return new ExitConditions.EnterLOSExitCondition(aggroMask, this);

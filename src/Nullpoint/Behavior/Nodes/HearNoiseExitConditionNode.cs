@@ -13,7 +13,7 @@ namespace RENNOTIA.Nullpoint.Behavior.Nodes
         {
             // A Hearable mask of zero hears nothing; the condition is warned about but still
             // created.
-            if (aggroMask == (Hearing.Hearable)0)
+            if (aggroMask == 0)
                 Log.Warning(this, string.Format("aggroMask of '{0} [{1}]' is set to 'Nothing'. This ExitCondition will never execute.", name, NodeID));
 
             return new ExitConditions.HearNoiseExitCondition(aggroMask, this);

@@ -17,7 +17,7 @@ namespace RENNOTIA.Nullpoint.Behavior.Nodes
         {
             // This node logs through Unity's Debug rather than Log, and an empty mask never
             // passes.
-            if (aggroMask == (Visibility)0)
+            if (aggroMask == 0)
                 Debug.LogWarning(string.Format("aggroMask of '{0} [{1}]' is set to 'Nothing'. This ExitCondition will never execute.", name, NodeID));
 
             return new ExitConditions.ReceivedDamageExitCondition(aggroMask, this);
