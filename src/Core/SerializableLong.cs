@@ -28,9 +28,7 @@ namespace RENNOTIA.Core
         {
             Guid guid = Guid.NewGuid();
             // The value is the first 8 bytes of a fresh Guid.
-            SerializableLong id = new SerializableLong( BitConverter.ToUInt64( guid.ToByteArray() , 0 ) );
-
-            return id;
+            return new SerializableLong( BitConverter.ToUInt64( guid.ToByteArray() , 0 ) );
         }
 
         public ulong Raw

@@ -268,8 +268,7 @@ namespace RENNOTIA.Nullpoint.Combat {
 				return false;
 			}
 
-			bool hit = hitEntity.EvaluateMask(_myWeaponOwner.DamageMask);
-			return hit;
+			return hitEntity.EvaluateMask(_myWeaponOwner.DamageMask);
 		}
 
 		private void GenerateSplashDamage(Collider excludedOriginal) {

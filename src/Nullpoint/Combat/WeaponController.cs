@@ -530,7 +530,7 @@ namespace RENNOTIA.Nullpoint.Combat
                 // Aims the flash from the fire point at the target point; a target equal to
                 // FirePoint.position gives a zero vector.
                 Quaternion rotation = Quaternion.LookRotation(TargetDirection - FirePoint.position);
-                GameObject temp = (GameObject)Instantiate(item.MuzzleFlash, FirePoint.position, rotation);
+                Instantiate(item.MuzzleFlash, FirePoint.position, rotation);
             }
         }
 

@@ -21,8 +21,7 @@ namespace RENNOTIA.Nullpoint.Hearing {
 
 		public bool EvaluateMask(Hearable mask) {
 			// True when the mask shares at least one flag with this event's layer.
-			bool evaluated = !((mask & this.layer) == 0);
-			return evaluated;
+			return !((mask & this.layer) == 0);
 		}
 
 		public Vector3 GetPosition() {

@@ -223,7 +223,6 @@ namespace RENNOTIA.Nullpoint.Managers
 		public Vector2 GetBufferCoordinate(Vector3 worldCoord)
 		{
 			Vector2 m2D = new Vector2(worldCoord.x, worldCoord.z);
-			Vector2 mCenterT = m2D - center2D;
 			Vector2 bl = center2D - extends2D;
 			Vector2 tr = center2D + extends2D;
 			Vector2 bounds2D = tr - bl;
@@ -269,8 +268,6 @@ namespace RENNOTIA.Nullpoint.Managers
 				
 				Gizmos.DrawLine(pointTester.position, bl);
 				Gizmos.DrawLine(pointTester.position, tr);
-
-				Vector2 coord = GetBufferCoordinate(pointTester.position);
 			}
 		}
 		#endregion

@@ -121,7 +121,6 @@ namespace RENNOTIA.Nullpoint.Managers
             #region Local Fields
 
             CompoundEntity lostSoul;
-            string itchName;
 
             #endregion
 
@@ -135,10 +134,9 @@ namespace RENNOTIA.Nullpoint.Managers
                 {
                     continue;
                 }
-                itchName = lostSoul.stats.Name;
 
                 // Exit out the READ.
-                if (itchName == crewName)
+                if (lostSoul.stats.Name == crewName)
                 {
                     return false;
                 }

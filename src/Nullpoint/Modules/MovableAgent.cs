@@ -766,8 +766,7 @@ namespace RENNOTIA.Nullpoint.Modules
 		
 		public CommandAction GetSetC4ChargeAction(CrewAgentBehaviors crew, InventorySlot slot)
         {
-			CommandAction action = IsDeployed ? new DeployedSetC4ChargeAction(crew, slot) : new SetC4ChargeAction(crew, slot);
-			return action;
+			return IsDeployed ? new DeployedSetC4ChargeAction(crew, slot) : new SetC4ChargeAction(crew, slot);
 		}
 
 		public CommandAction GetReloadCommandAction(CrewAgentBehaviors crew, InventorySlot slot = null)
@@ -779,8 +778,7 @@ namespace RENNOTIA.Nullpoint.Modules
 				return new ReloadAction(crew, slot);
             }
 
-			CommandAction action = IsDeployed ? new DeployedReloadAction(crew, slot) : new ReloadAction(crew, slot);
-			return action;
+			return IsDeployed ? new DeployedReloadAction(crew, slot) : new ReloadAction(crew, slot);
 		}
 
 		public CommandAction GetApplyMedkitCommandAction(CrewAgentBehaviors crew, InventorySlot medkitSlot, HealthModule target)

@@ -107,8 +107,7 @@ namespace RENNOTIA.Nullpoint.Scenes {
                 parentNode = pathNode.parent;
             }
             
-            SceneRoot root = pathNode.GetComponent<SceneRoot>();
-            return root;
+            return pathNode.GetComponent<SceneRoot>();
         }
 
         public static SceneRoot GetSceneRootByEntity(SceneEntity entity){
@@ -124,15 +123,11 @@ namespace RENNOTIA.Nullpoint.Scenes {
         }
 
         public static SceneRoot GetSceneRootForTransform(Transform targetTransform) {
-            SceneRoot root = GetSceneRoot(targetTransform);
-
-            return root;
+            return GetSceneRoot(targetTransform);
         }
 
         public static SceneEntity GetSceneRootEntityForTransform(Transform targetTransform) {
-            SceneEntity entity = GetSceneRootEntity(targetTransform);
-
-            return entity;
+            return GetSceneRootEntity(targetTransform);
         }
     }
 }

@@ -20,8 +20,7 @@ namespace RENNOTIA.Nullpoint.Behavior.Nodes
         public override int Evaluate(RENNOTIA.Behavior.IBehaviorActor actor)
         {
             // The int Range overload excludes its maximum, so the result is 0 to Length minus 1.
-            int rand = UnityEngine.Random.Range(0, Children.Length);
-            return rand;
+            return UnityEngine.Random.Range(0, Children.Length);
         }
     }
 }
