@@ -35,7 +35,7 @@ namespace RENNOTIA.Nullpoint.Actions
 
 			// At 5 or more members there is no room, so the member vanishes instead of waiting to
 			// be picked up.
-			if(CrewManager.current.CrewSize >= 5)
+			if(CrewManager.current.CrewSize >= CrewManager.MAX_SIZE)
 			{
 				base.Override(new DisappearAction(owner));
 				return;
@@ -64,7 +64,7 @@ namespace RENNOTIA.Nullpoint.Actions
 
 		private void EvaluateCrew()
 		{
-			if(CrewManager.current.CrewSize >= 5)
+			if(CrewManager.current.CrewSize >= CrewManager.MAX_SIZE)
 				Override(new DisappearAction(owner));
 		}
 		private void OnGainedSight(VisibleEntity entity)

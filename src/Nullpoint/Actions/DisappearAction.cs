@@ -34,7 +34,7 @@ namespace RENNOTIA.Nullpoint.Actions
             base.Start();
 
             // If there is room again by the time this starts, it goes straight back to cowering.
-            if(CrewManager.current.CrewSize < 5)
+            if(CrewManager.current.CrewSize < CrewManager.MAX_SIZE)
             {
                 base.Override(new CowerAction(owner));
                 return;
@@ -55,13 +55,13 @@ namespace RENNOTIA.Nullpoint.Actions
         private void EvaluateCrew()
         {
             // Both conditions must hold, so the member never reappears while being watched.
-            if(CrewManager.current.CrewSize < 5 && _tracker.VisibilityCount <= 0)
+            if(CrewManager.current.CrewSize < CrewManager.MAX_SIZE && _tracker.VisibilityCount <= 0)
                 Override(new CowerAction(Owner));
         }
 
         private void OnTrackerVisibilityUpdated (int seenBy)
         {
-            if(seenBy <= 0 && CrewManager.current.CrewSize < 5)
+            if(seenBy <= 0 && CrewManager.current.CrewSize < CrewManager.MAX_SIZE)
                 Override(new CowerAction(Owner));
         }
 
