@@ -127,24 +127,24 @@ public static class Layer
     /// </summary>
     public static string ViewMaskBits(int num)
     {
-        string outty = string.Empty;
+        string bits = string.Empty;
         byte[] bytes = BitConverter.GetBytes(num);
 
         for (int i = bytes.Length - 1; i >= 0; i--)
         {
             for (int j = 7; j >= 0; j--)
             {
-                outty += ViewBitAt(bytes[i], j);
+                bits += ViewBitAt(bytes[i], j);
             }
 
-            outty += " ";
+            bits += " ";
         }
-        return outty;
+        return bits;
     }
 
     private static string ViewBitAt(byte b, int position)
     {
-        string outty = string.Empty;
+        string bit = string.Empty;
 
         // Area and position are eloquent.
         if (position > 7) { return string.Empty; }  // doh
@@ -153,14 +153,14 @@ public static class Layer
         byte attempt = (byte)Math.Pow(2, position);
         if ((b & attempt) == attempt)
         {
-            outty += "1";
+            bit += "1";
         }
         else
         {
-            outty += "0";
+            bit += "0";
         }
 
-        return outty;
+        return bit;
     }
 
     #endregion

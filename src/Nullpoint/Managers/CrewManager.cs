@@ -106,18 +106,18 @@ namespace RENNOTIA.Nullpoint.Managers
         {
             // Initial spawn markers are preferred, existing-crew markers are the fallback, and the
             // first marker found is used.
-            var _ls = LevelDirector.Instance.All<InitialCrewSpawnMarker>().Select(x => x.transform).ToList();
-            if (_ls.Count == 0)
+            var markers = LevelDirector.Instance.All<InitialCrewSpawnMarker>().Select(x => x.transform).ToList();
+            if (markers.Count == 0)
             {
-                _ls = LevelDirector.Instance.All<ExistingCrewSpawnMarker>().Select(x => x.transform).ToList();
+                markers = LevelDirector.Instance.All<ExistingCrewSpawnMarker>().Select(x => x.transform).ToList();
             }
 
-            if (_ls.Count == 0)
+            if (markers.Count == 0)
             {
                 throw new NullpointException("Unable to spawn initial crew members because there are no legal spawn markers in the scene.");
             }
 
-            return _ls[0];
+            return markers[0];
         }
 
         /// <summary>

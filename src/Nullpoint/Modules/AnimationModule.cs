@@ -121,13 +121,13 @@ namespace RENNOTIA.Nullpoint.Modules {
         public bool IsHashFromActiveLayer(AnimationEvent eventInfo, params string[] list) {
             // A state's full path hash is built from "Layer.State", so each layer name is combined
             // with each state name and compared.
-            int threadjamHash = eventInfo.animatorStateInfo.fullPathHash;
+            int eventStateHash = eventInfo.animatorStateInfo.fullPathHash;
 
             for (int layer = 0; layer < this.AgentAnimator.layerCount; layer++) {
                 for (int j = 0; j < list.Length; j++) {
-                    string thream = this.AgentAnimator.GetLayerName(layer) + "." + list[j];
-                    int stateJam = Animator.StringToHash(thream);
-                    if (stateJam == threadjamHash) {
+                    string statePath = this.AgentAnimator.GetLayerName(layer) + "." + list[j];
+                    int statePathHash = Animator.StringToHash(statePath);
+                    if (statePathHash == eventStateHash) {
                         float layerWeight = this.AgentAnimator.GetLayerWeight(layer);
                         // The first matching layer decides the result, and a weight of about zero
                         // counts as inactive.

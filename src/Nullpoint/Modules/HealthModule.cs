@@ -196,13 +196,13 @@ namespace RENNOTIA.Nullpoint.Modules
         /// Does nothing unless dead; AddHealth clamps to MaxHealth, and health goes up from
         /// whatever remained.
         /// </summary>
-        public void Revive(float Hpback) {
+        public void Revive(float health) {
             if (!dead)
                 return;
 
 			dead = false;
 
-            AddHealth(Hpback);
+            AddHealth(health);
 
             if (Entity.destructable != null)
             {

@@ -343,8 +343,8 @@ namespace RENNOTIA.Nullpoint.Behavior
             var deployedIdle = new DeployedIdleAction(this, orientDirection);
             // Order matters: move to target, enter deploy facing orientDirection, then idle while
             // deployed.
-            var deploytChain = CommandAction.CreateChain(new MoveAction(this), enterDeployAction, deployedIdle);
-			CurrentCommandAction.Override(deploytChain);
+            var deployChain = CommandAction.CreateChain(new MoveAction(this), enterDeployAction, deployedIdle);
+			CurrentCommandAction.Override(deployChain);
 		}
 
 		#region Serialization
