@@ -58,7 +58,7 @@ namespace RENNOTIA.DebugConsole.UGUI
 			this._canvas = UGUIControlBuilder.CreateCanvas(this.gameObject);
 		}
 
-		protected void OnDestory()
+		protected void OnDestroy()
 		{
 			if (_currentInstance == this)
 			{
