@@ -10,7 +10,7 @@ using Xunit;
 namespace Nullpoint.Tests
 {
     /// <summary>
-    /// Job 7 of issue 8: the crew interacts with the level's objects by clicks with the Interact cursor, as
+    /// The crew interacts with the level's objects by clicks with the Interact cursor, as
     /// start/scripts/interact.txt does (seed "dock": the start room, three corridors, then the goal room behind its door).
     /// </summary>
     [Collection("Global state")]
