@@ -66,6 +66,24 @@ namespace Nullpoint.Tests
         }
 
         [Fact]
+        public void ASedativeUsedOnAMemberWithinItsRadiusIsAppliedWhereTheHealerStands()
+        {
+            CompoundEntity kim = StartLevel();
+            Play("click world -1.5 0.25 0", "run 150", "click world 0 0.5 2", "run 300", "key down Return", "key up Return", "click " + Kim);
+            CompoundEntity bob = Array.Find(CrewManager.current.ActiveCrew, c => c && c != kim);
+
+            // Kim steps back to about 2.8 m from Bob, inside the sedative's use-on radius of 4 m: she applies it from there.
+            Play("click world 0 0 -1 right", "run 150");
+            Vector3 at = kim.transform.position;
+            bob.sanity.RemoveSanity(0.5f, false);
+            float hurt = bob.sanity.CurrentSanity;
+            Play("click " + Kim + "/Inventory/Slot1 right", "click " + ItemMenu + "Use", "click " + Portraits + "Portrait(Clone)[2]", "run 300");
+            Assert.True(Vector3.Distance(at, kim.transform.position) < 0.1f);
+            Assert.Equal(hurt + 0.3f, bob.sanity.CurrentSanity, 2);
+            Assert.Empty(_errors);
+        }
+
+        [Fact]
         public void DraggedItemsMoveBetweenSlotsToTheGroundToAnotherMemberAndThroughTheStorage()
         {
             CompoundEntity kim = StartLevel();

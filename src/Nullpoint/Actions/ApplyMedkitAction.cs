@@ -97,8 +97,7 @@ namespace RENNOTIA.Nullpoint.Actions
             if (target.IsDead())
                 Cancel(true);
             else if (targetEntity != owner.Entity) {
-                // Squared distance against UseOnRadius, as the use-on command measures it.
-                if ((owner.Entity.agent.GetFeetPosition() - targetEntity.agent.GetFeetPosition()).sqrMagnitude > medkit.UseOnRadius) {
+                if ((owner.Entity.agent.GetFeetPosition() - targetEntity.agent.GetFeetPosition()).sqrMagnitude > medkit.UseOnRadius * medkit.UseOnRadius) {
                     Cancel(true);
                 }
             }

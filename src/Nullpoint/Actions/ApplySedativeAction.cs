@@ -127,9 +127,7 @@ namespace RENNOTIA.Nullpoint.Actions
             if (target.Entity.healthMod.IsDead())
                 Cancel(true);
             else if (targetEntity != owner.Entity) {
-                // Squared distance is compared straight against UseOnRadius, so the radius value
-                // acts as a squared length: a value of 4 allows a gap of 2 units.
-                if ((owner.Entity.agent.GetFeetPosition() - targetEntity.agent.GetFeetPosition()).sqrMagnitude > sedative.UseOnRadius){
+                if ((owner.Entity.agent.GetFeetPosition() - targetEntity.agent.GetFeetPosition()).sqrMagnitude > sedative.UseOnRadius * sedative.UseOnRadius){
                     Cancel(true);
                 }
             }

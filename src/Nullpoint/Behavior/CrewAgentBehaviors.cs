@@ -213,9 +213,7 @@ namespace RENNOTIA.Nullpoint.Behavior
 			if (useAction == null) return;
 			Entity.agent.ActivateTargetVisuals(false,true);
 
-			// sqrMagnitude is compared with UseOnRadius unsquared, so a radius of 4 allows a
-			// distance of 2.
-			if ((myPosition - targetPosition).sqrMagnitude <= usableItem.UseOnRadius)
+			if ((myPosition - targetPosition).sqrMagnitude <= usableItem.UseOnRadius * usableItem.UseOnRadius)
 			{
 				CurrentCommandAction.Override(useAction);
 			}
