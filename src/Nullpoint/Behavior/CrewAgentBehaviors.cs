@@ -40,8 +40,9 @@ namespace RENNOTIA.Nullpoint.Behavior
 		/// </summary>
 		protected override void Start()
 		{
-			SetHoldFire(DefaultHoldFire);
+			// The general default goes last, so it wins while the two flags are kept in sync.
 			SetHoldFireDeployed(DefaultHoldFireDeployed);
+			SetHoldFire(DefaultHoldFire);
 			base.Start();
 		}
 
