@@ -131,7 +131,7 @@ namespace RENNOTIA.Nullpoint.Modules
 
 		[SerializeField]
 		[Tooltip("The speed of this agent when running is suppressed.")]
-		private float walkSpeed = 0.1f;
+		private float walkSpeed = 1.5f;
 
 		private bool _forceWalkSpeed;
 		public bool ForceWalkSpeed
